@@ -1,0 +1,75 @@
+using UnityEngine;
+
+public class BillsView : MonoBehaviour {
+	
+	public UILabel billsLabel;
+	public UISlicedSprite backg;
+	public GameObject moreButton;
+	
+	private int visibleCoins;
+	
+	// Use this for initialization
+	void Start () {
+		if (PlayInfos.Instance != null){
+			visibleCoins = PlayInfos.Instance.GetBills();
+		}
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		// The more button is hidden only while an InAppManager exists and is not ready.
+		if(InAppManager.Instance != null && !InAppManager.Instance.IsReady()){
+			if(moreButton.activeSelf){
+				moreButton.SetActive(false);
+			}
+		}else{
+			if(!moreButton.activeSelf){
+				moreButton.SetActive(true);
+			}
+		}
+	
+		if (PlayInfos.Instance == null){
+			return;
+		}
+		
+		if(visibleCoins < PlayInfos.Instance.GetBills()){
+			
+			// Integer division happens before the float conversion, so each frame moves a tenth of
+			// the gap and at least 1. A gap of 250 steps 25, and a gap of 7 steps 1.
+			float diff = (PlayInfos.Instance.GetBills() - visibleCoins)/10;
+			diff = Mathf.Max(diff, 1);
+			visibleCoins += (int)diff;
+			if(visibleCoins > PlayInfos.Instance.GetBills()){
+				visibleCoins = PlayInfos.Instance.GetBills();
+			}
+		}
+		if(visibleCoins > PlayInfos.Instance.GetBills()){
+
+			float diff = (visibleCoins - PlayInfos.Instance.GetBills())/10;
+			diff = Mathf.Max(diff, 1);
+			visibleCoins -= (int)diff;
+			if(visibleCoins < PlayInfos.Instance.GetBills()){
+				visibleCoins = PlayInfos.Instance.GetBills();
+			}
+		}
+		// The label is set only when its text changes.
+		if(billsLabel.text != visibleCoins.ToString("#,##0")){
+			billsLabel.text = visibleCoins.ToString("#,##0");
+		}
+		
+		
+		
+		
+		Vector3 backgScale = backg.transform.localScale;
+		// The background is 64 wide plus 17 per character, with at least 2 characters. "1,234"
+		// gives 64+85 = 149.
+		int len = System.Math.Max(billsLabel.text.Length, 2);
+		backgScale.x = 64+17*len;
+		if(backg.transform.localScale != backgScale){
+			backg.transform.localScale = backgScale;
+		}
+		
+	}
+		
+	
+}

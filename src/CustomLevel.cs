@@ -1,0 +1,43 @@
+using System.Collections;
+using System.IO;
+using UnityEngine;
+
+public class CustomLevel : MonoBehaviour
+{
+    public LevelRead levelRead;
+    public GameManager gameManager;
+
+    public string levelId;
+    public string serverUrl = "http://levels.example/jod_levels/queryLevel.php";
+
+    /// <summary>
+    /// Posts the level id, saves the server's reply as &lt;levelId&gt;.xml in persistent storage,
+    /// then tells LevelRead to load that file.
+    /// </summary>
+    IEnumerator Start()
+    {
+        WWWForm wwf = new WWWForm();
+        wwf.AddField("id", levelId);
+
+        WWW www = new WWW(serverUrl, wwf);
+        Debug.Log("alkaa");
+        yield return www;
+
+        //writes the level to local storage
+        string filename = Application.persistentDataPath + "/" + levelId + ".xml";
+        // The response is written without an error check, so a failed request still overwrites the
+        // local file.
+        using (StreamWriter sw = new StreamWriter(filename))
+        {
+            sw.WriteLine(www.text);
+        }
+        Debug.Log(www.text);
+        levelRead.loadFromFile = true;
+        levelRead.levelFilename = filename;
+        levelRead.loadLevel = true;
+    }
+
+    void Update()
+    {
+    }
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class HintFilmtape : MonoBehaviour 
+{
+	public UITiledSprite sprite;
+	Vector3 normalScale;
+	
+	void Start ()
+	{
+		// The starting scale is captured once and reapplied on every physics step.
+		normalScale = sprite.transform.localScale;
+	}
+	
+	void FixedUpdate ()
+	{
+		Vector3 scale = sprite.transform.localScale;
+		if(GameStateHelper.State == GameStateHelper.LEVEL_CHANGE)
+		{
+			scale.x += Time.deltaTime*2;
+		}
+		sprite.transform.localScale = normalScale;
+	}
+}

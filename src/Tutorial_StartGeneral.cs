@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class Tutorial_StartGeneral : TutorialBase {
+
+    // Use this for initialization
+    void Start()
+    {
+
+	}
+
+    // Update is called once per frame
+    void Update()
+    {
+        // Phase 0 while ready to play, 1 while playing, otherwise -1.
+        int ph = -1;
+        if (GameStateHelper.State == GameState.READY_TO_PLAY)
+        {
+            ph = 0;
+        }
+        else if (GameStateHelper.State == GameState.PLAYING)
+        {
+            ph = 1;
+        }
+        SetPhase(ph);
+	}
+}
