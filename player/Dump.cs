@@ -11,6 +11,7 @@ public static partial class Dump
 		sb.AppendLine("scene " + Application.loadedLevelName + ", time " + Time.time.ToString("F2"));
 		foreach (GameObject root in Engine.SceneObjects.Where(g => g.transform.parent == null))
 			Tree(sb, root, 1);
+		Level(sb);
 		return sb.ToString();
 	}
 

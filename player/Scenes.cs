@@ -14,6 +14,11 @@ public static partial class Scenes
 	/// <summary>The scenes in build order, for LoadLevel by index.</summary>
 	public static List<string> BuildOrder = new List<string>();
 
+	static Scenes()
+	{
+		RegisterLevel();
+	}
+
 	public static bool Build(string name)
 	{
 		Action build;

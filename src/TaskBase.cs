@@ -264,7 +264,7 @@ public class TaskBase : MonoBehaviour {
 		// Runs at most once per task, and only during gameplay. Clearing isActive first blocks
 		// repeat calls and a later failure.
 		if(!isActive) return;
-		if(GameStateHelper.State != LOGIC_STATE.GAMEPLAY) return;
+		if(GameStateHelper.State != GameStateHelper.GameViewActive) return;
 		isActive = false;
 		completion = 1.0f;
 		
@@ -282,9 +282,9 @@ public class TaskBase : MonoBehaviour {
 		enabled = false;
 	}
 	
-	public void NotifyTaskFailed(Hashtable parameters) {
+	public void NotifyTaskFailed(Hashtable parameters = null) {
 		if(!isActive) return;
-		if(GameStateHelper.State != LOGIC_STATE.GAMEPLAY) return;
+		if(GameStateHelper.State != GameStateHelper.GameViewActive) return;
 		isActive = false;
 		if(this is TaskObjectGoal) {
 			StartCoroutine(DeactivateTaskObject(true));	

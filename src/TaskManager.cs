@@ -341,7 +341,7 @@ public class TaskManager : MonoBehaviour {
 		{
 			// The success sound plays only while simulating and only if not already playing, so
 			// restoring saved progress stays silent.
-			if(!AudioController.IsPlaying("levelCompleted") && GameStateHelper.State == GameStateType.InLevelPhaseSimulating)
+			if(!AudioController.IsPlaying("levelCompleted") && GameStateHelper.State == GameStateHelper.GameViewActive)
 				AudioController.Play("levelCompleted");
 			completedTasks.Add(task);
 

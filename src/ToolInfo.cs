@@ -109,7 +109,7 @@ public class ToolInfo : MonoBehaviour, ICountable
         {
             spriteName += "anvil";
         }
-        else if (toolname == ToolName.BallBreaker)
+        else if (toolname == ToolName.Ballbreaker)
         {
             spriteName += "ballbreaker";
         }

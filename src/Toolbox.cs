@@ -119,7 +119,7 @@ public class Toolbox : MonoBehaviour {
 		showButton.collider.enabled = true;
 		
 		// The banner only comes back during gameplay states.
-		if(GameStateHelper.State == GameState.AIMING || GameStateHelper.State == GameState.PLAYING) {
+		if(GameStateHelper.State == GameStateHelper.GameViewActive) {
 			if(AdMobManager.Instance != null) AdMobManager.Instance.ShowBanner(GoogleMobileAds.Api.AdPosition.Bottom);
 		}
 	}

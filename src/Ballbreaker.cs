@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// The ball breaker tool.
+/// </summary>
+public class Ballbreaker : MonoBehaviour {
+}

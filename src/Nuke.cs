@@ -1,0 +1,5 @@
+/// <summary>
+/// The nuke: a bomb.
+/// </summary>
+public class Nuke : Bomb {
+}
