@@ -193,7 +193,7 @@ namespace UnityEngine
 			foreach (Behaviour b in ActiveBehaviours())
 				if (!b.destroyed && b.enabled && b.gameObject.activeInHierarchy)
 				{
-					if (method == "Update" && !b.started) continue;
+					if (!b.started) continue;
 					Call(b, method, null, false);
 				}
 		}
@@ -474,9 +474,31 @@ namespace UnityEngine
 
 		// ---- the frame ----
 
-		/// <summary>Runs one frame: fixed steps, Start, Update, invokes, coroutines, LateUpdate, OnGUI, destroys, then a pending level load.</summary>
+		/// <summary>Runs what other threads post to the main thread (web replies), once a frame.</summary>
+		class MainThreadContext : System.Threading.SynchronizationContext
+		{
+			public readonly System.Collections.Concurrent.ConcurrentQueue<KeyValuePair<System.Threading.SendOrPostCallback, object>> posted = new System.Collections.Concurrent.ConcurrentQueue<KeyValuePair<System.Threading.SendOrPostCallback, object>>();
+
+			public override void Post(System.Threading.SendOrPostCallback d, object state) { posted.Enqueue(new KeyValuePair<System.Threading.SendOrPostCallback, object>(d, state)); }
+		}
+
+		static readonly MainThreadContext mainThread = new MainThreadContext();
+
+		static void RunPosted()
+		{
+			if (System.Threading.SynchronizationContext.Current != mainThread) System.Threading.SynchronizationContext.SetSynchronizationContext(mainThread);
+			KeyValuePair<System.Threading.SendOrPostCallback, object> p;
+			while (mainThread.posted.TryDequeue(out p))
+			{
+				try { p.Key(p.Value); }
+				catch (Exception e) { Debug.LogException(e); }
+			}
+		}
+
+		/// <summary>Runs one frame: posted replies, fixed steps, Start, Update, invokes, coroutines, LateUpdate, OnGUI, destroys, then a pending level load.</summary>
 		public static void Frame()
 		{
+			RunPosted();
 			Time.Advance(FrameTime);
 			fixedAccumulator += FrameTime * Time.timeScale;
 			while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)
