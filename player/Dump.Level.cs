@@ -54,5 +54,9 @@ public static partial class Dump
 		foreach (ToolButton b in gm.toolButtons)
 			sb.AppendLine("  " + b.name + " " + b.toolInfo.toolname + " x" + b.toolInfo.count + " sprite " + b.sprite.spriteName + (b.toolInfo.toolStatus.isLocked ? " (locked)" : ""));
 		sb.AppendLine("score " + gm.score.ToString("0.#") + "%, time " + gm.time.ToString("0.00") + " s, state " + GameStateHelper.State);
+		Goals(sb, gm);
+		Bombs(sb, gm);
+		Achievements(sb);
+		ToolboxState(sb);
 	}
 }

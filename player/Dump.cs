@@ -12,6 +12,7 @@ public static partial class Dump
 		foreach (GameObject root in Engine.SceneObjects.Where(g => g.transform.parent == null))
 			Tree(sb, root, 1);
 		Level(sb);
+		Creator(sb);
 		return sb.ToString();
 	}
 

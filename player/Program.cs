@@ -138,9 +138,12 @@ public class Runner
 		return true;
 	}
 
-	/// <summary>An object by name, or by path from a root (a/b/c), inactive ones too.</summary>
+	/// <summary>An object by name, or by path from a root (a/b/c), inactive ones too; NAME#N is the Nth of that name.</summary>
 	public static GameObject Find(string name)
 	{
+		int hash = name.LastIndexOf('#'), nth;
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth))
+			return Engine.SceneObjects.Where(g => g.name == name.Substring(0, hash)).Skip(nth - 1).FirstOrDefault();
 		GameObject go = GameObject.Find(name);
 		if (go != null) return go;
 		return Engine.SceneObjects.FirstOrDefault(g => g.name == name || Path(g) == name);

@@ -48,6 +48,8 @@ public static partial class Scenes
 		Camera c = go.AddComponent<Camera>();
 		c.orthographic = true;
 		c.orthographicSize = 1;
+		c.nearClipPlane = -10;
+		c.farClipPlane = 10;
 		c.cullingMask = 1 << 9;
 		return c;
 	}
@@ -75,9 +77,7 @@ public static partial class Scenes
 		touch.AddComponent<BoxCollider>().size = new Vector3(2000, 2000, 0.01f);
 
 		Add<XmlValues>(Make("XmlValues"));
-		Add<PlayInfos>(Make("PlayInfos"));
 		TaskManager taskManager = Add<TaskManager>(Make("TaskManager"));
-		Add<TaskPanel>(Make("TaskPanel", uiCam.transform));
 		ToolSelection selection = Add<ToolSelection>(Make("ToolSelection"));
 		foreach (ToolName tn in Enum.GetValues(typeof(ToolName)))
 		{
@@ -99,6 +99,7 @@ public static partial class Scenes
 		gm.taskManager = taskManager;
 		gm.toolPanel = panel;
 		gm.levelName = Level ?? DefaultLevel;
+		Goals(gm, uiCam);
 
 		build.woodConstruct = Construct("Wood", StickMaterial.Wood);
 		build.ironConstruct = Construct("Iron", StickMaterial.Iron);
@@ -129,6 +130,10 @@ public static partial class Scenes
 		block.wallSprite = Make("WallSprite", wall.transform);
 		Engine.MakePrefab(wall);
 		read.wallPrefab = wall;
+		Bombs(gm, selection);
+		Achievements(uiCam);
+		HintRecording();
+		ToolboxUI(gm, uiCam, uiCam2);
 	}
 
 	/// <summary>The node and stick templates of one material, as BuildManager looks them up by name.</summary>

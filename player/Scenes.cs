@@ -17,6 +17,7 @@ public static partial class Scenes
 	static Scenes()
 	{
 		RegisterLevel();
+		RegisterCreator();
 	}
 
 	public static bool Build(string name)
@@ -27,11 +28,15 @@ public static partial class Scenes
 		return true;
 	}
 
-	/// <summary>A new scene object, under parent when one is given.</summary>
+	/// <summary>A new scene object, under parent when one is given: at the parent's origin, as the editor adds a child.</summary>
 	public static GameObject Make(string name, Transform parent = null)
 	{
 		GameObject go = new GameObject(name);
-		if (parent != null) go.transform.parent = parent;
+		if (parent == null) return go;
+		go.transform.parent = parent;
+		go.transform.localPosition = Vector3.zero;
+		go.transform.localRotation = Quaternion.identity;
+		go.transform.localScale = Vector3.one;
 		return go;
 	}
 }

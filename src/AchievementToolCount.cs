@@ -44,7 +44,7 @@ public class AchievementToolCount : AchievementBase
 	private void OnBombPlanted(NotificationCenter.Notification n)
 	{
 		// Relies on enum order: every tool value up to this one counts as a bomb.
-		if( tool <= ToolName.SXcs_Single )
+		if( tool <= ToolName.RemoteCutterTnt )
 		{
 			bufferedCount++;
 		}

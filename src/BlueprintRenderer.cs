@@ -277,7 +277,7 @@ public class BlueprintRenderer : MonoBehaviour
 		mapManager.panDisabled = true;
 		iTween.ScaleTo(mapManager.duke.gameObject, iTween.Hash("scale", Vector3.zero, "time", 0.5f, "isLocal", true));
 		//fade map
-		GameStateHelper.State = (int)GameState.Blueprint;
+		GameStateHelper.State = GameStateHelper.BluePrintLoading;
 		mapManager.enabled = false; ;
 		// Update raises the gradient alpha and clears fade once it is opaque, so the map is hidden
 		// only after it is fully covered.
@@ -321,7 +321,7 @@ public class BlueprintRenderer : MonoBehaviour
     playButton.transform.localScale = new Vector3(1, 1, 1);
     playButton.SetActive(true);
     tasks.anim = true;
-    GameStateHelper.State = (int)GameState.BlueprintLoaded;
+    GameStateHelper.State = GameStateHelper.BluePrintLoaded;
   }
 
   public IEnumerator Hide()

@@ -23,6 +23,7 @@ public class GameManager : MonoBehaviour {
 	public LevelRead levelRead;
 	public TaskManager taskManager;
 	public ToolPanel toolPanel;
+	public TaskPipe taskPipe;
 	
 	public string levelName;
 	public float limit;
@@ -40,6 +41,17 @@ public class GameManager : MonoBehaviour {
 	public bool panDisabled;
 	public ToolInfo activeTool;
 	public GameObject selectedCannon;
+	/// <summary>
+	/// The tool last planted or placed in the level.
+	/// </summary>
+	public GameObject activeToolGO;
+	/// <summary>
+	/// Templates of the tool states, copied for each use of a tool.
+	/// </summary>
+	public StateInsertBomb stateInsertBomb;
+	public StateMoveTool stateMoveTool;
+	StateBase activeState;
+	Collider touchCollider;
 	
 	float startTime = -1f;
 	
@@ -123,10 +135,125 @@ public class GameManager : MonoBehaviour {
 		taskManager.Initialize();
 		yield return StartCoroutine(taskManager.SetTasks(PlayInfos.Instance.GetOrCreatePlayInfo(levelName)));
 		taskManager.SetActiveTask();
+		taskPipe.Initialize(taskManager);
 		toolPanel.InitTools(levelRead.tools);
 		
 		startTime = Time.time;
 		NotificationCenter.DefaultCenter.PostNotification(this, GameEvents.OnLevelStarted);
 		GameStateHelper.State = GameStateHelper.GameViewActive;
+	}
+	
+	/// <summary>
+	/// Every goal has ended: the done state stops the goals and tools, OnLevelCompleted is posted
+	/// and the progress is saved a moment later.
+	/// </summary>
+	public void LevelCompleted() {
+		GameStateHelper.State = GameStateHelper.GameViewComplete;
+		NotificationCenter.DefaultCenter.PostNotification(this, GameEvents.OnLevelCompleted);
+		taskManager.StartCoroutine("WriteData");
+	}
+	
+	/// <summary>
+	/// Plays the level again from its start: OnResetLevel clears what the play left, then the level
+	/// is built again with its tools and goals and its clock restarts.
+	/// </summary>
+	public void ResetLevel() {
+		GameStateHelper.State = GameStateHelper.GameViewLoading;
+		NotificationCenter.DefaultCenter.PostNotification(this, GameEvents.OnResetLevel);
+		levelCompletedDialog.gameObject.SetActive(false);
+		startTime = -1f;
+		StartCoroutine(Start());
+	}
+	
+	/// <summary>
+	/// Saves, then plays the level after this one in levels.xml; after the last one, the map.
+	/// </summary>
+	public void NextLevel() {
+		bool found = false;
+		foreach(System.Xml.Linq.XElement l in System.Xml.Linq.XDocument.Parse((Resources.Load("levels") as TextAsset).text).Root.Elements("level")) {
+			if(found) {
+				PlayInfos.Instance.WritePlayinfos();
+				GameEvents.SetData("levelNameToLoad", l.Element("file").Value);
+				Application.LoadLevel(Application.loadedLevelName);
+				return;
+			}
+			found = l.Element("file").Value == levelName;
+		}
+		BackToMenu();
+	}
+	
+	public void BackToMenu() {
+		PlayInfos.Instance.WritePlayinfos();
+		Application.LoadLevel("mainmenu");
+	}
+	
+	/// <summary>
+	/// A press on a tool button picks that tool; a press on a bomb in the level starts moving it.
+	/// </summary>
+	void Update() {
+		if(!Input.GetMouseButtonDown(0)) return;
+		RaycastHit hit;
+		if(Physics.Raycast(UICamera.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity)) {
+			ToolButton button = hit.collider.GetComponent<ToolButton>();
+			if(button != null) SelectTool(button);
+			return;
+		}
+		foreach(RaycastHit h in Physics.RaycastAll(cam.ScreenPointToRay(Input.mousePosition))) {
+			Bomb bomb = h.collider.GetComponent<Bomb>();
+			if(bomb != null) {
+				StartState(stateMoveTool, toolPanel.toolInfos.GetToolInfo(bomb.toolname));
+				((StateMoveTool)activeState).dummyBomb = bomb;
+				return;
+			}
+		}
+	}
+	
+	/// <summary>
+	/// A tool with none left, or locked (outside the level editor, or by a goal), is not picked.
+	/// Otherwise it becomes the active tool, OnToolSelect is posted with it and its state starts.
+	/// </summary>
+	public void SelectTool(ToolButton button) {
+		ToolInfo toolInfo = button.toolInfo;
+		if(toolInfo.count <= 0 || toolInfo.toolStatus.isLocked && !inEditMode || button.taskLock) return;
+		StateBase state = null;
+		if(toolInfo.itemPrefab != null && toolInfo.itemPrefab.GetComponent<Bomb>() != null) {
+			state = stateInsertBomb;
+		}
+		// Cannons, anvils, ball breakers and cutters get their states here.
+		if(state == null) return;
+		activeTool = toolInfo;
+		NotificationCenter.DefaultCenter.PostNotification(this, GameEvents.OnToolSelect, iTween.Hash("ToolInfo", toolInfo));
+		StartState(state, toolInfo);
+	}
+	
+	/// <summary>
+	/// A copy of the template takes over from the state before it, which has ended by then.
+	/// </summary>
+	void StartState(StateBase template, ToolInfo toolInfo) {
+		if(activeState != null) Destroy(activeState.gameObject);
+		activeState = (Instantiate(template.gameObject) as GameObject).GetComponent<StateBase>();
+		activeState.Initialize(this, toolInfo);
+	}
+	
+	/// <summary>
+	/// The point of the touch plane under the screen point, at z 0; Vector3.zero off the plane.
+	/// </summary>
+	public Vector3 GetMousePoint(Vector3 pt) {
+		if(touchCollider == null) {
+			touchCollider = GameObject.FindGameObjectWithTag("touchcollider").collider;
+		}
+		RaycastHit hit;
+		if(!touchCollider.Raycast(cam.ScreenPointToRay(pt), out hit, float.MaxValue)) return Vector3.zero;
+		Vector3 p = hit.point;
+		p.z = 0;
+		return p;
+	}
+	
+	public void GetTouchPosition(ref Vector3 pos) {
+		pos = GetMousePoint(Input.mousePosition);
+	}
+	
+	public void GetTouchPosition(ref Vector3 pos, Vector3 screenPos) {
+		pos = GetMousePoint(screenPos);
 	}
 }

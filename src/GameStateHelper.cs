@@ -41,6 +41,8 @@ public class GameStateHelper
 	
     public const int ShutterOn = 15;
 	
+    public const int LevelEditor = 16;
+	
     /// <summary>
     /// Starts at MapViewActive until something assigns State.
     /// </summary>

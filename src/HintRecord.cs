@@ -128,7 +128,7 @@ public class HintRecord : MonoBehaviour {
 
 				foreach (Hint h2 in t.hints){
 					StringBuilder builder = new StringBuilder();
-					using ( XmlWriter writer = XmlWriter.Create(builder))
+					using ( XmlWriter writer = XmlWriter.Create(builder, new XmlWriterSettings { ConformanceLevel = ConformanceLevel.Fragment }))
 					{
 						h2.WriteXml(writer);
 					}

@@ -16,11 +16,13 @@ public class LSEditorMenu : MonoBehaviour
 	{
 		if(mapStuff != null)
 			mapStuff.SetActive(false);
+		InitTaskSets();
 	}
 	
 	void InitTaskSets()
 	{
 		TaskManager tm = GameManager.Instance.GetTaskManager();
+		tm.Initialize();
 		
 		if(tm == null || tm.tasks.Count == 0)
 		{
@@ -79,6 +81,7 @@ public class LSEditorMenu : MonoBehaviour
 			
 			t.isActive = true;
 		}
+		SetTask(current, true);
 	}
 	
 	public void TaskSetClicked(GameObject o)

@@ -10,6 +10,10 @@ public class Ragdoll : MonoBehaviour {
 	public Rigidbody mainBody;
 	public Material bodyMaterial;
 	public TaskObjectGoal taskObjectGoal;
+	/// <summary>
+	/// Set once a blast has thrown the doll.
+	/// </summary>
+	public bool flying;
 	
 	/// <summary>
 	/// Holds the doll where it is: every body in it stops and turns kinematic.
@@ -19,6 +23,16 @@ public class Ragdoll : MonoBehaviour {
 			r.velocity = Vector3.zero;
 			r.angularVelocity = Vector3.zero;
 			r.isKinematic = true;
+		}
+	}
+	
+	/// <summary>
+	/// Gives every body in the doll this drag and mass.
+	/// </summary>
+	public void SetDragAndMass (float drag, float mass) {
+		foreach(Rigidbody r in doll.GetComponentsInChildren<Rigidbody>()) {
+			r.drag = drag;
+			r.mass = mass;
 		}
 	}
 }

@@ -298,6 +298,7 @@ public class TaskManager : MonoBehaviour {
 		// failed of 3 goals.
 		bool levelCompleted = (CompletedTasksCount() + failedTasks.Count) >= tasks.Count;
 		TaskPanel.Instance.CompleteTask(completedTask, levelCompleted);
+		if(levelCompleted) StartCoroutine(ShowLevelCompleted(true, completedTask));
 	}
 
 	private int CompletedTasksCount()
@@ -325,6 +326,7 @@ public class TaskManager : MonoBehaviour {
 		bool levelCompleted = (CompletedTasksCount() + failedTasks.Count) >= tasks.Count;
 
 		TaskPanel.Instance.FailTask(failedTask, levelCompleted);
+		if(levelCompleted) StartCoroutine(ShowLevelCompleted(false, failedTask));
 	}
 
 	void FailTask(TaskBase task)

@@ -7,6 +7,15 @@ using UnityEngine;
 public class ToolSelection : MonoBehaviour {
 	
 	/// <summary>
+	/// Every tool's state is loaded at the start: the tool buttons and the toolbox wait for them all.
+	/// </summary>
+	void Start() {
+		foreach(ToolInfo ti in GetComponentsInChildren<ToolInfo>(true)) {
+			ToolStatus.GetToolStatus(ti.toolname);
+		}
+	}
+	
+	/// <summary>
 	/// Type and feature are matched ignoring case; null when no template has them.
 	/// </summary>
 	public ToolInfo Get(string toolType, string feature) {

@@ -34,6 +34,7 @@ public class Toolbox : MonoBehaviour {
 		boxReady = false;
 		InActivate();
 		NotificationCenter.DefaultCenter.AddObserver(this, "OnToolSelect");
+		NotificationCenter.DefaultCenter.AddObserver(this, "OnInsufficientFunds");
 		Initialize();
 	}
 	
@@ -133,6 +134,7 @@ public class Toolbox : MonoBehaviour {
 		
 		toolslots.ToggleSelection(tb.tool.tool);
 		tb.SetIncluded(toolslots.IsSelected(tb.tool.tool));
+		toolslots.RefreshToolbuttons();
 	}
 	
 	

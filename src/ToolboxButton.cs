@@ -10,7 +10,7 @@ public class ToolboxButton : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		// The button is visible only while playing or paused, and this is checked every frame.
-		if(GameStateHelper.State == GameState.Playing || GameStateHelper.State == GameState.Paused){
+		if(GameStateHelper.State == GameStateHelper.GameViewActive || GameStateHelper.State == GameStateHelper.GameViewPaused){
 			root.SetActive(true);
 		}else{
 			root.SetActive(false);

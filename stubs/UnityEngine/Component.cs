@@ -21,6 +21,8 @@ namespace UnityEngine
 		public Animation animation { get { return owner.animation; } }
 		public HingeJoint hingeJoint { get { return owner.hingeJoint; } }
 		public Camera camera { get { return owner.camera; } }
+		/// <summary>The engine's old shortcut for its object's active state.</summary>
+		[Obsolete("use gameObject.active")] public bool active { get { return owner.active; } set { owner.active = value; } }
 
 		public bool CompareTag(string t) { return owner.tag == t; }
 

@@ -72,9 +72,16 @@ namespace UnityEngine
 		public static bool GetMouseButton(int b) { return held[b]; }
 		public static bool GetMouseButtonDown(int b) { return down[b]; }
 		public static bool GetMouseButtonUp(int b) { return up[b]; }
-		public static int touchCount { get { return touchList.Count; } }
-		public static Touch GetTouch(int i) { return touchList[i]; }
-		public static Touch[] touches { get { return touchList.ToArray(); } }
+		public static int touchCount { get { return Touches().Count; } }
+		public static Touch GetTouch(int i) { return Touches()[i]; }
+		public static Touch[] touches { get { return Touches().ToArray(); } }
+
+		/// <summary>The touches set, else a pressed pointer as one finger (till the frame it lifts), as on the touch devices the game is made for.</summary>
+		static List<Touch> Touches()
+		{
+			if (touchList.Count > 0 || !(held[0] || up[0])) return touchList;
+			return new List<Touch> { new Touch { position = mousePosition, phase = down[0] ? TouchPhase.Began : up[0] ? TouchPhase.Ended : TouchPhase.Moved } };
+		}
 		public static bool GetKey(KeyCode k) { return keys.Contains(k); }
 		public static bool GetKeyDown(KeyCode k) { return keysDown.Contains(k); }
 		public static bool GetKeyUp(KeyCode k) { return keysUp.Contains(k); }
@@ -217,7 +224,8 @@ namespace UnityEngine
 				string file = Directory.GetFiles(folder, Path.GetFileName(baseName) + ".*").FirstOrDefault();
 				if (file == null) continue;
 				byte[] bytes = File.ReadAllBytes(file);
-				return new TextAsset { name = Path.GetFileName(path), bytes = bytes, text = System.Text.Encoding.UTF8.GetString(bytes) };
+				// the text is decoded as the engine imports it: a byte order mark is read, not kept
+				return new TextAsset { name = Path.GetFileName(path), bytes = bytes, text = new StreamReader(new MemoryStream(bytes), System.Text.Encoding.UTF8, true).ReadToEnd() };
 			}
 			return null;
 		}

@@ -1,0 +1,84 @@
+// The play scene's goals and level end: PlayInfos with its star limits, the goals panel with its
+// row template, the task pipe with its icon template and faces, the task bar, the HUD and the
+// level-completed dialog with their next/replay/menu buttons (pressed with `click GameManager
+// NextLevel|ResetLevel|BackToMenu`), and the ragdoll goal's template.
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static void Goals(GameManager gm, Camera uiCam)
+	{
+		Add<PlayInfos>(Make("PlayInfos")).levelStarLimits.AddRange(new[] { 0, 5, 10, 20, 40, 70, 110, 160, 220, 300 });
+
+		TaskPanel panel = Add<TaskPanel>(Make("TaskPanel", uiCam.transform));
+		panel.transform.localPosition = new Vector3(-250, 200, 10);
+		panel.root = Make("Root", panel.transform);
+		GameObject row = Make("TaskPanelTask");
+		TaskPanelTask task = Add<TaskPanelTask>(row);
+		task.root = row;
+		task.bg = Add<UISprite>(Make("Bg", row.transform));
+		task.icon = Add<UISprite>(Make("Icon", row.transform));
+		task.completeInd = Add<UISprite>(Make("CompleteInd", row.transform));
+		task.completeIndDim = Add<UISprite>(Make("CompleteIndDim", row.transform));
+		task.taskLabel = Add<UILabel>(Make("TaskLabel", row.transform));
+		task.descLabel = Add<UILabel>(Make("DescLabel", row.transform));
+		Add<UILocalize>(task.descLabel.gameObject);
+		panel.taskTemplate = task;
+		Engine.MakePrefab(row);
+
+		TaskPipe pipe = Add<TaskPipe>(Make("TaskPipe", uiCam.transform));
+		pipe.transform.localPosition = new Vector3(250, 200, 10);
+		pipe.smiley = Make("Smiley", pipe.transform);
+		pipe.frowney = Make("Frowney", pipe.transform);
+		GameObject icon = Make("TaskIcon");
+		icon.AddComponent<BoxCollider>();
+		TaskButton button = Add<TaskButton>(icon);
+		button.objectToAnimate = Make("Anim", icon.transform);
+		button.icon = Add<UISprite>(Make("Icon", button.objectToAnimate.transform));
+		button.label = Add<UILabel>(Make("Label", button.objectToAnimate.transform));
+		button.bg = Add<UISprite>(Make("Bg", button.objectToAnimate.transform));
+		button.star = Make("Star", button.objectToAnimate.transform);
+		Engine.MakePrefab(icon);
+		pipe.taskUITemplate = icon;
+		gm.taskPipe = pipe;
+
+		TaskBar bar = Add<TaskBar>(Make("TaskBar", pipe.transform));
+		bar.gameManager = gm;
+		bar.startPos = Make("StartPos", bar.transform).transform;
+		bar.grid = Add<UIGrid>(Make("Grid", bar.transform));
+		bar.grid.transform.localPosition = new Vector3(130, 70, 10);
+		bar.grid.cellWidth = 60;
+
+		HUDManager hud = Add<HUDManager>(Make("HUD", uiCam.transform));
+		hud.gameManager = gm;
+		hud.btnNext = Make("Next", hud.transform);
+		hud.btnReplay = Make("Replay", hud.transform);
+		hud.btnMenu = Make("Menu", hud.transform);
+
+		LevelCompletedDialog dialog = Add<LevelCompletedDialog>(Make("LevelCompletedDialog", uiCam.transform));
+		dialog.uiDuke = Make("Duke", dialog.transform);
+		dialog.titleLabel = Add<UILabel>(Make("Title", dialog.transform));
+		dialog.starsLabel = Add<UILabel>(Make("Stars", dialog.transform));
+		dialog.coinsLabel = Add<UILabel>(Make("Coins", dialog.transform));
+		dialog.btnNext = Make("Next", dialog.transform);
+		dialog.btnReplay = Make("Replay", dialog.transform);
+		dialog.btnMenu = Make("Menu", dialog.transform);
+		gm.levelCompletedDialog = Inactive(dialog.gameObject).GetComponent<LevelCompletedDialog>();
+
+		// A ragdoll goal's object: the doll, and 10 to its right the goal trigger that waits for it.
+		GameObject rag = Make("RagDoll");
+		Ragdoll ragdoll = Add<Ragdoll>(rag);
+		ragdoll.doll = Make("Doll", rag.transform);
+		ragdoll.doll.AddComponent<BoxCollider>();
+		ragdoll.mainBody = ragdoll.doll.AddComponent<Rigidbody>();
+		ragdoll.bodyMaterial = new Material { name = "ragdollBody" };
+		GameObject goal = Make("Goal", rag.transform);
+		goal.transform.localPosition = new Vector3(10, 0, 0);
+		goal.AddComponent<BoxCollider>().isTrigger = true;
+		ragdoll.taskObjectGoal = Add<TaskObjectGoal>(goal);
+		ragdoll.taskObjectGoal.objects.Add(ragdoll.doll);
+		ragdoll.taskObjectGoal.objectTaskPrefabName = "RagDoll";
+		Engine.MakePrefab(rag);
+		gm.GetComponent<BuildManager>().ragdoll = rag;
+	}
+}
