@@ -18,7 +18,7 @@ public static partial class Dump
 	{
 		GameManager gm = GameManager.Instance;
 		LevelRead read = gm == null ? null : gm.levelRead;
-		if (read == null || gm.cam == null) return;
+		if (read == null || gm.cam == null || gm.toolPanel == null) return;
 		sb.AppendLine("level " + gm.levelName + (gm.originalStickCount < 0 ? " (not loaded)" : "") + ", environment " + gm.environment
 			+ (read.loadedEnviroment != null ? " (" + read.loadedEnviroment.name + ")" : "") + ", limit " + gm.limit + ", groundY " + gm.groundY);
 		Camera cam = gm.cam;
@@ -56,6 +56,7 @@ public static partial class Dump
 		sb.AppendLine("score " + gm.score.ToString("0.#") + "%, time " + gm.time.ToString("0.00") + " s, state " + GameStateHelper.State);
 		Goals(sb, gm);
 		Bombs(sb, gm);
+		Cutters(sb);
 		Achievements(sb);
 		ToolboxState(sb);
 	}

@@ -13,6 +13,7 @@ public static partial class Dump
 			Tree(sb, root, 1);
 		Level(sb);
 		Creator(sb);
+		Map(sb);
 		return sb.ToString();
 	}
 

@@ -1,7 +1,7 @@
 // The play scene's goals and level end: PlayInfos with its star limits, the goals panel with its
 // row template, the task pipe with its icon template and faces, the task bar, the HUD and the
 // level-completed dialog with their next/replay/menu buttons (pressed with `click GameManager
-// NextLevel|ResetLevel|BackToMenu`), and the ragdoll goal's template.
+// NextLevel|ResetLevel|BackToMenu`), and the ragdoll and basketball goals' templates.
 using UnityEngine;
 
 public static partial class Scenes
@@ -65,20 +65,8 @@ public static partial class Scenes
 		dialog.btnMenu = Make("Menu", dialog.transform);
 		gm.levelCompletedDialog = Inactive(dialog.gameObject).GetComponent<LevelCompletedDialog>();
 
-		// A ragdoll goal's object: the doll, and 10 to its right the goal trigger that waits for it.
-		GameObject rag = Make("RagDoll");
-		Ragdoll ragdoll = Add<Ragdoll>(rag);
-		ragdoll.doll = Make("Doll", rag.transform);
-		ragdoll.doll.AddComponent<BoxCollider>();
-		ragdoll.mainBody = ragdoll.doll.AddComponent<Rigidbody>();
-		ragdoll.bodyMaterial = new Material { name = "ragdollBody" };
-		GameObject goal = Make("Goal", rag.transform);
-		goal.transform.localPosition = new Vector3(10, 0, 0);
-		goal.AddComponent<BoxCollider>().isTrigger = true;
-		ragdoll.taskObjectGoal = Add<TaskObjectGoal>(goal);
-		ragdoll.taskObjectGoal.objects.Add(ragdoll.doll);
-		ragdoll.taskObjectGoal.objectTaskPrefabName = "RagDoll";
-		Engine.MakePrefab(rag);
-		gm.GetComponent<BuildManager>().ragdoll = rag;
+		// The ragdoll and basketball goals' objects (Scenes.Level.Cannons.cs).
+		gm.GetComponent<BuildManager>().ragdoll = RagdollTemplate();
+		gm.GetComponent<BuildManager>().basketball = BasketballTemplate();
 	}
 }

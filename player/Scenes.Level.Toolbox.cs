@@ -1,7 +1,8 @@
 // The play scene's toolbox and money: the coin and bill counters, the button that opens the
 // toolbox (`click OpenToolbox OnClick`), the toolbox with its item template (upgrade, restock and
 // include buttons), the tool slots, the confirm-box template (`click OK|Cancel OnClick`), the coin
-// store with its three bill packs (`click Pack1 OnClick`) and the in-app manager.
+// store with its three bill packs (`click Pack1 OnClick`), the in-app manager and the entry object
+// that saves on quit.
 using UnityEngine;
 
 public static partial class Scenes
@@ -20,6 +21,8 @@ public static partial class Scenes
 	static void ToolboxUI(GameManager gm, Camera uiCam, Camera uiCam2)
 	{
 		Add<InAppManager>(Make("InAppManager"));
+		// The game's entry object: on quit it saves the buffered tool states, timers included.
+		Add<EntryPoint>(Make("EntryPoint"));
 
 		CoinStore store = Add<CoinStore>(Make("CoinStore", uiCam2.transform));
 		store.root = Make("Root", store.transform);

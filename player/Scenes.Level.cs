@@ -131,6 +131,8 @@ public static partial class Scenes
 		Engine.MakePrefab(wall);
 		read.wallPrefab = wall;
 		Bombs(gm, selection);
+		Cannons(gm, selection);
+		Cutters(gm, selection);
 		Achievements(uiCam);
 		HintRecording();
 		ToolboxUI(gm, uiCam, uiCam2);

@@ -1,6 +1,7 @@
 // The map, mainmenu: the orthographic map camera, the touch plane, MapManager with five level
 // spots (a MapLevel each: button, number, three stars, badge; levels.xml fills them in order), the
-// duke, scenery (a cactus, a tree), the UI camera with StarsView, and the blueprint: its camera,
+// duke, scenery (a cactus, a tree), EntryPoint and DebugManager, the UI camera with StarsView and
+// a marker over the duke (Follow2Dcam), and the blueprint: its camera,
 // BlueprintRenderer with the vector camera (RenderCamera) and the holder the plan is drawn in, the
 // sheet, the goal grid with its icon templates, the play and close buttons. A GameManager that
 // never starts holds the cameras, the goals' TaskManager and TaskPanel and the LevelRead that
@@ -20,7 +21,8 @@ public static partial class Scenes
 	{
 		GameObject camGo = Make("Map Camera");
 		camGo.tag = "MainCamera";
-		camGo.transform.position = new Vector3(0, 0, -10);
+		// Over the second spot: the first levels are in view.
+		camGo.transform.position = new Vector3(-12, 0, -10);
 		Camera cam = camGo.AddComponent<Camera>();
 		cam.orthographic = true;
 		cam.orthographicSize = 20;

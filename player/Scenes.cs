@@ -18,6 +18,7 @@ public static partial class Scenes
 	{
 		RegisterLevel();
 		RegisterCreator();
+		RegisterMap();
 	}
 
 	public static bool Build(string name)

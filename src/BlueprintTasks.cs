@@ -73,7 +73,7 @@ public class BlueprintTasks : MonoBehaviour {
 		UIGrid grid 			= gameObject.GetComponent<UIGrid>();
 		grid.repositionNow = true;
 		taskButtons.Sort(delegate(TaskButton i1, TaskButton i2) { 
-			return i1.gameObject.name.CompareTo(i2.gameObject.name); 
+			return string.CompareOrdinal(i1.gameObject.name, i2.gameObject.name); 
 		} );
 		
 		active = -1;

@@ -14,10 +14,13 @@ public partial class BombRemote
     /// Called with fire while the bomb goes off: the first such call of a detonation has Explode
     /// throw the ball or ragdoll on the cut line. Called without fire while the bomb is placed, it
     /// readies the next detonation; no path is previewed, since TrajectoryPrediction keeps it off
-    /// for these forward-only bombs.
+    /// for these forward-only bombs. The bomb of a cannon shell has no thrower and throws nothing.
     /// </summary>
     void DoPrediction(bool fire)
     {
+        if (inCannonBullet)
+            return;
+
         if (!fire)
         {
             if (!isDetonated)

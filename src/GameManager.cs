@@ -50,6 +50,13 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	public StateInsertBomb stateInsertBomb;
 	public StateMoveTool stateMoveTool;
+	public StateInsertCannon stateInsertCannon;
+	public StateMoveCannon stateMoveCannon;
+	public StateShootCannon stateShootCannon;
+	public StateInsertAnvil stateInsertAnvil;
+	public StateInsertBallbreaker stateInsertBallbreaker;
+	public StateCutter stateCutter;
+	public StateLaserCutter stateLaserCutter;
 	StateBase activeState;
 	Collider touchCollider;
 	
@@ -188,7 +195,8 @@ public class GameManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// A press on a tool button picks that tool; a press on a bomb in the level starts moving it.
+	/// A press on a tool button picks that tool; a press on a bomb in the level starts moving it. A
+	/// press on a placed cannon's aim (its middle) aims it, on the rest of it drags it.
 	/// </summary>
 	void Update() {
 		if(!Input.GetMouseButtonDown(0)) return;
@@ -198,11 +206,22 @@ public class GameManager : MonoBehaviour {
 			if(button != null) SelectTool(button);
 			return;
 		}
+		Cannon aimed = CheckCannon(Input.mousePosition);
+		if(aimed != null) {
+			StartState(stateShootCannon, toolPanel.toolInfos.GetToolInfo(aimed.toolname));
+			return;
+		}
 		foreach(RaycastHit h in Physics.RaycastAll(cam.ScreenPointToRay(Input.mousePosition))) {
 			Bomb bomb = h.collider.GetComponent<Bomb>();
 			if(bomb != null) {
 				StartState(stateMoveTool, toolPanel.toolInfos.GetToolInfo(bomb.toolname));
 				((StateMoveTool)activeState).dummyBomb = bomb;
+				return;
+			}
+			Cannon cannon = h.collider.GetComponent<Cannon>();
+			if(cannon != null) {
+				StartState(stateMoveCannon, toolPanel.toolInfos.GetToolInfo(cannon.toolname));
+				((StateMoveCannon)activeState).dummyBomb = cannon;
 				return;
 			}
 		}
@@ -220,10 +239,26 @@ public class GameManager : MonoBehaviour {
 			state = stateInsertBomb;
 		}
 		// Cannons, anvils, ball breakers and cutters get their states here.
+		if(toolInfo.toolname.ToString().StartsWith("Cannon")) state = stateInsertCannon;
+		if(toolInfo.toolname == ToolName.Anvil) state = stateInsertAnvil;
+		if(toolInfo.toolname == ToolName.Ballbreaker) state = stateInsertBallbreaker;
+		if(toolInfo.toolname == ToolName.CutterTool) state = stateCutter;
+		if(toolInfo.toolname == ToolName.LaserCutter) state = stateLaserCutter;
 		if(state == null) return;
 		activeTool = toolInfo;
 		NotificationCenter.DefaultCenter.PostNotification(this, GameEvents.OnToolSelect, iTween.Hash("ToolInfo", toolInfo));
 		StartState(state, toolInfo);
+	}
+	
+	/// <summary>
+	/// The cannon whose aim is under the screen point, or null.
+	/// </summary>
+	public Cannon CheckCannon(Vector3 screenPos) {
+		foreach(RaycastHit h in Physics.RaycastAll(cam.ScreenPointToRay(screenPos))) {
+			CannonAim aim = h.collider.GetComponent<CannonAim>();
+			if(aim != null) return aim.cannon;
+		}
+		return null;
 	}
 	
 	/// <summary>

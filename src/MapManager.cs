@@ -31,13 +31,16 @@ public class MapManager : MonoBehaviour {
 	public bool panDisabled;
 	public bool blueprintOn;
 	/// <summary>
-	/// Set when the players' profiles have arrived, to show friends at their levels.
+	/// Set by AzureManager when the players' profiles have arrived; nothing on the map reads it yet.
 	/// </summary>
 	public bool fetchFacebook;
+	
 	/// <summary>
 	/// True while the map stands idle (the duke still, no blueprint), when a tutorial may show.
 	/// </summary>
-	public bool waitForTutorial;
+	public bool waitForTutorial {
+		get { return !duke.IsRunning && !blueprintOn; }
+	}
 	
 	Vector3 pressPos;
 	Vector3 grabPoint;
@@ -90,7 +93,6 @@ public class MapManager : MonoBehaviour {
 	}
 	
 	void Update () {
-		waitForTutorial = !duke.IsRunning && !blueprintOn;
 		if(Input.GetMouseButtonDown(0)) {
 			pressPos = Input.mousePosition;
 			grabPoint = TouchPoint();

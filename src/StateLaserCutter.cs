@@ -40,11 +40,10 @@ public class StateLaserCutter : StateBase {
 
         if(Input.GetMouseButton(0))
         {
-            // The first press builds the laser using the stored start point.
+            // The first press builds the laser where it is pressed.
             if (Input.GetMouseButtonDown(0) && cutter == null)
             {
                 cutter = CreateCutter(0);
-                cutter.firstPos = firstPos;
                 firstFinger = false;             
             }
             // Later presses take a new start point.

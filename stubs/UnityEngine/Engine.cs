@@ -103,7 +103,11 @@ namespace UnityEngine
 		/// <summary>Clears every object, coroutine and the clock: a fresh start (tests use it).</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in objects.ToList()) go.destroyed = true;
+			foreach (GameObject go in objects.ToList())
+			{
+				go.destroyed = true;
+				foreach (Component c in go.components) c.destroyed = true;
+			}
 			objects.Clear();
 			coroutines.Clear();
 			invokes.Clear();

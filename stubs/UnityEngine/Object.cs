@@ -86,8 +86,9 @@ namespace UnityEngine
 			foreach (var pair in map)
 				if (pair.Key is Transform)
 					CopyFields(pair.Key, pair.Value, map);
-			copy.transform.localPosition = src.transform.localPosition;
-			copy.transform.localRotation = src.transform.localRotation;
+			// a clone is a root at the original's world pose, as the engine places it
+			copy.transform.position = src.transform.position;
+			copy.transform.rotation = src.transform.rotation;
 			copy.transform.localScale = src.transform.localScale;
 			Engine.Activate(copy);
 			return copy;
@@ -108,6 +109,7 @@ namespace UnityEngine
 				if (c is Transform) continue;
 				Component n = (Component)Activator.CreateInstance(c.GetType(), true);
 				go.AttachComponent(n, false);
+				if (c is Behaviour) ((Behaviour)n).EnabledRaw = ((Behaviour)c).EnabledRaw;
 				map[c] = n;
 			}
 			foreach (Transform child in src.transform.children.ToList())

@@ -123,7 +123,9 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static string dataPath = Path.Combine(Environment.CurrentDirectory, "Assets");
-		public static string persistentDataPath = Path.Combine(Environment.CurrentDirectory, "persistent");
+		static string persistent = Path.Combine(Environment.CurrentDirectory, "persistent");
+		/// <summary>The folder of saved data; as on a device, it exists whenever it is asked for.</summary>
+		public static string persistentDataPath { get { Directory.CreateDirectory(persistent); return persistent; } set { persistent = value; } }
 		public static string loadedLevelName = "";
 		public static int loadedLevel = -1;
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
