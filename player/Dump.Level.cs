@@ -56,6 +56,7 @@ public static partial class Dump
 		sb.AppendLine("score " + gm.score.ToString("0.#") + "%, time " + gm.time.ToString("0.00") + " s, state " + GameStateHelper.State);
 		Goals(sb, gm);
 		Bombs(sb, gm);
+		Cannons(sb, gm);
 		Cutters(sb);
 		Achievements(sb);
 		ToolboxState(sb);
