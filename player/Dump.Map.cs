@@ -10,7 +10,7 @@ public static partial class Dump
 	static void Map(StringBuilder sb)
 	{
 		MapManager map = MapManager.Instance;
-		if (map == null) return;
+		if (map == null || map.whiteLine == null) return;
 		sb.AppendLine("map: current level " + (map.currentLevel + 1) + ", stars " + map.GetAllStarCount() + ", state " + GameStateHelper.State + (map.blueprintOn ? ", blueprint on" : ""));
 		foreach (MapLevel l in map.mapLevels)
 			sb.AppendLine("  level " + (l.levelNum + 1) + " " + l.levelName + " " + l.levelButton.spriteName + (map.IsLevelPlayable(l) ? "" : " (locked)") + ", stars " + l.starCount

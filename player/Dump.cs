@@ -14,6 +14,10 @@ public static partial class Dump
 		Level(sb);
 		Creator(sb);
 		Map(sb);
+		InputFields(sb);
+		Ads(sb);
+		Online(sb);
+		Tutorials(sb);
 		return sb.ToString();
 	}
 

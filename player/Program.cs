@@ -126,6 +126,7 @@ public class Runner
 					break;
 				case "gui": Engine.GuiPress = string.Join(" ", w.Skip(1)); Engine.Frame(); break;
 				case "load": Engine.LoadScene(w[1]); break;
+				case "set": Set(w[1], w[2], string.Join(" ", w.Skip(3))); break;
 				case "dump": Console.Write(Dump.Text()); break;
 				case "quit": return false;
 				default: Console.WriteLine("unknown command: " + w[0]); break;
@@ -136,6 +137,16 @@ public class Runner
 			Console.WriteLine("Exception: " + e);
 		}
 		return true;
+	}
+
+	/// <summary>An inspector edit: the public field of a component of the object gets the value.</summary>
+	static void Set(string name, string field, string value)
+	{
+		GameObject go = Find(name);
+		System.Reflection.FieldInfo f = null;
+		Component c = go == null ? null : go.GetComponents<Component>().FirstOrDefault(x => (f = x.GetType().GetField(field)) != null);
+		if (c == null) { Console.WriteLine("no field " + name + " " + field); return; }
+		f.SetValue(c, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, value, true) : Convert.ChangeType(value, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
 	}
 
 	/// <summary>An object by name, or by path from a root (a/b/c), inactive ones too; NAME#N is the Nth of that name.</summary>

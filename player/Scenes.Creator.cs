@@ -147,6 +147,7 @@ public static partial class Scenes
 		creator.authorLabel = Add<UILabel>(Make("Author", panel.transform));
 		creator.taskManager = taskManager;
 		creator.selector = TaskSetMenu(uiCam);
+		CreatorHelpers(lcGo, uiCam);
 	}
 
 	/// <summary>A button on the editor's bar that, pressed, hands its target to GameManagerGrid.ToolButtonDown for dragging in.</summary>

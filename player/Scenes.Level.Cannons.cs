@@ -13,8 +13,8 @@ public static partial class Scenes
 		tnt.radius = 5;
 		tnt.force = 800;
 		BulletTriggered piece = Shell<BulletTriggered>("ShellClusterPiece");
-		piece.radius = 3;
-		piece.force = 500;
+		piece.radius = 2;
+		piece.force = 400;
 		Add<Cluster>(piece.gameObject);
 		BulletCluster cluster = Shell<BulletCluster>("ShellCluster");
 		cluster.cluster = piece.gameObject;

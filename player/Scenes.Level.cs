@@ -136,6 +136,9 @@ public static partial class Scenes
 		Achievements(uiCam);
 		HintRecording();
 		ToolboxUI(gm, uiCam, uiCam2);
+		LevelHelpers(gm);
+		LevelAds(uiCam);
+		Tutorials(gm, uiCam);
 	}
 
 	/// <summary>The node and stick templates of one material, as BuildManager looks them up by name.</summary>
@@ -154,7 +157,7 @@ public static partial class Scenes
 		Add<Stick>(s).stickMaterial = material;
 		s.AddComponent<Rigidbody>();
 		s.AddComponent<BoxCollider>().size = new Vector3(0.5f, 6, 0.5f);
-		Make("StickSprite", s.transform);
+		s.GetComponent<Stick>().sprite = Make("StickSprite", s.transform);
 		foreach (float y in new[] { 3f, -3f })
 		{
 			HingeJoint h = s.AddComponent<HingeJoint>();

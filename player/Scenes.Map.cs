@@ -102,6 +102,9 @@ public static partial class Scenes
 		Engine.MakePrefab(row);
 
 		MapBlueprint(map, toolsButton);
+		MapAds(uiCam);
+		MapTutorial(gm, map, uiCam);
+		MapOnline(uiCam.transform);
 	}
 
 	/// <summary>A level spot: a button to tap, its number, three stars and a badge.</summary>

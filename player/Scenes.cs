@@ -19,6 +19,7 @@ public static partial class Scenes
 		RegisterLevel();
 		RegisterCreator();
 		RegisterMap();
+		RegisterCustomLevels();
 	}
 
 	public static bool Build(string name)

@@ -58,7 +58,7 @@ public class AzureManager : MonoBehaviour {
 	}
 
 	void Init(){
-
+		GetLevelDatas();
 	}
 
     IEnumerator GetVideoDatas()
@@ -349,6 +349,7 @@ public class AzureManager : MonoBehaviour {
                         };
 
                         currentPlayer = dpp;
+                        StartCoroutine(UpdateProfile());
                     }
                 }
 

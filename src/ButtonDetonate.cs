@@ -90,6 +90,7 @@ public class ButtonDetonate : MonoBehaviour {
 
             btn.SetActive(true);
             Debug.Log("detonator tutorial");
+            if (Tutorial.instance != null) Tutorial.instance.ShowDetonatorTutorial(btn.transform);
         }
     }
 

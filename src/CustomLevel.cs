@@ -35,6 +35,7 @@ public class CustomLevel : MonoBehaviour
         levelRead.loadFromFile = true;
         levelRead.levelFilename = filename;
         levelRead.loadLevel = true;
+        gameManager.enabled = true;
     }
 
     void Update()

@@ -22,7 +22,7 @@ public class EveryplayReplayButton : MonoBehaviour
 		bool show = false;
 		if(EveryplayManager.Instance != null && EveryplayManager.Instance.IsReady())
 		{
-			if(GameStateHelper.State == GameStateHelper.DONE)
+			if(GameStateHelper.State == GameStateHelper.GameViewComplete)
 			{
 				// The activeSelf checks avoid calling SetActive every frame when nothing changed.
 				if(recordedRoot.activeSelf == false)
@@ -54,7 +54,7 @@ public class EveryplayReplayButton : MonoBehaviour
 					recordedRoot.transform.localScale = Vector3.one;
 				}
 			}
-			else if(GameStateHelper.State == GameStateHelper.GAMEPLAY)
+			else if(GameStateHelper.State == GameStateHelper.GameViewActive)
 			{
 				if(EveryplayManager.Instance.IsReady() == true)
 				{

@@ -187,7 +187,7 @@ public class FullAdProviderMelterio : FullAdProvider
 		
 		root.SetActive(true);
 		
-		MiscUtil.DoFadeIn(bg.GetComponent<UIWidget>(), 0.0f, 0.75f, 1.0f);
+		StartCoroutine(MiscUtil.DoFadeIn(bg.GetComponent<UIWidget>(), 0.0f, 0.75f, 1.0f));
 		bg.SetActive(true);
 		
 		iTween.MoveTo(panel, iTween.Hash("x", 0, "time", 1, "isLocal", true));

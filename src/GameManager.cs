@@ -24,6 +24,13 @@ public class GameManager : MonoBehaviour {
 	public TaskManager taskManager;
 	public ToolPanel toolPanel;
 	public TaskPipe taskPipe;
+	/// <summary>
+	/// The map (in the play scene, left off, for the level's tutorials), its blueprint and the helper
+	/// who talks the tutorials through.
+	/// </summary>
+	public MapManager mapManager;
+	public Blueprint blueprint;
+	public GameObject uiDuke;
 	
 	public string levelName;
 	public float limit;
@@ -61,6 +68,10 @@ public class GameManager : MonoBehaviour {
 	Collider touchCollider;
 	
 	float startTime = -1f;
+	/// <summary>
+	/// Tools taken since the level started.
+	/// </summary>
+	public int toolsUsed;
 	
 	void Awake() {
 		Instance = this;
@@ -129,7 +140,11 @@ public class GameManager : MonoBehaviour {
 		if(toLoad != null) {
 			levelName = Path.GetFileNameWithoutExtension(toLoad.ToString());
 		}
-		levelRead.levelFilename = levelName;
+		// A custom level is read from the file its download was saved to (CustomLevel starts this
+		// object then); the load asked of LevelRead is the one run here.
+		if(!levelRead.loadFromFile) levelRead.levelFilename = levelName;
+		levelRead.loadLevel = false;
+		if(mapManager != null) mapManager.InitLevels(levelName);
 		originalStickCount = -1;
 		levelLoaded = true;
 		yield return StartCoroutine(levelRead.LoadLevel());
@@ -144,10 +159,17 @@ public class GameManager : MonoBehaviour {
 		taskManager.SetActiveTask();
 		taskPipe.Initialize(taskManager);
 		toolPanel.InitTools(levelRead.tools);
+		toolsUsed = 0;
+		NotificationCenter.DefaultCenter.AddObserver(this, "OnToolCountChanged");
 		
 		startTime = Time.time;
 		NotificationCenter.DefaultCenter.PostNotification(this, GameEvents.OnLevelStarted);
 		GameStateHelper.State = GameStateHelper.GameViewActive;
+	}
+	
+	void OnToolCountChanged(NotificationCenter.Notification n) {
+		int change = (int)n.data["change"];
+		if(change < 0) toolsUsed -= change;
 	}
 	
 	/// <summary>
@@ -247,6 +269,8 @@ public class GameManager : MonoBehaviour {
 		if(state == null) return;
 		activeTool = toolInfo;
 		NotificationCenter.DefaultCenter.PostNotification(this, GameEvents.OnToolSelect, iTween.Hash("ToolInfo", toolInfo));
+		if(Tutorial.instance != null && state == stateCutter) Tutorial.instance.ShowChainsawTutorial();
+		if(Tutorial.instance != null && state == stateLaserCutter) Tutorial.instance.ShowLaserCutterTutorial();
 		StartState(state, toolInfo);
 	}
 	

@@ -14,7 +14,7 @@ public class HintFilmtape : MonoBehaviour
 	void FixedUpdate ()
 	{
 		Vector3 scale = sprite.transform.localScale;
-		if(GameStateHelper.State == GameStateHelper.LEVEL_CHANGE)
+		if(GameStateHelper.State == GameStateHelper.GameViewLoading)
 		{
 			scale.x += Time.deltaTime*2;
 		}

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 public class LevelClient : MonoBehaviour {
@@ -13,6 +14,17 @@ public class LevelClient : MonoBehaviour {
 	public string queryService = "queryLevel.php";
 
  	public string levelData;
+
+	/// <summary>
+	/// Posts levelData to the submit service; the server answers the id the level is stored under.
+	/// </summary>
+	public IEnumerator SubmitLevel() {
+		WWWForm form = new WWWForm();
+		form.AddField("levelData", levelData);
+		WWW www = new WWW(serverUrl + submitService, form);
+		yield return www;
+		Debug.Log(www.error == null ? "Level uploaded, id " + www.text : "Level upload failed: " + www.error);
+	}
 
 	// Update is called once per frame
 	void Update () {

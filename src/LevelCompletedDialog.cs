@@ -38,6 +38,7 @@ public class LevelCompletedDialog : MonoBehaviour {
 		coinsLabel.text = PlayInfos.Instance.GetCoins().ToString("#,##0");
 		btnNext.SetActive(PlayInfos.Instance.GetOrCreatePlayInfo(levelName).completedTasks.Count > 0);
 		gameObject.SetActive(true);
+		if(!PreviewLabs.PlayerPrefs.HasKey("firstComplete") && Tutorial.instance != null) Tutorial.instance.ShowFirstComplete(completed);
 		transform.localScale = Vector3.zero;
 		iTween.ScaleTo(gameObject, Vector3.one, 0.5f);
 		yield return null;

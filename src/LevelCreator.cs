@@ -173,7 +173,14 @@ public class LevelCreator : MonoBehaviour {
 		UploadLevel();
 	}
 	
+	/// <summary>
+	/// Writes the level and has the LevelClient beside this object post it to the level server.
+	/// </summary>
 	public void UploadLevel() {
+		LevelClient client = GetComponent<LevelClient>();
+		WriteLevel(GetAssetFilename());
+		client.levelData = File.ReadAllText(GetAssetFilename());
+		StartCoroutine(client.SubmitLevel());
 	}
 	
 	private void WriteHints(string f) {

@@ -1025,6 +1025,8 @@ public class LevelRead : MonoBehaviour
 		{
 			doc = XDocument.Parse(ta.text);	
 		}
+		else if(loadFromFile)
+			doc = XDocument.Load(filename);
 		
 		
 		return doc;

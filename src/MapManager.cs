@@ -53,25 +53,10 @@ public class MapManager : MonoBehaviour {
 	/// The duke starts on the furthest level that can be played.
 	/// </summary>
 	void Start () {
-		XmlDocument doc = new XmlDocument();
-		doc.LoadXml((Resources.Load("levels") as TextAsset).text);
-		XmlNodeList files = doc.SelectNodes("levels/level/file");
-		while(mapLevels.Count > files.Count) {
-			mapLevels[files.Count].gameObject.SetActive(false);
-			mapLevels.RemoveAt(files.Count);
-		}
+		InitLevels(null);
 		Vector3[] points = new Vector3[mapLevels.Count];
 		for(int i = 0; i < mapLevels.Count; i++) {
-			MapLevel level = mapLevels[i];
-			level.levelNum = i;
-			level.levelName = files[i].InnerText;
-			level.levelNumTxt.text = (i + 1).ToString();
-			level.playInfos = PlayInfos.Instance.GetOrCreatePlayInfo(level.levelName);
-			level.starCount = level.playInfos.completedTasks.Count;
-			if(i > 0) level.beforeLevel = mapLevels[i - 1];
-			level.InitStars(level.threeStars.Count, level.starCount, level.beforeLevel);
-			if(IsLevelPlayable(level)) currentLevel = i;
-			points[i] = level.transform.position;
+			points[i] = mapLevels[i].transform.position;
 		}
 		
 		// A spline through the levels: level i is its point i * lineSteps, at the length of the
@@ -90,6 +75,36 @@ public class MapManager : MonoBehaviour {
 		
 		duke.SetLevel(GetCurrentLevel());
 		ResetMap(false);
+		Tutorial tutorial = FindObjectOfType(typeof(Tutorial)) as Tutorial;
+		if(tutorial != null) tutorial.ShowMapFirstTutorial();
+	}
+	
+	/// <summary>
+	/// Each level of levels.xml takes a level spot, in order, with its saved play, and the duke
+	/// stands on the current level: the one named played, or with none named the furthest that can
+	/// be played. The play scene holds a map too, left off, that its GameManager fills so with the
+	/// level being played.
+	/// </summary>
+	public void InitLevels (string played) {
+		XmlDocument doc = new XmlDocument();
+		doc.LoadXml((Resources.Load("levels") as TextAsset).text);
+		XmlNodeList files = doc.SelectNodes("levels/level/file");
+		while(mapLevels.Count > files.Count) {
+			mapLevels[files.Count].gameObject.SetActive(false);
+			mapLevels.RemoveAt(files.Count);
+		}
+		for(int i = 0; i < mapLevels.Count; i++) {
+			MapLevel level = mapLevels[i];
+			level.levelNum = i;
+			level.levelName = files[i].InnerText;
+			level.levelNumTxt.text = (i + 1).ToString();
+			level.playInfos = PlayInfos.Instance.GetOrCreatePlayInfo(level.levelName);
+			level.starCount = level.playInfos.completedTasks.Count;
+			if(i > 0) level.beforeLevel = mapLevels[i - 1];
+			level.InitStars(level.threeStars.Count, level.starCount, level.beforeLevel);
+			if(played == null ? IsLevelPlayable(level) : level.levelName == played) currentLevel = i;
+		}
+		duke.SetLevel(GetCurrentLevel());
 	}
 	
 	void Update () {
@@ -147,6 +162,7 @@ public class MapManager : MonoBehaviour {
 		GameManager.Instance.GetTaskManager().Initialize();
 		yield return StartCoroutine(blueprint.InitTasks(level.levelName));
 		blueprint.EnableButtons();
+		if(!PreviewLabs.PlayerPrefs.HasKey("firstBlueprint") && Tutorial.instance != null) Tutorial.instance.ShowFirstBlueprint();
 	}
 	
 	/// <summary>

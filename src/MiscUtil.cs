@@ -11,7 +11,7 @@ public class MiscUtil {
 	/// <summary>
 	/// Widget fades run on unscaled time, so they also play while the game is paused.
 	/// </summary>
-	public static IEnumerator DoFadeIn (UIWidget w, float time, float from, float to, Action done) {
+	public static IEnumerator DoFadeIn (UIWidget w, float time, float from, float to, Action done = null) {
 		return Fade(a => { Color c = w.color; c.a = a; w.color = c; }, time, from, to, true, done);
 	}
 	
@@ -30,5 +30,15 @@ public class MiscUtil {
 		}
 		setAlpha(to);
 		if(done != null) done();
+	}
+	
+	/// <summary>
+	/// The index of the first digit of s at or after start, or -1 when there is none.
+	/// </summary>
+	public static int IndexOfNum (string s, int start) {
+		for(int i = start; i < s.Length; i++) {
+			if(char.IsDigit(s[i])) return i;
+		}
+		return -1;
 	}
 }

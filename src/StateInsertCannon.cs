@@ -71,6 +71,7 @@ public class StateInsertCannon : StateBase
             gameManager.selectedCannon = go;
 
             NotificationCenter.DefaultCenter.PostNotification(this, "OnCannonPlanted", iTween.Hash("cannon", cannon));
+            if (Tutorial.instance != null) Tutorial.instance.ShowCannonTutorial(go.transform);
 
             EndState();
         }

@@ -14,4 +14,8 @@ public class Stick : MonoBehaviour {
 	/// Set while a tool aims at the stick, cleared when the tool is deselected.
 	/// </summary>
 	public bool highlight;
+	/// <summary>
+	/// The stick's drawn part.
+	/// </summary>
+	public GameObject sprite;
 }

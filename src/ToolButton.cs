@@ -521,6 +521,7 @@ public class ToolButton : MonoBehaviour
                 if (toolInfo.count <= 0 && isAvailable)//non visible button only - card not shown
                 {
                     isAvailable = false;
+                    if (Tutorial.instance != null) Tutorial.instance.ShowUpgradeRestockTurorial(this);
 
                     // Nappi disabloidaan jos tool count on 0
                     this.countLabel.enabled = false;

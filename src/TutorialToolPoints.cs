@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Xml;
+using System.Xml.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -26,5 +27,16 @@ public class TutorialToolPoints : MonoBehaviour {
 			}
 		}
 		w.WriteEndElement();
+	}
+	
+	/// <summary>
+	/// The points of a tutorialToolPoints element, as WriteXml writes them.
+	/// </summary>
+	public static List<Vector3> ReadXml (XElement e) {
+		List<Vector3> result = new List<Vector3>();
+		foreach(XElement point in e.Elements("point")) {
+			result.Add(XmlHelpers.ConvertStringToVector3(point.Value));
+		}
+		return result;
 	}
 }

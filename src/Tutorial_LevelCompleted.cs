@@ -13,7 +13,7 @@ public class Tutorial_LevelCompleted : TutorialBase {
         int ph = -1;
 
         // Outside the level-completed state the phase stays -1.
-        if (GameStateHelper.State == GameState.LEVEL_COMPLETED) {
+        if (GameStateHelper.State == GameStateHelper.GameViewComplete) {
 
             // The level counts as finished only when every task's completion is exactly 1. An
             // empty task list counts as finished.

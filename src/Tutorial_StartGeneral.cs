@@ -13,11 +13,11 @@ public class Tutorial_StartGeneral : TutorialBase {
     {
         // Phase 0 while ready to play, 1 while playing, otherwise -1.
         int ph = -1;
-        if (GameStateHelper.State == GameState.READY_TO_PLAY)
+        if (GameStateHelper.State == GameStateHelper.BluePrintLoaded)
         {
             ph = 0;
         }
-        else if (GameStateHelper.State == GameState.PLAYING)
+        else if (GameStateHelper.State == GameStateHelper.GameViewActive)
         {
             ph = 1;
         }

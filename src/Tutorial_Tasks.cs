@@ -62,7 +62,7 @@ public class Tutorial_Tasks : TutorialBase
 
 	void OnBombExplode(NotificationCenter.Notification n)
 	{
-		if (GameStateHelper.State == GameState.Playing)
+		if (GameStateHelper.State == GameStateHelper.GameViewActive)
 			endTaskTutorial = true;
 	}
 
@@ -87,7 +87,7 @@ public class Tutorial_Tasks : TutorialBase
 
 		// Checks run in order and each later match overwrites newPhase, so restocking beats task
 		// hints, upgrading beats restocking and coin store beats upgrading.
-		if (GameStateHelper.State == GameState.Playing)
+		if (GameStateHelper.State == GameStateHelper.GameViewActive)
 		{
 			// Task hints show only on levels 0 to 3 and only until the level has earned a star.
 			if (TutorialHelper.GetLevelNum() <= 3 && MapManager.Instance.GetCurrentLevel().starCount == 0)
@@ -171,12 +171,12 @@ public class Tutorial_Tasks : TutorialBase
 		// Welcome on the map until the first level has completed tasks
 		if (firstLvlPlayInfo == null || firstLvlPlayInfo.completedTasks.Count == 0)
 		{
-			if (GameStateHelper.State == GameState.MapView)
+			if (GameStateHelper.State == GameStateHelper.MapViewActive)
 			{
 				newPhase = PhaseWelcome;
 			}
 		}
-		if (GameStateHelper.State == GameState.MapView &&
+		if (GameStateHelper.State == GameStateHelper.MapViewActive &&
 			MapManager.Instance.waitForTutorial)
 		{
 			if (MapManager.Instance.currentLevel >= 1 && !TutorialManager.Instance.IsCompleted("achievements"))

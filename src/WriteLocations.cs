@@ -24,6 +24,7 @@ public class WriteLocations : MonoBehaviour {
 			// encoding.
 			using(XmlTextWriter w = new XmlTextWriter("paikat.xml", System.Text.Encoding.UTF32)) {
 				w.WriteStartDocument();
+				w.WriteStartElement("locations");
                 foreach(Stick s in gameManager.sticks)
                 {
                     WriteLocation(w, s._ID, s.transform);
@@ -33,6 +34,15 @@ public class WriteLocations : MonoBehaviour {
 			}
 		}
 	}
+	/// <summary>
+	/// One stick: its id and its transform, in the elements XmlHelpers.ReadTransform reads.
+	/// </summary>
 	void WriteLocation(XmlWriter w, string id, Transform t) {
+		w.WriteStartElement("stick");
+		w.WriteElementString("id", id);
+		w.WriteElementString("position", XmlHelpers.ConvertVector3ToString(t.position));
+		w.WriteElementString("rotation", XmlHelpers.ConvertQuaternionToString(t.rotation));
+		w.WriteElementString("scale", XmlHelpers.ConvertVector3ToString(t.localScale));
+		w.WriteEndElement();
 	}
 }

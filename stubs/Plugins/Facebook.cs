@@ -26,6 +26,8 @@ public class FBResult
 {
 	public string Text;
 	public string Error;
+	/// <summary>The picture a picture query answers.</summary>
+	public Texture2D Texture;
 
 	public FBResult(string text, string error)
 	{
@@ -122,8 +124,8 @@ public static class FB
 
 	/// <summary>
 	/// Graph queries: "/me" (or "me", with or without "?fields=...") answers the signed-in user's
-	/// id, first_name, last_name and name; anything else, or any query while signed out, answers
-	/// an Error.
+	/// id, first_name, last_name and name; "/ID/picture" a blank Texture; anything else, or any
+	/// query while signed out, answers an Error.
 	/// </summary>
 	public static void API(string query, HttpMethod method, FacebookDelegate callback)
 	{
@@ -141,6 +143,12 @@ public static class FB
 			me["last_name"] = LocalLastName;
 			me["name"] = LocalFirstName + " " + LocalLastName;
 			result = new FBResult(Facebook.MiniJSON.Json.Serialize(me), null);
+		}
+		else if (path.EndsWith("/picture") && method == HttpMethod.GET)
+		{
+			// A blank picture of the size asked for (width, height; 50 when not given).
+			System.Collections.Specialized.NameValueCollection q = System.Web.HttpUtility.ParseQueryString(query.Substring(query.IndexOf('?') + 1));
+			result = new FBResult("", null) { Texture = new Texture2D(int.Parse(q["width"] ?? "50"), int.Parse(q["height"] ?? "50")) };
 		}
 		else
 		{

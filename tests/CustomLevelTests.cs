@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using StandInServer;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Custom levels from the stand-in level server (in-process, loopback) and the editor helpers, in a copy of Assets.</summary>
+[Collection("Engine")]
+public class CustomLevelTests : IDisposable
+{
+	const string Host = "http://levels.example/jod_levels/";
+	readonly WebServer server = new WebServer();
+	readonly string dir = Path.Combine(Path.GetTempPath(), "custom-tests", Guid.NewGuid().ToString());
+	readonly string cwd = Directory.GetCurrentDirectory(), dataPath = Application.dataPath, persistent = Application.persistentDataPath;
+	readonly StringWriter log = new StringWriter();
+	readonly TextWriter stdout = Console.Out;
+
+	public CustomLevelTests()
+	{
+		string src = AppContext.BaseDirectory;
+		while (!Directory.Exists(Path.Combine(src, "Assets"))) src = Path.GetDirectoryName(src);
+		foreach (string f in Directory.GetFiles(Path.Combine(src, "Assets"), "*", SearchOption.AllDirectories))
+		{
+			string to = Path.Combine(dir, Path.GetRelativePath(src, f));
+			Directory.CreateDirectory(Path.GetDirectoryName(to));
+			File.Copy(f, to);
+		}
+		Directory.SetCurrentDirectory(dir);
+		Application.dataPath = Path.Combine(dir, "Assets");
+		Application.persistentDataPath = Path.Combine(dir, "persistent");
+		Directory.CreateDirectory(Application.persistentDataPath);
+		server.FilesRoot = Path.Combine(dir, "server");
+		Directory.CreateDirectory(Path.Combine(server.FilesRoot, "levels"));
+		File.Copy(Path.Combine(src, "Assets", "LevelDataXml", "Resources", "level_02.xml"), Path.Combine(server.FilesRoot, "levels", "7.xml"));
+		WWW.UrlMap.Add(new KeyValuePair<string, string>(Host, server.Start(0)));
+		Console.SetOut(log);
+	}
+
+	public void Dispose()
+	{
+		Console.SetOut(stdout);
+		Scenes.Level = null;
+		WWW.UrlMap.RemoveAll(m => m.Key == Host);
+		server.Dispose();
+		Directory.SetCurrentDirectory(cwd);
+		Application.dataPath = dataPath;
+		Application.persistentDataPath = persistent;
+		Directory.Delete(dir, true);
+	}
+
+	static void Start(string scene, string level = null)
+	{
+		Engine.Reset();
+		GameEvents.staticData = null;
+		ToolStatus.ToolDatas = null;
+		Scenes.Level = level;
+		Assert.True(new Runner().Start(scene));
+	}
+
+	static void Run(params string[] lines)
+	{
+		Runner r = new Runner();
+		foreach (string l in lines) r.Execute(l);
+	}
+
+	/// <summary>Frames until the condition holds (a reply comes in real time).</summary>
+	static void Until(Func<bool> done)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (!done() && clock.Elapsed.TotalSeconds < 20) { Engine.Frame(); System.Threading.Thread.Sleep(1); }
+		for (int i = 0; i < 30; i++) Engine.Frame();
+		Assert.True(done(), "timed out");
+	}
+
+	/// <summary>The custom level scene for that id, run until its download is saved and loaded.</summary>
+	GameManager PlayCustom(string id)
+	{
+		Start("CustomLevel", id);
+		Until(() => File.Exists(Path.Combine(Application.persistentDataPath, id + ".xml")) && GameManager.Instance.enabled);
+		return GameManager.Instance;
+	}
+
+	[Fact]
+	public void CustomLevelIsDownloadedSavedAndPlayed()
+	{
+		GameManager gm = PlayCustom("7");
+		string saved = File.ReadAllText(Path.Combine(dir, "persistent", "7.xml"));
+		Assert.Equal(File.ReadAllText(Path.Combine(server.FilesRoot, "levels", "7.xml")).Trim(), saved.Trim());
+		Assert.Equal("7", gm.levelName);
+		Assert.Equal(gm.sticks.Count, gm.originalStickCount);
+		Assert.True(gm.originalStickCount > 0);
+		Assert.NotEmpty(gm.toolButtons);
+		Assert.Equal(GameStateHelper.GameViewActive, GameStateHelper.State);
+	}
+
+	[Fact]
+	public void UnknownIdSavesTheServersErrorAndTheLoadReportsIt()
+	{
+		GameManager gm = PlayCustom("99");
+		Assert.Equal("Error: no level with id 99", File.ReadAllText(Path.Combine(dir, "persistent", "99.xml")).Trim());
+		Assert.True(gm.originalStickCount < 0);
+		Assert.Contains("XmlException", log.ToString());
+		Assert.Contains("Level 99 could not be loaded", log.ToString());
+	}
+
+	[Fact]
+	public void LevelUploadedFromTheEditorIsDownloadedByItsId()
+	{
+		Start("LevelCreator");
+		Run("frames 2", "click NodeButton OnClick", "world 0 0", "down", "up", "click LevelCreator ToolNodeClicked",
+			"world 0 0", "down", "world 0 4.1", "frames 1", "up", "click LevelCreator UploadClicked");
+		Until(() => log.ToString().Contains("Level uploaded, id 1"));
+		GameManager gm = PlayCustom("1");
+		Assert.Single(gm.sticks);
+		Assert.Equal(new Vector3(0, 4, 0), gm.sticks[0].node2.transform.position);
+	}
+
+	[Fact]
+	public void LevelDumpWritesAConstructionShotPerLevel()
+	{
+		Start("LevelDump", "level_02");
+		for (int i = 0; i < 600; i++) Engine.Frame();
+		string shots = Path.Combine(dir, "Assets", "Screenshots", "Resources");
+		Assert.Equal(new[] { "Construction_level_02.png" }, Directory.GetFiles(shots, "*.png").Select(Path.GetFileName));
+		byte[] png = File.ReadAllBytes(Path.Combine(shots, "Construction_level_02.png"));
+		Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4));
+		Assert.Equal(2, log.ToString().Split("Took construction shot").Length - 1);
+	}
+
+	[Fact]
+	public void InputGroupMakesKeyedFieldsWhoseSubmitReachesTheManager()
+	{
+		Start("LevelCreator");
+		Run("frames 2", "set InputGroup createGroup true", "frames 1", "set InputGroup count 2", "set InputGroup createGroup true", "frames 2");
+		KInputField[] fields = UnityEngine.Object.FindObjectsOfType<KInputField>();
+		Assert.Equal(new[] { "key0 Field 1", "key1 Field 2" }, fields.Select(f => f.valueKey + " " + f.label.text));
+		Run("click Input(Clone)#2 OnSubmit 12 m");
+		Assert.Contains("ValueEntered key: key1, value: 12 m", log.ToString());
+	}
+
+	[Fact]
+	public void StickLocationsOfALoadedLevelAreWritten()
+	{
+		Start("level_scene_final", "level_01");
+		Run("frames 30", "set WriteLocations writeLocations true", "frames 1");
+		XElement[] written = XDocument.Load(Path.Combine(dir, "paikat.xml")).Root.Elements("stick").ToArray();
+		List<Stick> sticks = GameManager.Instance.sticks;
+		Assert.Equal(sticks.Select(s => s._ID), written.Select(e => e.Element("id").Value));
+		Transform t = new GameObject().transform;
+		XmlHelpers.ReadTransform(written[3], t);
+		Assert.Equal(sticks[3].transform.position, t.position);
+		Assert.Equal(sticks[3].transform.localScale, t.localScale);
+		Assert.Equal(sticks[3].transform.rotation, t.rotation);
+	}
+}
