@@ -116,7 +116,7 @@ public static partial class Scenes
 		Make("Bubble", nodes.transform);
 	}
 
-	/// <summary>The level's own script, lev_ and the level's name, with a child per bubble and arrow it names.</summary>
+	/// <summary>The level's own script, lev_ and the level's name, with a child per bubble and arrow it names, off until it shows them.</summary>
 	static void LevelScript(GameManager gm, string level)
 	{
 		Type type = typeof(GameManager).Assembly.GetType("lev_" + level);
@@ -126,8 +126,8 @@ public static partial class Scenes
 		foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
 		{
 			if (f.FieldType == typeof(GameManager)) f.SetValue(script, gm);
-			else if (f.FieldType == typeof(SpeechBubble)) f.SetValue(script, Make(f.Name, go.transform).AddComponent<SpeechBubble>());
-			else if (f.FieldType == typeof(GameObject)) f.SetValue(script, Make(f.Name, go.transform).AddComponent<SinPosition>().gameObject);
+			else if (f.FieldType == typeof(SpeechBubble)) f.SetValue(script, Inactive(Make(f.Name, go.transform)).AddComponent<SpeechBubble>());
+			else if (f.FieldType == typeof(GameObject)) f.SetValue(script, Inactive(Make(f.Name, go.transform)).AddComponent<SinPosition>().gameObject);
 		}
 	}
 

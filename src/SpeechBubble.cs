@@ -23,15 +23,15 @@ public class SpeechBubble : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// A hidden bubble comes on at no size; a shown one stays as it is, so asking again keeps it.
+	/// A bubble already on, or on its way, stays as it is: asking again changes nothing.
 	/// </summary>
 	public void Show(float delay, float duration) {
-		if(!gameObject.activeSelf) {
-			gameObject.SetActiveRecursively(true);
-			transform.localScale = Vector3.zero;
+		if(gameObject.activeSelf) {
+			return;
 		}
+		gameObject.SetActiveRecursively(true);
+		transform.localScale = Vector3.zero;
 		iTween.ScaleTo(gameObject, iTween.Hash("scale", scale, "time", growTime, "delay", delay));
-		StopAllCoroutines();
 		if(duration > 0) {
 			StartCoroutine(HideAfter(delay + duration));
 		}
