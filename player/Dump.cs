@@ -18,6 +18,7 @@ public static partial class Dump
 		Ads(sb);
 		Online(sb);
 		Tutorials(sb);
+		Effects(sb);
 		return sb.ToString();
 	}
 

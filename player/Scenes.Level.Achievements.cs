@@ -17,7 +17,7 @@ public static partial class Scenes
 		Achievement<AchievementToolCount>(manager, "Gunner", "Gunner", "Shoot 10 cannons", "toolIcon_triggeredCannon", 10).tool = ToolName.CannonTnt;
 
 		GameObject button = Make("AchievementsButton", uiCam.transform);
-		button.transform.localPosition = new Vector3(280, -250, 10);
+		button.transform.localPosition = new Vector3(380, 250, 10);
 		button.layer = 9;
 		button.AddComponent<BoxCollider>().size = new Vector3(80, 80, 1);
 		UILabel openLabel = Add<UILabel>(Make("Label", button.transform));

@@ -1,9 +1,10 @@
 // The tutorials. Both scenes: Tutorial, the one-time bubbles (its camera, the bubble, finger,
-// arrow and tool copy; a press while it shows takes it away). The play scene also: the helper who
-// peeks in (GameManager.uiDuke) and, for a level of the map (levels.xml), the map left off for
-// what the level's tutorials read of it and Tutorial_Tasks with one child per phase (Tasks; TntUsage, the hand showing the TNT; Restocking
-// and Upgrading with their arrows; Nodes; the others empty), and the level's own script when one
-// is named lev_ and the level's name (its bubbles and arrows are children named after its fields).
+// arrow and tool copy; a press while one shows takes it away). The play scene also: the helper who
+// peeks in (GameManager.uiDuke); the level's own script when one is named lev_ and the level's
+// name (its bubbles and arrows are children named after its fields); and for a level of the map
+// (levels.xml) the map, left off, for what the level's tutorials read of it, and Tutorial_Tasks
+// with one child per phase (Tasks; TntUsage, the hand showing the TNT; Restocking and Upgrading
+// with their arrows; Nodes; the others empty).
 using System;
 using System.IO;
 using System.Reflection;

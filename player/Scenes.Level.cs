@@ -139,6 +139,7 @@ public static partial class Scenes
 		LevelHelpers(gm);
 		LevelAds(uiCam);
 		Tutorials(gm, uiCam);
+		Effects(uiCam);
 	}
 
 	/// <summary>The node and stick templates of one material, as BuildManager looks them up by name.</summary>

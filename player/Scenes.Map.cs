@@ -105,6 +105,7 @@ public static partial class Scenes
 		MapAds(uiCam);
 		MapTutorial(gm, map, uiCam);
 		MapOnline(uiCam.transform);
+		Effects(uiCam);
 	}
 
 	/// <summary>A level spot: a button to tap, its number, three stars and a badge.</summary>

@@ -134,6 +134,8 @@ public class GameManager : MonoBehaviour {
 	/// the file the level editor wrote) is played, else the one set on this object.
 	/// </summary>
 	IEnumerator Start() {
+		// Playing the level again (ResetLevel) keeps its ambience; only entering it fades to it.
+		bool entering = !levelLoaded;
 		object editorLevel = GameEvents.GetData("levelEditorLoadLevel");
 		object toLoad = GameEvents.GetData("levelNameToLoad") ?? editorLevel;
 		inEditMode = editorLevel != null;
@@ -163,6 +165,11 @@ public class GameManager : MonoBehaviour {
 		NotificationCenter.DefaultCenter.AddObserver(this, "OnToolCountChanged");
 		
 		startTime = Time.time;
+		if(entering && EffectManager.Instance != null) {
+			// Coming from another level, not the map's music, that level's ambience stops first.
+			if(!AudioController.IsPlaying("gameMusic")) AudioController.StopAll();
+			EffectManager.Instance.StartCoroutine(EffectManager.Instance.GameStartRoutine(environment));
+		}
 		NotificationCenter.DefaultCenter.PostNotification(this, GameEvents.OnLevelStarted);
 		GameStateHelper.State = GameStateHelper.GameViewActive;
 	}

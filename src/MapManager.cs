@@ -75,6 +75,11 @@ public class MapManager : MonoBehaviour {
 		
 		duke.SetLevel(GetCurrentLevel());
 		ResetMap(false);
+		// The music starts with the game; back from a level, its ambience fades back to the music.
+		if(EffectManager.Instance != null) {
+			if(AudioController.GetPlayingAudioObjects().Length == 0) EffectManager.Instance.StartMusicFirstTime();
+			else if(!AudioController.IsPlaying("gameMusic")) EffectManager.Instance.StartCoroutine(EffectManager.Instance.GameStopRoutine());
+		}
 		Tutorial tutorial = FindObjectOfType(typeof(Tutorial)) as Tutorial;
 		if(tutorial != null) tutorial.ShowMapFirstTutorial();
 	}

@@ -18,4 +18,15 @@ public class Stick : MonoBehaviour {
 	/// The stick's drawn part.
 	/// </summary>
 	public GameObject sprite;
+	
+	/// <summary>
+	/// Every hit is reported; EffectManager decides by its force what it shows and plays.
+	/// </summary>
+	void OnCollisionEnter(Collision c) {
+		NotificationCenter.DefaultCenter.PostNotification(this, "OnStickCollision", iTween.Hash("stick", this, "collision", c));
+	}
+	
+	void OnJointBreak(float breakForce) {
+		NotificationCenter.DefaultCenter.PostNotification(this, GameEvents.OnStickJointBreak, iTween.Hash("stick", this));
+	}
 }

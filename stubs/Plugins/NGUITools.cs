@@ -4,14 +4,23 @@ using UnityEngine;
 public static class NGUITools
 {
 	static float mSoundVolume = 1f;
+	static bool mLoaded;
 
 	/// <summary>
-	/// Volume of NGUI's UI sounds, 0 (muted) to 1.
+	/// Volume of NGUI's UI sounds, 0 (muted) to 1: the player prefs' "Sound" (1 if unset) until set.
 	/// </summary>
 	public static float soundVolume
 	{
-		get { return mSoundVolume; }
-		set { mSoundVolume = Mathf.Clamp01(value); }
+		get
+		{
+			if (!mLoaded)
+			{
+				mLoaded = true;
+				mSoundVolume = PlayerPrefs.GetFloat("Sound", 1f);
+			}
+			return mSoundVolume;
+		}
+		set { mLoaded = true; mSoundVolume = Mathf.Clamp01(value); }
 	}
 
 	/// <summary>

@@ -468,12 +468,16 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Sends OnCollisionEnter to both objects, as a collision between them would.</summary>
+		/// <summary>Sends OnCollisionEnter to both objects, as a collision between them would; a joint
+		/// of either whose breakForce the hit exceeds breaks (OnJointBreak, then the joint goes).</summary>
 		public static void Collide(GameObject a, GameObject b, Vector3 relativeVelocity)
 		{
 			Vector3 point = (a.transform.position + b.transform.position) * 0.5f;
 			Send(a, "OnCollisionEnter", new Collision(b, relativeVelocity, point));
 			if (!b.destroyed) Send(b, "OnCollisionEnter", new Collision(a, relativeVelocity, point));
+			foreach (GameObject g in new[] { a, b })
+				foreach (Joint j in g.destroyed ? new Joint[0] : g.GetComponents<Joint>())
+					if (!j.destroyed && relativeVelocity.magnitude > j.breakForce) { Send(g, "OnJointBreak", j.breakForce); Object.Destroy(j); }
 		}
 
 		// ---- the frame ----
