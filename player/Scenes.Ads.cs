@@ -17,9 +17,7 @@ public static partial class Scenes
 		promo.panel = Make("Panel", promo.root.transform);
 		promo.androidSprite = Make("AndroidSprite", promo.panel.transform);
 		promo.iosSprite = Make("IosSprite", promo.panel.transform);
-		promo.ad = UIButton("PromoAdImage", promo.panel.transform, promo.gameObject, "GetFromStore");
-		promo.ad.AddComponent<MeshRenderer>();
-		UIButton("PromoAdClose", promo.panel.transform, promo.gameObject, "Hide");
+		promo.ad = AdButtons("PromoAd", promo.panel.transform, promo.gameObject);
 		Add<TesterUI>(Make("TesterUI"));
 	}
 
@@ -47,12 +45,19 @@ public static partial class Scenes
 		own.androidSprite = Make("AndroidSprite", own.panel.transform);
 		own.iosSprite = Make("IosSprite", own.panel.transform);
 		own.wp8Sprite = Make("Wp8Sprite", own.panel.transform);
-		own.ad = UIButton("GameAdImage", own.panel.transform, own.gameObject, "GetFromStore");
-		own.ad.AddComponent<MeshRenderer>();
-		UIButton("GameAdClose", own.panel.transform, own.gameObject, "Hide");
+		own.ad = AdButtons("GameAd", own.panel.transform, own.gameObject);
 		manager.providers = new FullAdProvider[] { own, Add<FullAdProviderChartboost>(Make("Chartboost", manager.transform)), Add<FullAdProviderPlayhaven>(Make("Playhaven", manager.transform)) };
 		TouchBlocker blocker = Add<TouchBlocker>(Make("TouchBlocker", uiCam.transform));
 		blocker.root = Make("Blocker", blocker.transform);
 		blocker.root.AddComponent<BoxCollider>().size = new Vector3(2000, 2000, 1);
+	}
+
+	/// <summary>An ad panel's image (a press sends GetFromStore to ads) and close button (Hide); returns the image.</summary>
+	static GameObject AdButtons(string name, Transform panel, GameObject ads)
+	{
+		GameObject ad = UIButton(name + "Image", panel, ads, "GetFromStore");
+		ad.AddComponent<MeshRenderer>();
+		UIButton(name + "Close", panel, ads, "Hide");
+		return ad;
 	}
 }

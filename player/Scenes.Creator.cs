@@ -8,7 +8,6 @@
 // and its task pipe. Buttons: `click LevelCreator ToolNodeClicked|ToolWallClicked|
 // ToolSelectClicked|ToolCameraClicked|UndoClicked|PlayLevel|NewLevelClicked|AddBasketball|
 // AddRagDoll|LevelSelector`, `click NodeButton|CannonButton|TaskSet(Clone)#N OnClick`.
-using System;
 using UnityEngine;
 
 public static partial class Scenes
@@ -30,25 +29,10 @@ public static partial class Scenes
 
 	static void BuildCreator()
 	{
-		GameObject camGo = Make("Main Camera");
-		camGo.tag = "MainCamera";
-		camGo.transform.position = new Vector3(0, 5, -60);
-		Camera cam = camGo.AddComponent<Camera>();
-		cam.fieldOfView = 25;
-		CameraLimits limits = Add<CameraLimits>(camGo);
-		limits.min = new Vector3(-50, 0, -60);
-		limits.max = new Vector3(50, 80, -60);
-
-		GameObject ui = Make("UI Root");
-		ui.transform.position = new Vector3(1000, 0, 0);
-		ui.transform.localScale = Vector3.one * (2f / 640f);
-		Camera uiCam = UICam("Camera", ui.transform), uiCam2 = UICam("Camera2", ui.transform);
-
-		GameObject touch = Make("TouchCollider");
-		touch.tag = "touchcollider";
-		touch.layer = 2;
-		BoxCollider touchCollider = touch.AddComponent<BoxCollider>();
-		touchCollider.size = new Vector3(2000, 2000, 0.01f);
+		Camera cam = MainCamera();
+		Transform ui = UIRoot();
+		Camera uiCam = UICam("Camera", ui), uiCam2 = UICam("Camera2", ui);
+		BoxCollider touchCollider = TouchPlane();
 
 		GameObject lcGo = Make("LevelCreator");
 		GameManagerGrid grid = Add<GameManagerGrid>(lcGo);
@@ -56,33 +40,15 @@ public static partial class Scenes
 		Add<CommandHistory>(lcGo);
 		TaskManager taskManager = Add<TaskManager>(Make("TaskManager"));
 		Add<CreatorManager>(Make("CreatorManager")).stickMaterial = StickMaterial.None;
-		ToolSelection selection = Add<ToolSelection>(Make("ToolSelection"));
-		foreach (ToolName tn in Enum.GetValues(typeof(ToolName)))
-		{
-			if (tn == ToolName.None) continue;
-			ToolInfo ti = Add<ToolInfo>(Make(tn.ToString(), selection.transform));
-			ti.toolname = tn;
-			ti.tooltype = tn.ToString();
-		}
+		ToolSelection selection = Tools();
 
 		BuildManager build = Add<BuildManager>(Make("BuildManager"));
-		build.woodConstruct = Construct("Wood", StickMaterial.Wood);
-		build.ironConstruct = Construct("Iron", StickMaterial.Iron);
-		build.stoneConstruct = Construct("Stone", StickMaterial.Stone);
-		build.iceConstruct = Construct("Ice", StickMaterial.Ice);
-		build.activeConstruct = build.woodConstruct;
+		Constructs(build);
 		// A new level stands in the green environment.
-		build._envGreen = Environment("EnvironmentGreen");
 		build._envGreen.SetActive(true);
-		build._envDesert = Environment("EnvironmentDesert");
-		build._envIce = Environment("EnvironmentIce");
 		build.basketball = GoalObject("Basketball", "Ball");
 		build.ragdoll = GoalObject("RagDoll", "Doll");
-		GameObject wall = Make("WallBlock");
-		WallBlock block = Add<WallBlock>(wall);
-		wall.AddComponent<BoxCollider>().size = new Vector3(1, 1, 1);
-		block.wallSprite = Make("WallSprite", wall.transform);
-		Engine.MakePrefab(wall);
+		GameObject wall = WallTemplate();
 
 		GameObject editorObjects = Make("EditorObjects"), play = Make("PlayModeObjects");
 		GameObject gmGo = Make("GameManager", play.transform);
@@ -155,9 +121,7 @@ public static partial class Scenes
 	{
 		GameObject go = Make(name, parent);
 		Add<CreatorToolButton>(go).Target = target;
-		UIButtonMessage m = Add<UIButtonMessage>(go);
-		m.target = manager;
-		m.functionName = "ToolButtonDown";
+		ButtonMessage(go, manager, "ToolButtonDown");
 	}
 
 	/// <summary>A free node, dragged in as a grouped object: editor nodes have no body.</summary>
@@ -246,9 +210,7 @@ public static partial class Scenes
 		ts.checkedSprite = Add<UISprite>(Make("Checked", t.transform));
 		ts.bg = Add<UISprite>(Make("Bg", t.transform));
 		ts.iconsprite = Add<UISprite>(Make("Icon", t.transform));
-		UIButtonMessage m = Add<UIButtonMessage>(t);
-		m.target = go;
-		m.functionName = "TaskSetClicked";
+		ButtonMessage(t, go, "TaskSetClicked");
 		menu.template = t;
 		return go;
 	}

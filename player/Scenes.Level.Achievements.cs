@@ -36,14 +36,10 @@ public static partial class Scenes
 		panel.template = row;
 		GameObject close = Make("AchievementsClose", panel.root.transform);
 		close.AddComponent<BoxCollider>().size = new Vector3(60, 60, 1);
-		UIButtonMessage closeMessage = Add<UIButtonMessage>(close);
-		closeMessage.target = panel.gameObject;
-		closeMessage.functionName = "ClosePressed";
+		ButtonMessage(close, panel.gameObject, "ClosePressed");
 
 		Add<UIButtonActivate>(button).target = panel.gameObject;
-		UIButtonMessage openMessage = Add<UIButtonMessage>(button);
-		openMessage.target = panel.gameObject;
-		openMessage.functionName = "ShowAchievements";
+		ButtonMessage(button, panel.gameObject, "ShowAchievements");
 	}
 
 	static T Achievement<T>(AchievementManager manager, string name, string achname, string description, string icon, int steps) where T : AchievementBase

@@ -8,23 +8,12 @@ public static partial class Scenes
 {
 	static void Goals(GameManager gm, Camera uiCam)
 	{
-		Add<PlayInfos>(Make("PlayInfos")).levelStarLimits.AddRange(new[] { 0, 5, 10, 20, 40, 70, 110, 160, 220, 300 });
+		StarLimits();
 
 		TaskPanel panel = Add<TaskPanel>(Make("TaskPanel", uiCam.transform));
 		panel.transform.localPosition = new Vector3(-250, 200, 10);
 		panel.root = Make("Root", panel.transform);
-		GameObject row = Make("TaskPanelTask");
-		TaskPanelTask task = Add<TaskPanelTask>(row);
-		task.root = row;
-		task.bg = Add<UISprite>(Make("Bg", row.transform));
-		task.icon = Add<UISprite>(Make("Icon", row.transform));
-		task.completeInd = Add<UISprite>(Make("CompleteInd", row.transform));
-		task.completeIndDim = Add<UISprite>(Make("CompleteIndDim", row.transform));
-		task.taskLabel = Add<UILabel>(Make("TaskLabel", row.transform));
-		task.descLabel = Add<UILabel>(Make("DescLabel", row.transform));
-		Add<UILocalize>(task.descLabel.gameObject);
-		panel.taskTemplate = task;
-		Engine.MakePrefab(row);
+		panel.taskTemplate = TaskRow(true);
 
 		TaskPipe pipe = Add<TaskPipe>(Make("TaskPipe", uiCam.transform));
 		pipe.transform.localPosition = new Vector3(250, 200, 10);
@@ -32,14 +21,7 @@ public static partial class Scenes
 		pipe.frowney = Make("Frowney", pipe.transform);
 		GameObject icon = Make("TaskIcon");
 		icon.AddComponent<BoxCollider>();
-		TaskButton button = Add<TaskButton>(icon);
-		button.objectToAnimate = Make("Anim", icon.transform);
-		button.icon = Add<UISprite>(Make("Icon", button.objectToAnimate.transform));
-		button.label = Add<UILabel>(Make("Label", button.objectToAnimate.transform));
-		button.bg = Add<UISprite>(Make("Bg", button.objectToAnimate.transform));
-		button.star = Make("Star", button.objectToAnimate.transform);
-		Engine.MakePrefab(icon);
-		pipe.taskUITemplate = icon;
+		pipe.taskUITemplate = TaskButtonTemplate(icon).gameObject;
 		gm.taskPipe = pipe;
 
 		TaskBar bar = Add<TaskBar>(Make("TaskBar", pipe.transform));
@@ -68,5 +50,41 @@ public static partial class Scenes
 		// The ragdoll and basketball goals' objects (Scenes.Level.Cannons.cs).
 		gm.GetComponent<BuildManager>().ragdoll = RagdollTemplate();
 		gm.GetComponent<BuildManager>().basketball = BasketballTemplate();
+	}
+
+	/// <summary>PlayInfos with the stars each rank needs.</summary>
+	static void StarLimits()
+	{
+		Add<PlayInfos>(Make("PlayInfos")).levelStarLimits.AddRange(new[] { 0, 5, 10, 20, 40, 70, 110, 160, 220, 300 });
+	}
+
+	/// <summary>The goals panel's row template: its sprites, the goal and its localized description; dimmed, also the dim mark it hides once the goal is done.</summary>
+	static TaskPanelTask TaskRow(bool dimmed)
+	{
+		GameObject row = Make("TaskPanelTask");
+		TaskPanelTask task = Add<TaskPanelTask>(row);
+		task.root = row;
+		task.bg = Add<UISprite>(Make("Bg", row.transform));
+		task.icon = Add<UISprite>(Make("Icon", row.transform));
+		task.completeInd = Add<UISprite>(Make("CompleteInd", row.transform));
+		if (dimmed) task.completeIndDim = Add<UISprite>(Make("CompleteIndDim", row.transform));
+		task.taskLabel = Add<UILabel>(Make("TaskLabel", row.transform));
+		task.descLabel = Add<UILabel>(Make("DescLabel", row.transform));
+		Add<UILocalize>(task.descLabel.gameObject);
+		Engine.MakePrefab(row);
+		return task;
+	}
+
+	/// <summary>A goal button's template on go: the part that animates, with the icon, label, background and star.</summary>
+	static TaskButton TaskButtonTemplate(GameObject go)
+	{
+		TaskButton b = Add<TaskButton>(go);
+		b.objectToAnimate = Make("Anim", go.transform);
+		b.icon = Add<UISprite>(Make("Icon", b.objectToAnimate.transform));
+		b.label = Add<UILabel>(Make("Label", b.objectToAnimate.transform));
+		b.bg = Add<UISprite>(Make("Bg", b.objectToAnimate.transform));
+		b.star = Make("Star", b.objectToAnimate.transform);
+		Engine.MakePrefab(go);
+		return b;
 	}
 }

@@ -12,10 +12,16 @@ public static partial class Scenes
 	{
 		GameObject go = Make(name, parent);
 		go.AddComponent<BoxCollider>();
+		ButtonMessage(go, target, fn);
+		return go;
+	}
+
+	/// <summary>Has a press on go send fn to target.</summary>
+	static void ButtonMessage(GameObject go, GameObject target, string fn)
+	{
 		UIButtonMessage m = Add<UIButtonMessage>(go);
 		m.target = target;
 		m.functionName = fn;
-		return go;
 	}
 
 	static void ToolboxUI(GameManager gm, Camera uiCam, Camera uiCam2)

@@ -54,7 +54,8 @@ public static partial class Scenes
 		return c;
 	}
 
-	static void BuildLevel()
+	/// <summary>The main camera over the level, with its limits.</summary>
+	static Camera MainCamera()
 	{
 		GameObject camGo = Make("Main Camera");
 		camGo.tag = "MainCamera";
@@ -64,20 +65,32 @@ public static partial class Scenes
 		CameraLimits limits = Add<CameraLimits>(camGo);
 		limits.min = new Vector3(-50, 0, -60);
 		limits.max = new Vector3(50, 80, -60);
+		return cam;
+	}
 
-		// NGUI's root: pixel units scaled to the UI cameras' view, away from the level.
+	/// <summary>NGUI's root: pixel units scaled to the UI cameras' view, away from the level.</summary>
+	static Transform UIRoot()
+	{
 		GameObject ui = Make("UI Root");
 		ui.transform.position = new Vector3(1000, 0, 0);
 		ui.transform.localScale = Vector3.one * (2f / 640f);
-		Camera uiCam = UICam("Camera", ui.transform), uiCam2 = UICam("Camera2", ui.transform);
+		return ui.transform;
+	}
 
+	/// <summary>The plane a press on the level hits.</summary>
+	static BoxCollider TouchPlane()
+	{
 		GameObject touch = Make("TouchCollider");
 		touch.tag = "touchcollider";
 		touch.layer = 2;
-		touch.AddComponent<BoxCollider>().size = new Vector3(2000, 2000, 0.01f);
+		BoxCollider touchCollider = touch.AddComponent<BoxCollider>();
+		touchCollider.size = new Vector3(2000, 2000, 0.01f);
+		return touchCollider;
+	}
 
-		Add<XmlValues>(Make("XmlValues"));
-		TaskManager taskManager = Add<TaskManager>(Make("TaskManager"));
+	/// <summary>The tool selection: a ToolInfo per tool.</summary>
+	static ToolSelection Tools()
+	{
 		ToolSelection selection = Add<ToolSelection>(Make("ToolSelection"));
 		foreach (ToolName tn in Enum.GetValues(typeof(ToolName)))
 		{
@@ -86,6 +99,19 @@ public static partial class Scenes
 			ti.toolname = tn;
 			ti.tooltype = tn.ToString();
 		}
+		return selection;
+	}
+
+	static void BuildLevel()
+	{
+		Camera cam = MainCamera();
+		Transform ui = UIRoot();
+		Camera uiCam = UICam("Camera", ui), uiCam2 = UICam("Camera2", ui);
+		TouchPlane();
+
+		Add<XmlValues>(Make("XmlValues"));
+		TaskManager taskManager = Add<TaskManager>(Make("TaskManager"));
+		ToolSelection selection = Tools();
 
 		GameObject gmGo = Make("GameManager");
 		GameManager gm = Add<GameManager>(gmGo);
@@ -101,14 +127,7 @@ public static partial class Scenes
 		gm.levelName = Level ?? DefaultLevel;
 		Goals(gm, uiCam);
 
-		build.woodConstruct = Construct("Wood", StickMaterial.Wood);
-		build.ironConstruct = Construct("Iron", StickMaterial.Iron);
-		build.stoneConstruct = Construct("Stone", StickMaterial.Stone);
-		build.iceConstruct = Construct("Ice", StickMaterial.Ice);
-		build.activeConstruct = build.woodConstruct;
-		build._envGreen = Environment("EnvironmentGreen");
-		build._envDesert = Environment("EnvironmentDesert");
-		build._envIce = Environment("EnvironmentIce");
+		Constructs(build);
 
 		read.gameManager = gm;
 		read.toolPanel = panel;
@@ -124,12 +143,7 @@ public static partial class Scenes
 		read.greenWallSide = new Material { name = "greenWallSide" };
 		read.greenWallTop = new Material { name = "greenWallTop" };
 		read.greenWallFill = new Material { name = "greenWallFill" };
-		GameObject wall = Make("WallBlock");
-		WallBlock block = Add<WallBlock>(wall);
-		wall.AddComponent<BoxCollider>();
-		block.wallSprite = Make("WallSprite", wall.transform);
-		Engine.MakePrefab(wall);
-		read.wallPrefab = wall;
+		read.wallPrefab = WallTemplate();
 		Bombs(gm, selection);
 		Cannons(gm, selection);
 		Cutters(gm, selection);
@@ -140,6 +154,30 @@ public static partial class Scenes
 		LevelAds(uiCam);
 		Tutorials(gm, uiCam);
 		Effects(uiCam);
+	}
+
+	/// <summary>BuildManager's node and stick templates of each material (wood the one in use) and the three environments.</summary>
+	static void Constructs(BuildManager build)
+	{
+		build.woodConstruct = Construct("Wood", StickMaterial.Wood);
+		build.ironConstruct = Construct("Iron", StickMaterial.Iron);
+		build.stoneConstruct = Construct("Stone", StickMaterial.Stone);
+		build.iceConstruct = Construct("Ice", StickMaterial.Ice);
+		build.activeConstruct = build.woodConstruct;
+		build._envGreen = Environment("EnvironmentGreen");
+		build._envDesert = Environment("EnvironmentDesert");
+		build._envIce = Environment("EnvironmentIce");
+	}
+
+	/// <summary>The wall template: a block with its sprite.</summary>
+	static GameObject WallTemplate()
+	{
+		GameObject wall = Make("WallBlock");
+		WallBlock block = Add<WallBlock>(wall);
+		wall.AddComponent<BoxCollider>();
+		block.wallSprite = Make("WallSprite", wall.transform);
+		Engine.MakePrefab(wall);
+		return wall;
 	}
 
 	/// <summary>The node and stick templates of one material, as BuildManager looks them up by name.</summary>

@@ -41,6 +41,6 @@ public static partial class Scenes
 		row.topLimit = scores.topTrans;
 		row.downLimit = bottom;
 		scores.scoreTemplate = row;
-		BlueprintButton("HighScoreButton", ui, scores.gameObject, "Show").SetActive(true);
+		UIButton("HighScoreButton", ui, scores.gameObject, "Show");
 	}
 }

@@ -37,7 +37,7 @@ public static partial class Scenes
 		touch.AddComponent<BoxCollider>().size = new Vector3(2000, 2000, 0.01f);
 
 		Add<XmlValues>(Make("XmlValues"));
-		Add<PlayInfos>(Make("PlayInfos")).levelStarLimits.AddRange(new[] { 0, 5, 10, 20, 40, 70, 110, 160, 220, 300 });
+		StarLimits();
 
 		MapManager map = Add<MapManager>(Make("MapManager"));
 		map.cam = cam;
@@ -59,10 +59,7 @@ public static partial class Scenes
 		tree.anims = new[] { new AnimationClip { name = "treeSwayLeft" }, new AnimationClip { name = "treeSwayRight" } };
 		tree.animTree = true;
 
-		GameObject ui = Make("UI Root");
-		ui.transform.position = new Vector3(1000, 0, 0);
-		ui.transform.localScale = Vector3.one * (2f / 640f);
-		Camera uiCam = UICam("Camera", ui.transform);
+		Camera uiCam = UICam("Camera", UIRoot());
 		StarsView stars = Add<StarsView>(Make("StarsView", uiCam.transform));
 		stars.root = Make("Root", stars.transform);
 		stars.billsLabel = Add<UILabel>(Make("Stars", stars.root.transform));
@@ -89,17 +86,7 @@ public static partial class Scenes
 		build.ragdoll = GoalObject("RagDoll", "Doll");
 		TaskPanel panel = Add<TaskPanel>(Make("TaskPanel", uiCam.transform));
 		panel.root = Inactive(Make("Root", panel.transform));
-		GameObject row = Make("TaskPanelTask");
-		TaskPanelTask task = Add<TaskPanelTask>(row);
-		task.root = row;
-		task.bg = Add<UISprite>(Make("Bg", row.transform));
-		task.icon = Add<UISprite>(Make("Icon", row.transform));
-		task.completeInd = Add<UISprite>(Make("CompleteInd", row.transform));
-		task.taskLabel = Add<UILabel>(Make("TaskLabel", row.transform));
-		task.descLabel = Add<UILabel>(Make("DescLabel", row.transform));
-		Add<UILocalize>(task.descLabel.gameObject);
-		panel.taskTemplate = task;
-		Engine.MakePrefab(row);
+		panel.taskTemplate = TaskRow(false);
 
 		MapBlueprint(map, toolsButton);
 		MapAds(uiCam);
@@ -160,8 +147,8 @@ public static partial class Scenes
 		br.blueprint.duke = br.duke = Inactive(Make("BlueprintDuke", br.container.transform));
 		br.blueprint.cam = cam;
 		br.loading = Inactive(Make("Loading", br.container.transform));
-		br.playButton = BlueprintButton("PlayButton", br.container.transform, map.gameObject, "PlayLevel");
-		br.closeButton = BlueprintButton("CloseButton", br.container.transform, br.gameObject, "BackToMap");
+		br.playButton = Inactive(UIButton("PlayButton", br.container.transform, map.gameObject, "PlayLevel"));
+		br.closeButton = Inactive(UIButton("CloseButton", br.container.transform, br.gameObject, "BackToMap"));
 
 		GameObject grid = Make("Tasks", br.container.transform);
 		br.tasks = Add<BlueprintTasks>(grid);
@@ -174,24 +161,6 @@ public static partial class Scenes
 		bt.check = Make("Check", icon.transform);
 		Engine.MakePrefab(icon);
 		br.tasks.taskIcon = bt;
-		GameObject button = Make("TaskButton");
-		TaskButton tb = Add<TaskButton>(button);
-		tb.objectToAnimate = Make("Anim", button.transform);
-		tb.icon = Add<UISprite>(Make("Icon", tb.objectToAnimate.transform));
-		tb.label = Add<UILabel>(Make("Label", tb.objectToAnimate.transform));
-		tb.bg = Add<UISprite>(Make("Bg", tb.objectToAnimate.transform));
-		tb.star = Make("Star", tb.objectToAnimate.transform);
-		Engine.MakePrefab(button);
-		br.tasks.taskButton = tb;
-	}
-
-	static GameObject BlueprintButton(string name, Transform parent, GameObject target, string function)
-	{
-		GameObject go = Make(name, parent);
-		go.AddComponent<BoxCollider>();
-		UIButtonMessage m = Add<UIButtonMessage>(go);
-		m.target = target;
-		m.functionName = function;
-		return Inactive(go);
+		br.tasks.taskButton = TaskButtonTemplate(Make("TaskButton"));
 	}
 }

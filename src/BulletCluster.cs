@@ -3,29 +3,14 @@ using UnityEngine;
 /// <summary>
 /// A cluster shell: going off, it splits into count pieces (copies of the cluster template, each a
 /// shell marked with Cluster) that fly out from where it was, spread evenly from straight left
-/// over straight up to straight right at speed, each going off at its first hit.
+/// over straight up to straight right at speed, each going off at its first hit. It follows and goes
+/// off (explodeNow, Explode) as a triggered shell does.
 /// </summary>
-public class BulletCluster : CannonBullet
+public class BulletCluster : BulletTriggered
 {
-    public bool isUsed;
     public GameObject cluster;
     public int count = 3;
     public float speed = 8;
-
-    void Start()
-    {
-        SetBulletFollow();
-        isUsed = false;
-    }
-
-    void Update()
-    {
-        if (explodeNow)
-        {
-            explodeNow = false;
-            TriggerBullet();
-        }
-    }
 
     public override void TriggerBullet()
     {

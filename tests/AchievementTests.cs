@@ -1,10 +1,4 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using UnityEngine;
-using Xunit;
+using static Player;
 
 /// <summary>The achievements as the play scene holds them, and the step and completion rules.</summary>
 [Collection("Engine")]
@@ -12,10 +6,8 @@ public class AchievementTests
 {
 	static void Fresh()
 	{
-		Engine.Reset();
-		GameEvents.staticData = null;
-		ToolStatus.ToolDatas = null;
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "achievement-tests", Guid.NewGuid().ToString());
+		Reset();
+		Application.persistentDataPath = NewFolder("achievement-tests");
 	}
 
 	/// <summary>The level in the play scene; keep holds on to the saved data of the run before.</summary>
@@ -25,16 +17,8 @@ public class AchievementTests
 		Fresh();
 		// Looking at another folder first makes the store read its file back, as a new run does.
 		if (keep && !PreviewLabs.PlayerPrefs.HasKey("")) Application.persistentDataPath = data;
-		string dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "Assets"))) dir = Path.GetDirectoryName(dir);
-		Application.dataPath = Path.Combine(dir, "Assets");
-		Scenes.Level = level;
-		Assert.True(new Runner().Start("level_scene_final"));
-		Frames(30);
-		return GameManager.Instance.taskManager.tasks;
+		return Level(level, Application.persistentDataPath).taskManager.tasks;
 	}
-
-	static void Frames(int n) { for (int i = 0; i < n; i++) Engine.Frame(); }
 
 	static T Ach<T>() where T : AchievementBase { return AchievementManager.Instance.achievements.OfType<T>().First(); }
 
@@ -104,7 +88,7 @@ public class AchievementTests
 		Play("level_02");
 		Ach("Speedy").Complete();
 		Ach("Bomber").IncremenetAchievement(3);
-		new Runner().Execute("click AchievementsButton OnClick");
+		Run("click AchievementsButton OnClick");
 		Frames(3);
 		AchievementPanel panel = AchievementPanel.Instance;
 		Assert.True(panel.root.activeSelf);
@@ -113,7 +97,7 @@ public class AchievementTests
 		Assert.Equal(new[] { "Speedy", "Bomber", "TaskStrike", "HoleInOne", "JobWellDone", "Gunner" }, rows.Select(o => o.achievement.name));
 		Assert.Equal(new[] { 1f, 0.3f, 0f }, rows.Take(3).Select(o => o.icon.fillAmount));
 		Assert.Equal("Speedy", rows[0].nameLabel.text);
-		new Runner().Execute("click AchievementsClose OnClick");
+		Run("click AchievementsClose OnClick");
 		Assert.False(panel.root.activeSelf);
 	}
 

@@ -1,12 +1,8 @@
-using System;
-using System.IO;
-using System.Linq;
 using System.Threading;
 using System.Xml.Linq;
 using ChartboostSDK;
 using StandInServer;
-using UnityEngine;
-using Xunit;
+using static Player;
 
 /// <summary>Promo and game ads from the stand-in server, Chartboost, the ad interval and its tester, and recording.</summary>
 [Collection("Engine")]
@@ -14,13 +10,12 @@ public class AdTests : IDisposable
 {
 	static readonly string[] Hosts = { "http://www.promo.example/", "https://www.games-host.example/" };
 	readonly WebServer server = new WebServer();
-	readonly Runner runner = new Runner();
 
 	public AdTests()
 	{
 		string url = server.Start(0);
 		foreach (string h in Hosts) Settings.AddMap(h + "=" + url);
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "ad-tests", Guid.NewGuid().ToString());
+		Application.persistentDataPath = NewFolder("ad-tests");
 	}
 
 	public void Dispose()
@@ -30,20 +25,13 @@ public class AdTests : IDisposable
 		Resources.ClearRegistered();
 	}
 
-	void Scene(string name)
+	static void Scene(string name)
 	{
-		Engine.Reset();
-		GameEvents.staticData = null;
-		ToolStatus.ToolDatas = null;
-		string dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "Assets"))) dir = Path.GetDirectoryName(dir);
-		Application.dataPath = Path.Combine(dir, "Assets");
+		Application.dataPath = Assets;
 		lock (Debug.lines) Debug.lines.Clear();
-		Assert.True(runner.Start(name));
+		Start(name);
 		Run("frames 5");
 	}
-
-	void Run(params string[] lines) { foreach (string l in lines) runner.Execute(l); }
 
 	/// <summary>Frames until the downloads have done their part.</summary>
 	static void Until(Func<bool> done)

@@ -1,10 +1,4 @@
-using System;
-using System.Collections.Generic;
-using System.Globalization;
-using System.IO;
-using System.Linq;
-using UnityEngine;
-using Xunit;
+using static Player;
 
 /// <summary>The explosives as the player uses them on a shipped level, and the rules they rest on.</summary>
 [Collection("Engine")]
@@ -25,43 +19,9 @@ public class BombTests
 	}
 
 	/// <summary>The level, with every tool it offers unlocked.</summary>
-	static GameManager Play(string level)
-	{
-		Engine.Reset();
-		GameEvents.staticData = null;
-		ToolStatus.ToolDatas = null;
-		string dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "Assets"))) dir = Path.GetDirectoryName(dir);
-		Application.dataPath = Path.Combine(dir, "Assets");
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "bomb-tests", Guid.NewGuid().ToString());
-		Scenes.Level = level;
-		Assert.True(new Runner().Start("level_scene_final"));
-		Run("frames 30");
-		foreach (ToolButton b in GameManager.Instance.toolButtons) b.toolInfo.toolStatus.isLocked = false;
-		return GameManager.Instance;
-	}
+	static GameManager Play(string level) { return Level(level, NewFolder("bomb-tests"), true); }
 
-	static void Run(params string[] lines)
-	{
-		Runner r = new Runner();
-		foreach (string l in lines) r.Execute(l);
-	}
-
-	static ToolInfo Tool(GameManager gm, ToolName tn) { return gm.toolPanel.toolInfos.GetToolInfo(tn); }
-
-	/// <summary>The pointer over the tool's button.</summary>
-	static string OverButton(GameManager gm, ToolName tn)
-	{
-		Vector3 p = gm.UICamera.WorldToScreenPoint(gm.toolButtons.First(b => b.toolInfo.toolname == tn).transform.position);
-		return string.Format(CultureInfo.InvariantCulture, "mouse {0} {1}", p.x, p.y);
-	}
-
-	static string World(float x, float y) { return string.Format(CultureInfo.InvariantCulture, "world {0} {1}", x, y); }
-
-	/// <summary>Press the tool's button, drag to (x, y) and let go.</summary>
-	static void Plant(GameManager gm, ToolName tn, float x, float y) { Run(OverButton(gm, tn), "down", World(x, y), "frames 3", "up"); }
-
-	static Bomb[] Bombs(ToolName tn) { return Engine.SceneObjects.Select(g => g.GetComponent<Bomb>()).Where(b => b != null && b.toolname == tn).ToArray(); }
+	static Bomb[] Bombs(ToolName tn) { return All<Bomb>().Where(b => b.toolname == tn).ToArray(); }
 
 	[Fact]
 	public void InstantTntGoesOffWhenPlantedAndRaisesTheScore()
@@ -264,7 +224,7 @@ public class BombTests
 		Assert.Equal(new[] { 1, 0, 0 }, bombs.Select(b => b.detonations));
 		// A second press while the chain runs adds nothing.
 		d.Detonate();
-		for (int i = 0; i < 50; i++) Engine.Frame();
+		Frames(50);
 		Assert.Equal(new[] { 1, 0, 1 }, bombs.Select(b => b.detonations));
 		Assert.Empty(d.bombsToDetonate);
 	}

@@ -1,11 +1,4 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Globalization;
-using System.IO;
-using System.Linq;
-using UnityEngine;
-using Xunit;
+using static Player;
 
 /// <summary>The cannons, the anvil, the ball breaker and the goal objects as the player uses them on level_04, and the rules they rest on.</summary>
 [Collection("Engine")]
@@ -41,40 +34,7 @@ public class CannonTests
 	}
 
 	/// <summary>The level, its tools unlocked.</summary>
-	static GameManager Play(string level = "level_04")
-	{
-		Engine.Reset();
-		GameEvents.staticData = null;
-		ToolStatus.ToolDatas = null;
-		string dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "Assets"))) dir = Path.GetDirectoryName(dir);
-		Application.dataPath = Path.Combine(dir, "Assets");
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "cannon-tests", Guid.NewGuid().ToString());
-		Scenes.Level = level;
-		Assert.True(new Runner().Start("level_scene_final"));
-		Run("frames 30");
-		foreach (ToolButton b in GameManager.Instance.toolButtons) b.toolInfo.toolStatus.isLocked = false;
-		return GameManager.Instance;
-	}
-
-	static void Run(params string[] lines)
-	{
-		Runner r = new Runner();
-		foreach (string l in lines) r.Execute(l);
-	}
-
-	static ToolInfo Tool(GameManager gm, ToolName tn) { return gm.toolPanel.toolInfos.GetToolInfo(tn); }
-
-	static string OverButton(GameManager gm, ToolName tn)
-	{
-		Vector3 p = gm.UICamera.WorldToScreenPoint(gm.toolButtons.First(b => b.toolInfo.toolname == tn).transform.position);
-		return string.Format(CultureInfo.InvariantCulture, "mouse {0} {1}", p.x, p.y);
-	}
-
-	static string World(float x, float y) { return string.Format(CultureInfo.InvariantCulture, "world {0} {1}", x, y); }
-
-	/// <summary>Press the tool's button, drag to (x, y) and let go.</summary>
-	static void Place(GameManager gm, ToolName tn, float x, float y) { Run(OverButton(gm, tn), "down", World(x, y), "frames 3", "up"); }
+	static GameManager Play(string level = "level_04") { return Level(level, NewFolder("cannon-tests"), true); }
 
 	/// <summary>Press the cannon's middle, pull to (x, y), and let go unless held.</summary>
 	static void Aim(Cannon c, float x, float y, bool release = true)
@@ -82,8 +42,6 @@ public class CannonTests
 		Run(World(c.transform.position.x, c.transform.position.y), "down", "frames 1", World(x, y), "frames 3");
 		if (release) Run("up");
 	}
-
-	static T[] All<T>() where T : Component { return Engine.SceneObjects.Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray(); }
 
 	static void Hit(Component a, Component b) { Engine.Collide(a.gameObject, b.gameObject, Vector3.down * 20); Engine.Frame(); }
 
@@ -95,7 +53,7 @@ public class CannonTests
 		GameManager gm = Play();
 		Heard heard = Heard.Listen("OnCannonShot");
 		// The cannon sits 4 above the pointer.
-		Place(gm, ToolName.CannonTnt, -8, 0);
+		Plant(gm, ToolName.CannonTnt, -8, 0);
 		Cannon cannon = gm.selectedCannon.GetComponent<Cannon>();
 		Assert.Equal(new Vector3(-8, 4, 0), cannon.transform.position, new Tolerance());
 		// Pulled 2 left and 2 down: a pull of 2.83 of 5 aims up and right at power 57.
@@ -117,7 +75,7 @@ public class CannonTests
 		Assert.Equal(new[] { gm.sticks[0], gm.sticks[3] }, gm.sticks.Where(Broken));
 
 		// A second cannon takes the place of the first.
-		Place(gm, ToolName.CannonCluster, 5, 12);
+		Plant(gm, ToolName.CannonCluster, 5, 12);
 		Run("frames 1");
 		Assert.Equal(ToolName.CannonCluster, All<Cannon>().Single(c => c.gameObject.activeInHierarchy).toolname);
 	}
@@ -126,7 +84,7 @@ public class CannonTests
 	public void AimPowerStopsAtFullPullTheDotsLieOnTheShellsPathAndNoUsesLeftFiresNothing()
 	{
 		GameManager gm = Play();
-		Place(gm, ToolName.CannonTnt, -8, 0);
+		Plant(gm, ToolName.CannonTnt, -8, 0);
 		Cannon cannon = gm.selectedCannon.GetComponent<Cannon>();
 		Vector3 start = cannon.cannonAim.transform.position;
 		// A pull of 8 straight down is past the 5 of full power: straight up at 20.
@@ -157,7 +115,7 @@ public class CannonTests
 	{
 		GameManager gm = Play();
 		Heard heard = Heard.Listen("OnBulletTriggered");
-		Place(gm, ToolName.CannonTntTriggered, -8, 0);
+		Plant(gm, ToolName.CannonTntTriggered, -8, 0);
 		Aim(gm.selectedCannon.GetComponent<Cannon>(), -10, 2);
 		BulletTriggered shell = All<BulletTriggered>().Single();
 		ButtonTriggerCannon trigger = All<ButtonTriggerCannon>().Single(t => t.gameObject.activeInHierarchy && t.toolname == ToolName.CannonTntTriggered);
@@ -180,7 +138,7 @@ public class CannonTests
 	public void ClusterShellSplitsIntoSmallBlastsAndCutterShellCutsAlongItsLine()
 	{
 		GameManager gm = Play();
-		Place(gm, ToolName.CannonCluster, -8, 0);
+		Plant(gm, ToolName.CannonCluster, -8, 0);
 		Aim(gm.selectedCannon.GetComponent<Cannon>(), -10, 2);
 		BulletCluster shell = All<BulletCluster>().Single();
 		Run("move ShellCluster(Clone) 3 12 0");
@@ -195,7 +153,7 @@ public class CannonTests
 		Hit(pieces[0], gm.levelRead.walls[0]);
 		Assert.Equal(new[] { gm.sticks[4], gm.sticks[5] }, gm.sticks.Where(Broken));
 
-		Place(gm, ToolName.CannonCutter, -8, 0);
+		Plant(gm, ToolName.CannonCutter, -8, 0);
 		Aim(gm.selectedCannon.GetComponent<Cannon>(), -10, 2);
 		BulletFloor cutter = All<BulletFloor>().Single();
 		Run("move ShellCutter(Clone) 3 3 0");
@@ -212,7 +170,7 @@ public class CannonTests
 	{
 		GameManager gm = Play();
 		Heard heard = Heard.Listen("OnAnvilDropped");
-		Place(gm, ToolName.Anvil, 1.5f, 13);
+		Plant(gm, ToolName.Anvil, 1.5f, 13);
 		Anvil anvil = (Anvil)heard.data.Single()["anvil"];
 		Assert.Equal(new Vector3(1.5f, 13, 0), anvil.transform.position, new Tolerance());
 		Assert.Equal(100, anvil.rigidbody.mass);
@@ -296,7 +254,7 @@ public class CannonTests
 		Assert.DoesNotContain(All<Ballbreaker>(), b => b.gameObject.activeInHierarchy);
 
 		// A cannon is charged by its shots: dragged by its body back to the bar it is gone, nothing to give back.
-		Place(gm, ToolName.CannonTnt, -8, 0);
+		Plant(gm, ToolName.CannonTnt, -8, 0);
 		GameObject cannon = gm.selectedCannon;
 		Run(World(-8, 2.8f), "down", World(-4, 6), "frames 3", "up");
 		Assert.Equal(new Vector3(-4, 6, 0), cannon.transform.position, new Tolerance());

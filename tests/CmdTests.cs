@@ -1,6 +1,3 @@
-using System.Collections.Generic;
-using Xunit;
-
 public class CmdTests
 {
 	class Logged : Cmd

@@ -1,54 +1,27 @@
-using System;
-using System.Globalization;
-using System.IO;
-using System.Linq;
 using System.Xml.Linq;
-using UnityEngine;
-using Xunit;
+using static Player;
 
 /// <summary>The level editor as the player builds it, working in a copy of the level folder.</summary>
 [Collection("Engine")]
 public class CreatorTests : IDisposable
 {
-	readonly string dir = Path.Combine(Path.GetTempPath(), "creator-tests", Guid.NewGuid().ToString());
-	readonly string cwd = Directory.GetCurrentDirectory(), dataPath = Application.dataPath, persistent = Application.persistentDataPath;
+	readonly WorkFolder work = new WorkFolder("creator-tests");
 
 	/// <summary>The editor writes to ./Assets, so it runs in a temporary folder holding the shipped levels.</summary>
 	public CreatorTests()
 	{
-		string src = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(src, "Assets"))) src = Path.GetDirectoryName(src);
-		string res = Path.Combine(dir, "Assets", "LevelDataXml", "Resources");
+		string res = Path.Combine(work.Dir, "Assets", "LevelDataXml", "Resources");
 		Directory.CreateDirectory(res);
-		foreach (string f in Directory.GetFiles(Path.Combine(src, "Assets", "LevelDataXml", "Resources")))
+		foreach (string f in Directory.GetFiles(Path.Combine(Assets, "LevelDataXml", "Resources")))
 			File.Copy(f, Path.Combine(res, Path.GetFileName(f)));
-		Directory.SetCurrentDirectory(dir);
-		Application.dataPath = Path.Combine(dir, "Assets");
-		Application.persistentDataPath = Path.Combine(dir, "persistent");
-		Engine.Reset();
-		GameEvents.staticData = null;
-		ToolStatus.ToolDatas = null;
-		Assert.True(new Runner().Start("LevelCreator"));
+		Application.dataPath = Path.Combine(work.Dir, "Assets");
+		Start("LevelCreator");
 		Run("frames 2");
 	}
 
-	public void Dispose()
-	{
-		Directory.SetCurrentDirectory(cwd);
-		Application.dataPath = dataPath;
-		Application.persistentDataPath = persistent;
-		Directory.Delete(dir, true);
-	}
+	public void Dispose() { work.Dispose(); }
 
-	static void Run(params string[] lines)
-	{
-		Runner r = new Runner();
-		foreach (string l in lines) r.Execute(l);
-	}
-
-	static string W(float x, float y) { return string.Format(CultureInfo.InvariantCulture, "world {0} {1}", x, y); }
-
-	static void Drag(float x1, float y1, float x2, float y2) { Run(W(x1, y1), "down", W(x2, y2), "frames 1", "up"); }
+	static void Drag(float x1, float y1, float x2, float y2) { Run(World(x1, y1), "down", World(x2, y2), "frames 1", "up"); }
 
 	/// <summary>A pointer put on a world point comes back from the screen a little off.</summary>
 	static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 0.01f, expected + " != " + actual); }
@@ -62,7 +35,7 @@ public class CreatorTests : IDisposable
 	/// <summary>A node dragged in at (0, 0), then drawn from it: sticks to (0, 4) and on to (4, 4).</summary>
 	static void Structure()
 	{
-		Run("click NodeButton OnClick", W(0, 0), "down", "up", "click LevelCreator ToolNodeClicked");
+		Run("click NodeButton OnClick", World(0, 0), "down", "up", "click LevelCreator ToolNodeClicked");
 		Drag(0, 0, 0, 4.1f);
 		Drag(0, 4, 4.1f, 4.1f);
 	}
@@ -87,7 +60,7 @@ public class CreatorTests : IDisposable
 	{
 		Run("click LevelCreator ToolWallClicked");
 		Drag(-8.2f, -1, 8.1f, -1.3f);
-		Run(W(3, 3), "down", "up");
+		Run(World(3, 3), "down", "up");
 		WallBlock wall = Editing<WallBlock>().Single();
 		Assert.Equal(new Vector3(-8, -1), wall.fromPos);
 		Assert.Equal(new Vector3(8, -1), wall.toPos);
@@ -99,12 +72,12 @@ public class CreatorTests : IDisposable
 	[Fact]
 	public void ACannonIsDraggedInCountedMovedDeletedAndUndone()
 	{
-		Run("click CannonButton OnClick", W(0, 0), "down", W(5, 3), "frames 1", "up");
+		Run("click CannonButton OnClick", World(0, 0), "down", World(5, 3), "frames 1", "up");
 		CannonObject cannon = Editing<CannonObject>().Single();
 		Near(new Vector3(5, 3), cannon.transform.position);
 		Run("click CannonCount PlusClicked", "click CannonCount PlusClicked", "click CannonCount MinusClicked");
 		Assert.Equal(2, cannon.bullets);
-		Run("click CannonUI MovePress", W(-6, 8), "down", "up");
+		Run("click CannonUI MovePress", World(-6, 8), "down", "up");
 		Near(new Vector3(-6, 8), cannon.transform.position);
 		Run("click CannonUI DeleteClick");
 		Assert.Empty(Editing<CannonObject>());
@@ -121,13 +94,13 @@ public class CreatorTests : IDisposable
 		Run("click LevelCreator ToolWallClicked");
 		Drag(-8, -1, 8, -1);
 		Run("click LevelCreator ToolSelectClicked");
-		Run(W(2, 4), "down", "up", "click StateEditObject(Clone) Delete");
+		Run(World(2, 4), "down", "up", "click StateEditObject(Clone) Delete");
 		Assert.Single(Editing<Stick>());
 		Assert.Equal(new[] { Vector3.zero, new Vector3(0, 4) }, Nodes());
-		Run("click LevelCreator UndoClicked", W(0, 4), "down", "up", "click StateEditObject(Clone) Delete");
+		Run("click LevelCreator UndoClicked", World(0, 4), "down", "up", "click StateEditObject(Clone) Delete");
 		Assert.Empty(Editing<Stick>());
 		Assert.Empty(Nodes());
-		Run("click LevelCreator UndoClicked", W(0, -1), "down", "up", "click StateEditObject(Clone) Delete");
+		Run("click LevelCreator UndoClicked", World(0, -1), "down", "up", "click StateEditObject(Clone) Delete");
 		Assert.Empty(Editing<WallBlock>());
 		Run("click LevelCreator UndoClicked");
 		Assert.Single(Editing<WallBlock>());
@@ -138,7 +111,7 @@ public class CreatorTests : IDisposable
 	[Fact]
 	public void TheCameraPansWithTheFinger()
 	{
-		Run("click LevelCreator ToolCameraClicked", W(0, 0), "down", "frames 1", W(-10, -2), "frames 1", "up", "frames 1");
+		Run("click LevelCreator ToolCameraClicked", World(0, 0), "down", "frames 1", World(-10, -2), "frames 1", "up", "frames 1");
 		Near(new Vector3(10, 7, -60), Camera.main.transform.position);
 		Assert.Null(Grid.activeState);
 	}
@@ -156,7 +129,7 @@ public class CreatorTests : IDisposable
 		Structure();
 		Run("click LevelCreator ToolWallClicked");
 		Drag(-8, -1, 8, -1);
-		Run("click CannonButton OnClick", W(-6, 2), "down", "up", "click LevelCreator AddRagDoll", "frames 1");
+		Run("click CannonButton OnClick", World(-6, 2), "down", "up", "click LevelCreator AddRagDoll", "frames 1");
 		Run("click LevelCreator PlayLevel", "frames 30");
 		GameManager gm = GameManager.Instance;
 		Assert.Equal(new[] { Vector3.zero, new Vector3(0, 4), new Vector3(4, 4) }, gm.nodes.Select(n => n.transform.position));
@@ -183,7 +156,7 @@ public class CreatorTests : IDisposable
 		Run("click LevelCreator AddRagDoll", "frames 1", "click LevelCreator PlayLevel", "frames 30");
 		GameManager gm = GameManager.Instance;
 		Vector3 p = gm.UICamera.WorldToScreenPoint(gm.toolButtons[0].transform.position);
-		Run(string.Format(CultureInfo.InvariantCulture, "mouse {0} {1}", p.x, p.y), "down", W(0, 2), "frames 3", "up");
+		Run(Mouse(p.x, p.y), "down", World(0, 2), "frames 3", "up");
 		Assert.Equal(ToolName.Tnt, HintRecord.Instance.recordedHint.Single().toolname);
 		Run("load LevelCreator", "frames 10", "click LevelCreator PlayLevel", "frames 2");
 		XElement hint = XDocument.Load(GameEvents.GetData("levelEditorLoadLevel").ToString()).Descendants("task").Single().Element("hints").Element("hint");
@@ -254,7 +227,7 @@ public class CreatorTests : IDisposable
 	public void NodesAreWrittenWithTheIdsTheirSticksReferTo()
 	{
 		Structure();
-		Run("click LevelCreator ToolSelectClicked", W(2, 4), "down", "up", "click StateEditObject(Clone) Delete");
+		Run("click LevelCreator ToolSelectClicked", World(2, 4), "down", "up", "click StateEditObject(Clone) Delete");
 		Grid.GetComponent<LevelCreator>().WriteLevel("w.xml");
 		XElement[] objs = XDocument.Load("w.xml").Root.Element("objects").Elements().ToArray();
 		XElement[] nodes = objs.Where(o => o.Element("type").Value == "node").ToArray();

@@ -1,12 +1,7 @@
-using System;
-using System.Collections.Generic;
 using System.Diagnostics;
-using System.IO;
-using System.Linq;
 using System.Xml.Linq;
 using StandInServer;
-using UnityEngine;
-using Xunit;
+using static Player;
 
 /// <summary>Custom levels from the stand-in level server (in-process, loopback) and the editor helpers, in a copy of Assets.</summary>
 [Collection("Engine")]
@@ -14,28 +9,23 @@ public class CustomLevelTests : IDisposable
 {
 	const string Host = "http://levels.example/jod_levels/";
 	readonly WebServer server = new WebServer();
-	readonly string dir = Path.Combine(Path.GetTempPath(), "custom-tests", Guid.NewGuid().ToString());
-	readonly string cwd = Directory.GetCurrentDirectory(), dataPath = Application.dataPath, persistent = Application.persistentDataPath;
+	readonly WorkFolder work = new WorkFolder("custom-tests");
 	readonly StringWriter log = new StringWriter();
 	readonly TextWriter stdout = Console.Out;
 
 	public CustomLevelTests()
 	{
-		string src = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(src, "Assets"))) src = Path.GetDirectoryName(src);
-		foreach (string f in Directory.GetFiles(Path.Combine(src, "Assets"), "*", SearchOption.AllDirectories))
+		foreach (string f in Directory.GetFiles(Assets, "*", SearchOption.AllDirectories))
 		{
-			string to = Path.Combine(dir, Path.GetRelativePath(src, f));
+			string to = Path.Combine(work.Dir, "Assets", Path.GetRelativePath(Assets, f));
 			Directory.CreateDirectory(Path.GetDirectoryName(to));
 			File.Copy(f, to);
 		}
-		Directory.SetCurrentDirectory(dir);
-		Application.dataPath = Path.Combine(dir, "Assets");
-		Application.persistentDataPath = Path.Combine(dir, "persistent");
+		Application.dataPath = Path.Combine(work.Dir, "Assets");
 		Directory.CreateDirectory(Application.persistentDataPath);
-		server.FilesRoot = Path.Combine(dir, "server");
+		server.FilesRoot = Path.Combine(work.Dir, "server");
 		Directory.CreateDirectory(Path.Combine(server.FilesRoot, "levels"));
-		File.Copy(Path.Combine(src, "Assets", "LevelDataXml", "Resources", "level_02.xml"), Path.Combine(server.FilesRoot, "levels", "7.xml"));
+		File.Copy(Path.Combine(Assets, "LevelDataXml", "Resources", "level_02.xml"), Path.Combine(server.FilesRoot, "levels", "7.xml"));
 		WWW.UrlMap.Add(new KeyValuePair<string, string>(Host, server.Start(0)));
 		Console.SetOut(log);
 	}
@@ -46,25 +36,13 @@ public class CustomLevelTests : IDisposable
 		Scenes.Level = null;
 		WWW.UrlMap.RemoveAll(m => m.Key == Host);
 		server.Dispose();
-		Directory.SetCurrentDirectory(cwd);
-		Application.dataPath = dataPath;
-		Application.persistentDataPath = persistent;
-		Directory.Delete(dir, true);
+		work.Dispose();
 	}
 
 	static void Start(string scene, string level = null)
 	{
-		Engine.Reset();
-		GameEvents.staticData = null;
-		ToolStatus.ToolDatas = null;
 		Scenes.Level = level;
-		Assert.True(new Runner().Start(scene));
-	}
-
-	static void Run(params string[] lines)
-	{
-		Runner r = new Runner();
-		foreach (string l in lines) r.Execute(l);
+		Player.Start(scene);
 	}
 
 	/// <summary>Frames until the condition holds (a reply comes in real time).</summary>
@@ -72,7 +50,7 @@ public class CustomLevelTests : IDisposable
 	{
 		Stopwatch clock = Stopwatch.StartNew();
 		while (!done() && clock.Elapsed.TotalSeconds < 20) { Engine.Frame(); System.Threading.Thread.Sleep(1); }
-		for (int i = 0; i < 30; i++) Engine.Frame();
+		Frames(30);
 		Assert.True(done(), "timed out");
 	}
 
@@ -88,7 +66,7 @@ public class CustomLevelTests : IDisposable
 	public void CustomLevelIsDownloadedSavedAndPlayed()
 	{
 		GameManager gm = PlayCustom("7");
-		string saved = File.ReadAllText(Path.Combine(dir, "persistent", "7.xml"));
+		string saved = File.ReadAllText(Path.Combine(work.Dir, "persistent", "7.xml"));
 		Assert.Equal(File.ReadAllText(Path.Combine(server.FilesRoot, "levels", "7.xml")).Trim(), saved.Trim());
 		Assert.Equal("7", gm.levelName);
 		Assert.Equal(gm.sticks.Count, gm.originalStickCount);
@@ -101,7 +79,7 @@ public class CustomLevelTests : IDisposable
 	public void UnknownIdSavesTheServersErrorAndTheLoadReportsIt()
 	{
 		GameManager gm = PlayCustom("99");
-		Assert.Equal("Error: no level with id 99", File.ReadAllText(Path.Combine(dir, "persistent", "99.xml")).Trim());
+		Assert.Equal("Error: no level with id 99", File.ReadAllText(Path.Combine(work.Dir, "persistent", "99.xml")).Trim());
 		Assert.True(gm.originalStickCount < 0);
 		Assert.Contains("XmlException", log.ToString());
 		Assert.Contains("Level 99 could not be loaded", log.ToString());
@@ -123,8 +101,8 @@ public class CustomLevelTests : IDisposable
 	public void LevelDumpWritesAConstructionShotPerLevel()
 	{
 		Start("LevelDump", "level_02");
-		for (int i = 0; i < 600; i++) Engine.Frame();
-		string shots = Path.Combine(dir, "Assets", "Screenshots", "Resources");
+		Frames(600);
+		string shots = Path.Combine(work.Dir, "Assets", "Screenshots", "Resources");
 		Assert.Equal(new[] { "Construction_level_02.png" }, Directory.GetFiles(shots, "*.png").Select(Path.GetFileName));
 		byte[] png = File.ReadAllBytes(Path.Combine(shots, "Construction_level_02.png"));
 		Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4));
@@ -147,7 +125,7 @@ public class CustomLevelTests : IDisposable
 	{
 		Start("level_scene_final", "level_01");
 		Run("frames 30", "set WriteLocations writeLocations true", "frames 1");
-		XElement[] written = XDocument.Load(Path.Combine(dir, "paikat.xml")).Root.Elements("stick").ToArray();
+		XElement[] written = XDocument.Load(Path.Combine(work.Dir, "paikat.xml")).Root.Elements("stick").ToArray();
 		List<Stick> sticks = GameManager.Instance.sticks;
 		Assert.Equal(sticks.Select(s => s._ID), written.Select(e => e.Element("id").Value));
 		Transform t = new GameObject().transform;

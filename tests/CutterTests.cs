@@ -1,11 +1,4 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Globalization;
-using System.IO;
-using System.Linq;
-using UnityEngine;
-using Xunit;
+using static Player;
 
 /// <summary>The chainsaw and the laser cutter as the player uses them, and the cutting rules.</summary>
 [Collection("Engine")]
@@ -32,41 +25,19 @@ public class CutterTests
 	/// <summary>level_03 (a frame of four beams, the two cutters as its tools), both tools unlocked.</summary>
 	static GameManager Play()
 	{
-		Engine.Reset();
-		GameEvents.staticData = null;
-		ToolStatus.ToolDatas = null;
-		string dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "Assets"))) dir = Path.GetDirectoryName(dir);
-		Application.dataPath = Path.Combine(dir, "Assets");
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "cutter-tests", Guid.NewGuid().ToString());
-		Scenes.Level = "level_03";
-		Assert.True(new Runner().Start("level_scene_final"));
-		Run("frames 30");
-		foreach (ToolButton b in GameManager.Instance.toolButtons) b.toolInfo.toolStatus.isLocked = false;
+		GameManager gm = Level("level_03", NewFolder("cutter-tests"), true);
 		heard = new GameObject("heard").AddComponent<Heard>();
 		NotificationCenter.DefaultCenter.AddObserver(heard, "OnToolsUsed");
 		NotificationCenter.DefaultCenter.AddObserver(heard, "OnCutterCutStick");
-		return GameManager.Instance;
+		return gm;
 	}
-
-	static void Run(params string[] lines)
-	{
-		Runner r = new Runner();
-		foreach (string l in lines) r.Execute(l);
-	}
-
-	static string World(float x, float y) { return string.Format(CultureInfo.InvariantCulture, "world {0} {1}", x, y); }
 
 	/// <summary>A tap on the tool's button, then a press at (x, y).</summary>
-	static void Select(GameManager gm, ToolName tn, float x, float y)
-	{
-		Vector3 p = gm.UICamera.WorldToScreenPoint(gm.toolButtons.First(b => b.toolInfo.toolname == tn).transform.position);
-		Run(string.Format(CultureInfo.InvariantCulture, "mouse {0} {1}", p.x, p.y), "down", "up", World(x, y), "down");
-	}
+	static void Select(GameManager gm, ToolName tn, float x, float y) { Run(OverButton(gm, tn), "down", "up", World(x, y), "down"); }
 
-	static T Tool<T>() where T : Cutter { return Engine.SceneObjects.Select(g => g.GetComponent<T>()).Single(c => c != null); }
+	static T Tool<T>() where T : Cutter { return All<T>().Single(); }
 
-	static int Count(GameManager gm, ToolName tn) { return gm.toolPanel.toolInfos.GetToolInfo(tn).count; }
+	static int Count(GameManager gm, ToolName tn) { return Player.Tool(gm, tn).count; }
 
 	/// <summary>To a hundredth: the pointer goes through the camera's projection.</summary>
 	static Vector3 R(Vector3 v) { return new Vector3(Mathf.Round(v.x * 100) / 100, Mathf.Round(v.y * 100) / 100, 0); }

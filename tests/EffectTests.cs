@@ -1,25 +1,13 @@
-using System;
-using System.Collections;
-using System.IO;
-using System.Linq;
-using UnityEngine;
-using Xunit;
+using static Player;
 
 /// <summary>Sounds, pooled effects and the collisions behind them, as the player's scripts run them, and the fade and sound-choice rules.</summary>
 [Collection("Engine")]
 public class EffectTests
 {
-	static Runner runner;
-
 	static void Start(string scene, string level = null, string prefs = null)
 	{
-		Engine.Reset();
-		GameEvents.staticData = null;
-		ToolStatus.ToolDatas = null;
-		string dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "Assets"))) dir = Path.GetDirectoryName(dir);
-		Application.dataPath = Path.Combine(dir, "Assets");
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "effect-tests", Guid.NewGuid().ToString());
+		Application.dataPath = Assets;
+		Application.persistentDataPath = NewFolder("effect-tests");
 		Directory.CreateDirectory(Application.persistentDataPath);
 		if (prefs != null) File.WriteAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"), prefs);
 		AudioController.StopAll();
@@ -27,13 +15,10 @@ public class EffectTests
 		AudioController.GetCategory("Music").Volume = 1;
 		NGUITools.soundVolume = 1;
 		Scenes.Level = level;
-		runner = new Runner();
-		Assert.True(runner.Start(scene));
+		Player.Start(scene);
 		Run("seconds 1");
 		AudioController.PlayLog.Clear();
 	}
-
-	static void Run(params string[] lines) { foreach (string l in lines) runner.Execute(l); }
 
 	static string Log() { return string.Join(" ", AudioController.PlayLog); }
 

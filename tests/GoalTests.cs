@@ -1,8 +1,4 @@
-using System;
-using System.IO;
-using System.Linq;
-using UnityEngine;
-using Xunit;
+using static Player;
 
 /// <summary>The level's goals, its end and the saved progress, as the play scene joins them.</summary>
 [Collection("Engine")]
@@ -12,21 +8,9 @@ public class GoalTests
 
 	static GameManager Play(string level, bool fresh = true)
 	{
-		Engine.Reset();
-		GameEvents.staticData = null;
-		ToolStatus.ToolDatas = null;
-		string dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "Assets"))) dir = Path.GetDirectoryName(dir);
-		Application.dataPath = Path.Combine(dir, "Assets");
 		if (fresh && Directory.Exists(Data)) Directory.Delete(Data, true);
-		Application.persistentDataPath = Data;
-		Scenes.Level = level;
-		Assert.True(new Runner().Start("level_scene_final"));
-		Frames(30);
-		return GameManager.Instance;
+		return Level(level, Data);
 	}
-
-	static void Frames(int n) { for (int i = 0; i < n; i++) Engine.Frame(); }
 
 	/// <summary>Every stick taken off its hinges, as a blast does.</summary>
 	static void Demolish(GameManager gm) { foreach (Stick s in gm.sticks) s.isInvalid = true; }

@@ -1,31 +1,10 @@
-using System;
-using System.IO;
-using System.Linq;
-using UnityEngine;
-using Xunit;
-
-[CollectionDefinition("Engine", DisableParallelization = true)]
-public class EngineCollection { }
+using static Player;
 
 /// <summary>The play scene as the player builds it, and the rules the level load rests on.</summary>
 [Collection("Engine")]
 public class LevelTests
 {
-	static GameManager Play(string level, Action<LevelRead> setup = null)
-	{
-		Engine.Reset();
-		GameEvents.staticData = null;
-		ToolStatus.ToolDatas = null;
-		string dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "Assets"))) dir = Path.GetDirectoryName(dir);
-		Application.dataPath = Path.Combine(dir, "Assets");
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "level-tests");
-		Scenes.Level = level;
-		Assert.True(new Runner().Start("level_scene_final"));
-		if (setup != null) setup(GameManager.Instance.levelRead);
-		for (int i = 0; i < 30; i++) Engine.Frame();
-		return GameManager.Instance;
-	}
+	static GameManager Play(string level, Action<LevelRead> setup = null) { return Level(level, Path.Combine(Path.GetTempPath(), "level-tests"), setup: setup); }
 
 	[Fact]
 	public void ShippedLevelIsBuiltAndStarted()

@@ -1,46 +1,26 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using UnityEngine;
-using Xunit;
+using static Player;
 
 /// <summary>The map (mainmenu) as the player builds it: levels from saved play, the duke, the blueprint, play and back.</summary>
 [Collection("Engine")]
 public class MapTests
 {
 	static readonly string Data = Path.Combine(Path.GetTempPath(), "map-tests");
-	static Runner runner;
 
 	/// <summary>The map, with level_01's saved goals when given.</summary>
 	static MapManager Map(params string[] done)
 	{
-		Engine.Reset();
-		GameEvents.staticData = null;
-		ToolStatus.ToolDatas = null;
-		string dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "Assets"))) dir = Path.GetDirectoryName(dir);
-		Application.dataPath = Path.Combine(dir, "Assets");
 		if (Directory.Exists(Data)) Directory.Delete(Data, true);
 		Directory.CreateDirectory(Data);
+		Application.dataPath = Assets;
 		Application.persistentDataPath = Data;
 		File.WriteAllText(Path.Combine(Data, "playinfos.xml"), "<playinfos><coins>0</coins><bills>0</bills><level name=\"level_01\" badge=\"false\">"
 			+ string.Concat(done.Select(d => "<task>" + d + "</task>")) + "</level></playinfos>");
-		runner = new Runner();
-		Assert.True(runner.Start("mainmenu"));
+		Start("mainmenu");
 		Frames(5);
 		return MapManager.Instance;
 	}
 
-	static void Frames(int n) { for (int i = 0; i < n; i++) Engine.Frame(); }
-
-	static void Tap(MapLevel level)
-	{
-		Vector3 p = level.transform.position;
-		runner.Execute(FormattableString.Invariant($"world {p.x} {p.y}"));
-		runner.Execute("down");
-		runner.Execute("up");
-	}
+	static void Tap(MapLevel level) { Vector3 p = level.transform.position; Run(World(p.x, p.y), "down", "up"); }
 
 	/// <summary>Frames until the blueprint's buttons show.</summary>
 	static BlueprintRenderer OpenedBlueprint()
@@ -103,7 +83,7 @@ public class MapTests
 		Assert.Equal(new[] { true, false, false }, br.tasks.taskButtons.Select(b => b.star.activeSelf));
 		Assert.False(map.levels.activeSelf);
 
-		runner.Execute("click CloseButton OnClick");
+		Run("click CloseButton OnClick");
 		Frames(50);
 		Assert.True(map.levels.activeSelf);
 		Assert.True(map.enabled);
@@ -117,7 +97,7 @@ public class MapTests
 		MapManager map = Map();
 		Tap(map.mapLevels[0]);
 		OpenedBlueprint();
-		runner.Execute("click PlayButton OnClick");
+		Run("click PlayButton OnClick");
 		Frames(30);
 		GameManager gm = GameManager.Instance;
 		Assert.Equal("level_scene_final", Application.loadedLevelName);

@@ -1,13 +1,9 @@
-using System;
 using Stopwatch = System.Diagnostics.Stopwatch;
-using System.IO;
-using System.Linq;
 using System.Net.Http;
 using System.Text;
 using Newtonsoft.Json.Linq;
 using StandInServer;
-using UnityEngine;
-using Xunit;
+using static Player;
 
 /// <summary>The map's online part as the player builds it, against the stand-in server (in-process, loopback).</summary>
 [Collection("Engine")]
@@ -15,23 +11,18 @@ public class OnlineMapTests : IDisposable
 {
 	const string EndPoint = "https://mobile-services.example/";
 	readonly WebServer server = new WebServer();
-	readonly string url, dir = Path.Combine(Path.GetTempPath(), "online-map-tests", Guid.NewGuid().ToString());
-	readonly string cwd = Directory.GetCurrentDirectory(), dataPath = Application.dataPath, persistent = Application.persistentDataPath;
+	readonly string url;
+	readonly WorkFolder work = new WorkFolder("online-map-tests");
 	readonly HttpClient http = new HttpClient();
-	Runner runner;
 
 	/// <summary>AzureManager writes ./Assets/Resources/hintsData.xml, so the tests run in a temporary folder.</summary>
 	public OnlineMapTests()
 	{
 		url = server.Start(0);
 		http.DefaultRequestHeaders.Add("X-ZUMO-APPLICATION", "k");
-		WWW.UrlMap.Add(new System.Collections.Generic.KeyValuePair<string, string>(EndPoint, url));
-		Directory.CreateDirectory(Path.Combine(dir, "Assets", "Resources"));
-		Directory.SetCurrentDirectory(dir);
-		string src = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(src, "Assets"))) src = Path.GetDirectoryName(src);
-		Application.dataPath = Path.Combine(src, "Assets");
-		Application.persistentDataPath = Path.Combine(dir, "persistent");
+		WWW.UrlMap.Add(new KeyValuePair<string, string>(EndPoint, url));
+		Directory.CreateDirectory(Path.Combine(work.Dir, "Assets", "Resources"));
+		Application.dataPath = Assets;
 		FB.Logout();
 	}
 
@@ -39,20 +30,13 @@ public class OnlineMapTests : IDisposable
 	{
 		FB.Logout();
 		WWW.UrlMap.RemoveAll(m => m.Key == EndPoint);
-		Directory.SetCurrentDirectory(cwd);
-		Application.dataPath = dataPath;
-		Application.persistentDataPath = persistent;
 		server.Dispose();
-		Directory.Delete(dir, true);
+		work.Dispose();
 	}
 
 	AzureManager Start(string scene = "mainmenu")
 	{
-		Engine.Reset();
-		GameEvents.staticData = null;
-		ToolStatus.ToolDatas = null;
-		runner = new Runner();
-		Assert.True(runner.Start(scene));
+		Player.Start(scene);
 		return AzureManager.Instance;
 	}
 
@@ -83,7 +67,7 @@ public class OnlineMapTests : IDisposable
 		Until(() => azure.thereWasInternet && azure.levelsRecieved);
 		Engine.Frame();
 		Assert.True(panel.root.activeSelf);
-		runner.Execute("click FacebookLoginPanel LoginPressed");
+		Run("click FacebookLoginPanel LoginPressed");
 		Until(() => azure.allPlayers.Count == 1);
 		Assert.False(panel.root.activeSelf);
 		Assert.Equal("Facebook:local-user", azure.azure.User.UserId);
@@ -92,7 +76,7 @@ public class OnlineMapTests : IDisposable
 		Assert.Equal(new[] { "Facebook_local-user" }, azure.allPlayers.Select(p => p.clientId));
 
 		MapManager.Instance.fetchFacebook = false;
-		runner.Execute("click FacebookLoginPanel LoginPressed");
+		Run("click FacebookLoginPanel LoginPressed");
 		Until(() => MapManager.Instance.fetchFacebook);
 		Assert.Single(Players());
 	}
@@ -104,10 +88,10 @@ public class OnlineMapTests : IDisposable
 		FB.Login(null);
 		Scenes.Level = "level_01";
 		Start("level_scene_final");
-		for (int i = 0; i < 30; i++) Engine.Frame();
+		Frames(30);
 		foreach (Stick s in GameManager.Instance.sticks) s.isInvalid = true;
-		for (int i = 0; i < 100; i++) Engine.Frame();
-		runner.Execute("click GameManager BackToMenu");
+		Frames(100);
+		Run("click GameManager BackToMenu");
 		Until(() => (int)Players().Single()["stars"] > 0);
 		Assert.Equal((MapManager.Instance.GetAllStarCount(), "2"), ((int)Players().Single()["stars"], (string)Players().Single()["currentlevel"]));
 	}
@@ -119,7 +103,7 @@ public class OnlineMapTests : IDisposable
 		FB.Login(null);
 		AzureManager azure = Start();
 		Until(() => azure.allPlayers.Count == 23);
-		runner.Execute("click HighScoreButton OnClick");
+		Run("click HighScoreButton OnClick");
 		Engine.Frame();
 		HighScoreObject[] rows = UnityEngine.Object.FindObjectsOfType(typeof(HighScoreObject)).Cast<HighScoreObject>().Where(r => r.gameObject.activeSelf).OrderBy(r => r.name).ToArray();
 		Assert.Equal(Enumerable.Range(1, 20).Select(i => i.ToString("000")), rows.Select(r => r.name));
@@ -136,7 +120,7 @@ public class OnlineMapTests : IDisposable
 		AzureManager azure = Start();
 		Stopwatch sw = Stopwatch.StartNew();
 		while (sw.ElapsedMilliseconds < 1000) Engine.Frame();
-		runner.Execute("click HighScoreButton OnClick");
+		Run("click HighScoreButton OnClick");
 		FacebookLoginPanel panel = UnityEngine.Object.FindObjectOfType(typeof(FacebookLoginPanel)) as FacebookLoginPanel;
 		Assert.False(azure.thereWasInternet || panel.root.activeSelf || panel.blocker.activeSelf || FacebookManager.Instance.isInit);
 		lock (Debug.lines) Assert.DoesNotContain(Debug.lines.Skip(logged), l => l.StartsWith("Exception"));

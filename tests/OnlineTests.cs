@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
 using System.Linq.Expressions;
 using System.Net;
 using System.Net.Http;
@@ -9,7 +6,6 @@ using System.Threading.Tasks;
 using Linq2Rest.Provider.Writers;
 using Renverel.Azure;
 using StandInServer;
-using Xunit;
 
 /// <summary>The mobile-service client, its filter writer and the stand-in server (in-process, loopback).</summary>
 public class OnlineTests : IDisposable

@@ -1,8 +1,4 @@
-using System;
-using System.IO;
-using System.Linq;
-using UnityEngine;
-using Xunit;
+using static Player;
 
 /// <summary>The toolbox: upgrades, restocks, the coins and bills they take and the coin store, as the play scene joins them.</summary>
 [Collection("Engine")]
@@ -13,24 +9,14 @@ public class ToolboxTests
 	/// <summary>level_01 on fresh saved data (or the last test's), with the toolbox opened.</summary>
 	static Toolbox Open(bool keepData = false)
 	{
-		Engine.Reset();
-		GameEvents.staticData = null;
-		ToolStatus.ToolDatas = null;
 		ToolboxItem.confirmboxOn = false;
-		string dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "Assets"))) dir = Path.GetDirectoryName(dir);
-		Application.dataPath = Path.Combine(dir, "Assets");
-		if (!keepData) data = Path.Combine(Path.GetTempPath(), "toolbox-tests", Guid.NewGuid().ToString());
-		Application.persistentDataPath = data;
-		Scenes.Level = "level_01";
-		Assert.True(new Runner().Start("level_scene_final"));
-		Frames(30);
+		if (!keepData) data = NewFolder("toolbox-tests");
+		Level("level_01", data);
 		Press(Runner.Find("OpenToolbox"));
 		Frames(60);
 		return Toolbox.Instance;
 	}
 
-	static void Frames(int n) { for (int i = 0; i < n; i++) Engine.Frame(); }
 	static void Press(GameObject button) { button.SendMessage("OnClick"); Engine.Frame(); }
 	static void Answer(string button) { Press(Runner.Find(button)); }
 	static ToolboxItem Item(ToolName t) { return Toolbox.Instance.GetToolboxItem(t); }

@@ -1,10 +1,4 @@
-using System;
-using System.Collections.Generic;
-using System.Globalization;
-using System.IO;
-using System.Linq;
-using UnityEngine;
-using Xunit;
+using static Player;
 
 /// <summary>The tutorials as the scenes hold them, on a map of five levels (level_05 and wickerman are level_01 again).</summary>
 [Collection("Engine")]
@@ -12,13 +6,10 @@ public class TutorialTests
 {
 	static readonly string Assets = MakeAssets();
 	static string data;
-	static Runner runner;
 
 	static string MakeAssets()
 	{
-		string dir = AppContext.BaseDirectory;
-		while (!Directory.Exists(Path.Combine(dir, "Assets"))) dir = Path.GetDirectoryName(dir);
-		string src = Path.Combine(dir, "Assets", "LevelDataXml", "Resources"), res = Path.Combine(Path.GetTempPath(), "tutorial-tests", "Assets", "Resources");
+		string src = Path.Combine(Player.Assets, "LevelDataXml", "Resources"), res = Path.Combine(Path.GetTempPath(), "tutorial-tests", "Assets", "Resources");
 		Directory.CreateDirectory(res);
 		foreach (string n in new[] { "level_01", "level_02", "level_03", "level_04", "level_05", "wickerman" })
 			File.Copy(Path.Combine(src, (n.StartsWith("level_0") && n != "level_05" ? n : "level_01") + ".xml"), Path.Combine(res, n + ".xml"), true);
@@ -27,14 +18,11 @@ public class TutorialTests
 	}
 
 	/// <summary>A new run: on fresh saved data, or (restart) on what the last run saved as it quit.</summary>
-	static void Run(string scene, bool restart = false, string level = null, string playinfos = null)
+	static void NewRun(string scene, bool restart = false, string level = null, string playinfos = null)
 	{
 		if (restart) Engine.Quit();
-		Engine.Reset();
-		GameEvents.staticData = null;
-		ToolStatus.ToolDatas = null;
 		ToolboxItem.confirmboxOn = false;
-		if (!restart) data = Path.Combine(Path.GetTempPath(), "tutorial-tests", Guid.NewGuid().ToString());
+		if (!restart) data = NewFolder("tutorial-tests");
 		Directory.CreateDirectory(data);
 		if (playinfos != null) File.WriteAllText(Path.Combine(data, "playinfos.xml"), "<playinfos><coins>0</coins><bills>0</bills>" + playinfos + "</playinfos>");
 		// Looking at another folder first makes the store read its file back, as a new run does.
@@ -43,33 +31,24 @@ public class TutorialTests
 		Application.persistentDataPath = data;
 		Application.dataPath = Assets;
 		Scenes.Level = level;
-		runner = new Runner();
-		Assert.True(runner.Start(scene));
+		Start(scene);
 		Frames(30);
 	}
 
 	static GameManager Play(string level, bool restart = false, string playinfos = null)
 	{
-		Run("level_scene_final", restart, level, playinfos);
+		NewRun("level_scene_final", restart, level, playinfos);
 		foreach (ToolButton b in GameManager.Instance.toolButtons) b.toolInfo.toolStatus.isLocked = false;
 		return GameManager.Instance;
 	}
 
-	static void Frames(int n) { for (int i = 0; i < n; i++) Engine.Frame(); }
-	static void Do(params string[] lines) { foreach (string l in lines) runner.Execute(l); }
-	static string F(string f, float x, float y) { return string.Format(CultureInfo.InvariantCulture, f, x, y); }
 	static ToolButton Button(ToolName tn) { return GameManager.Instance.toolButtons.First(b => b.toolInfo.toolname == tn); }
-
-	static void Press(ToolName tn)
-	{
-		Vector3 p = GameManager.Instance.UICamera.WorldToScreenPoint(Button(tn).transform.position);
-		Do(F("mouse {0} {1}", p.x, p.y), "down");
-	}
+	static void Press(ToolName tn) { Run(OverButton(GameManager.Instance, tn), "down"); }
 
 	/// <summary>Press the tool's button, drag to (x, y) and let go.</summary>
-	static void Plant(ToolName tn, float x, float y) { Press(tn); Do(F("world {0} {1}", x, y), "frames 3", "up", "frames 2"); }
+	static void Plant(ToolName tn, float x, float y) { Press(tn); Run(World(x, y), "frames 3", "up", "frames 2"); }
 
-	static void Click(string obj, string fn) { Do("click " + obj + " " + fn); }
+	static void Click(string obj, string fn) { Run("click " + obj + " " + fn); }
 
 	/// <summary>The phase the phased tutorial shows, or null.</summary>
 	static string Phase(string tutorial = "Tutorials")
@@ -156,16 +135,16 @@ public class TutorialTests
 	static List<string> OneTimeBubbles(bool restart)
 	{
 		List<string> seen = new List<string>();
-		Run("mainmenu", restart);
+		NewRun("mainmenu", restart);
 		seen.Add(Bubble());
 		Vector3 duke = MapManager.Instance.duke.transform.position;
-		Do(F("world {0} {1}", duke.x, duke.y), "down", "up");
+		Run(World(duke.x, duke.y), "down", "up");
 		for (int i = 0; i < 500 && !BlueprintRenderer.Instance.playButton.activeSelf; i++) Engine.Frame();
 		seen.Add(Bubble());
 		Play("level_03", true);
 		Press(ToolName.CutterTool);
 		seen.Add(Bubble());
-		Do("up");
+		Run("up");
 		Press(ToolName.LaserCutter);
 		seen.Add(Bubble());
 		Play("level_04", true);
@@ -174,7 +153,7 @@ public class TutorialTests
 		GameManager gm = Play("level_01", true);
 		Plant(ToolName.RemoteTnt, -15, 20);
 		seen.Add(Bubble());
-		Do("down", "up", "down", "up");
+		Run("down", "up", "down", "up");
 		Button(ToolName.Tnt).toolInfo.count = 0;
 		Frames(2);
 		seen.Add(Bubble());
@@ -187,7 +166,7 @@ public class TutorialTests
 	[Fact]
 	public void OneTimeBubblesShowOnceAndNotAfterARestart()
 	{
-		data = Path.Combine(Path.GetTempPath(), "tutorial-tests", Guid.NewGuid().ToString());
+		data = NewFolder("tutorial-tests");
 		Assert.Equal(new[] { "Tap the level to see its plan.", "This is the plan of the level and its goals. Tap a goal to play for it.",
 			"Swipe across the sticks to saw them.", "Tap two points to cut between them.", "Drag from the cannon to aim, let go to shoot.",
 			"Press the detonator to set the bombs off.", "Restock it or upgrade it in the toolbox.", "Well done, the goal is yours! Tap a goal to play for it." },
@@ -202,13 +181,13 @@ public class TutorialTests
 		lev_wickerman script = Runner.Find("lev_wickerman").GetComponent<lev_wickerman>();
 		Assert.True(Shown(script.selectTool) && Shown(script.selectToolArrow.transform));
 		Assert.False(Shown(script.welcome));
-		Do("seconds 4");
+		Run("seconds 4");
 		Assert.True(Shown(script.welcome));
 		Assert.False(script.selectTool.gameObject.activeSelf);
 		Plant(ToolName.Tnt, -15, 20);
 		Assert.True(script.place2BombHere.gameObject.activeSelf);
 		Plant(ToolName.Tnt, -15, 20);
-		Do("seconds 1");
+		Run("seconds 1");
 		Assert.False(script.place2BombHere.gameObject.activeSelf);
 		// No stick down: the fail bubble, and only the replay arrow moves.
 		Assert.True(Shown(script.finishFail));
@@ -231,7 +210,7 @@ public class TutorialTests
 		GameStateHelper.State = GameStateHelper.GameViewPaused;
 		Frames(1);
 		Assert.Null(Phase());
-		Do("down", "up");
+		Run("down", "up");
 		Assert.Equal(TutorialState.none, Tut.state);
 		Assert.False(Tut.bubble.gameObject.activeSelf || Tut.finger.activeSelf || Tut.arrow.activeSelf || Tut.toolPrefab.activeSelf);
 		Assert.Null(Phase());
@@ -277,7 +256,7 @@ public class TutorialTests
 		Assert.True(TutorialManager.Instance.IsCompleted("hints"));
 		Assert.False(TutorialManager.Instance.IsCompleted("nodes"));
 		// The first map bubble is for a new player only: with level 2 open the map starts there.
-		Run("mainmenu", playinfos: "<level name=\"level_01\" badge=\"false\"><task>T</task></level>");
+		NewRun("mainmenu", playinfos: "<level name=\"level_01\" badge=\"false\"><task>T</task></level>");
 		Assert.Null(Bubble());
 		Assert.False(PreviewLabs.PlayerPrefs.HasKey("firstGame"));
 	}

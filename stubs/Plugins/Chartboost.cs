@@ -79,8 +79,7 @@ namespace ChartboostSDK
 		/// </summary>
 		public static void cacheInterstitial(CBLocation location)
 		{
-			Debug.Log("Chartboost: cacheInterstitial at " + location + " - no ad available");
-			Fail(location);
+			Fail("cacheInterstitial", location);
 		}
 
 		/// <summary>
@@ -89,8 +88,7 @@ namespace ChartboostSDK
 		/// </summary>
 		public static void showInterstitial(CBLocation location)
 		{
-			Debug.Log("Chartboost: showInterstitial at " + location + " - no ad available");
-			Fail(location);
+			Fail("showInterstitial", location);
 		}
 
 		public static bool hasInterstitial(CBLocation location)
@@ -103,8 +101,10 @@ namespace ChartboostSDK
 			return false;
 		}
 
-		static void Fail(CBLocation location)
+		/// <summary>Logs the request and reports that no ad was found.</summary>
+		static void Fail(string request, CBLocation location)
 		{
+			Debug.Log("Chartboost: " + request + " at " + location + " - no ad available");
 			Action<CBLocation, CBImpressionError> handler = didFailToLoadInterstitial;
 			if (handler != null)
 			{

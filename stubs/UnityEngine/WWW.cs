@@ -39,22 +39,14 @@ namespace UnityEngine
 
 		public WWW(string url) : this(url, (WWWForm)null) { }
 
-		public WWW(string url, WWWForm form)
-		{
-			this.url = url;
-			string target = Map(url);
-			if (target == null)
-			{
-				err = "Could not resolve host: not mapped to this machine (" + url + ")";
-				task = Task.CompletedTask;
-				return;
-			}
-			task = Fetch(target, form == null ? null : form.Content());
-		}
+		public WWW(string url, WWWForm form) : this(url, form == null ? null : form.Content()) { }
 
 		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, new ByteArrayContent(postData ?? new byte[0])) { }
+
+		/// <summary>A GET when content is null, else a POST of it.</summary>
+		WWW(string url, HttpContent content)
 		{
 			this.url = url;
 			string target = Map(url);
@@ -64,7 +56,6 @@ namespace UnityEngine
 				task = Task.CompletedTask;
 				return;
 			}
-			var content = new ByteArrayContent(postData ?? new byte[0]);
 			task = Fetch(target, content);
 		}
 
