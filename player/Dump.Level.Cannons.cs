@@ -9,20 +9,20 @@ public static partial class Dump
 {
 	static void Cannons(StringBuilder sb, GameManager gm)
 	{
-		foreach (Cannon c in Engine.SceneObjects.Select(g => g.GetComponent<Cannon>()).Where(c => c != null && c.gameObject.activeInHierarchy))
+		foreach (Cannon c in All<Cannon>())
 		{
 			CannonAim a = c.cannonAim;
 			sb.AppendLine("  cannon " + c.toolname + " at " + V(c.transform.position) + (c.gameObject == gm.selectedCannon ? " placed" : " dragged") + (c.isAiming ? ", aiming" : "")
 				+ ", power " + a.power + ", force " + V(a.force) + (a.dots.Count > 0 && a.dots[0].activeSelf ? ", dots " + V(a.dots[0].transform.position) + " .. " + V(a.dots.Last().transform.position) : ""));
 		}
-		foreach (CannonBullet b in Engine.SceneObjects.Select(g => g.GetComponent<CannonBullet>()).Where(b => b != null && b.parentCannon != null))
+		foreach (CannonBullet b in All<CannonBullet>(true).Where(b => b.parentCannon != null))
 			sb.AppendLine("  shell " + b.GetType().Name + (b.GetComponent<Cluster>() != null ? " (cluster piece)" : "") + " of " + b.parentCannon.toolname + " " + b.name + " at " + V(b.transform.position)
 				+ ", velocity " + V(b.rigidbody.velocity) + (b.gameObject.activeSelf ? "" : " (gone)") + (b.GetComponent<BombRemote>() != null ? ", cutting" : ""));
-		foreach (ButtonTriggerCannon t in Engine.SceneObjects.Select(g => g.GetComponent<ButtonTriggerCannon>()).Where(t => t != null && t.gameObject.activeInHierarchy))
+		foreach (ButtonTriggerCannon t in All<ButtonTriggerCannon>())
 			sb.AppendLine("  trigger " + t.toolname + ": button " + (t.btn.activeSelf ? "shown" : "hidden"));
-		foreach (Anvil a in Engine.SceneObjects.Select(g => g.GetComponent<Anvil>()).Where(a => a != null && a.gameObject.activeInHierarchy))
+		foreach (Anvil a in All<Anvil>())
 			sb.AppendLine("  anvil " + a.name + " at " + V(a.transform.position) + (a.dummy ? " dummy" : " dropped"));
-		foreach (Ballbreaker b in Engine.SceneObjects.Select(g => g.GetComponent<Ballbreaker>()).Where(b => b != null && b.gameObject.activeInHierarchy))
+		foreach (Ballbreaker b in All<Ballbreaker>())
 			sb.AppendLine("  ball breaker " + b.transform.parent.name + " at " + V(b.transform.parent.position) + ", ball at " + V(b.transform.position) + (b.isDummy ? " dummy" : ", velocity " + V(b.rigidbody.velocity)));
 		if (gm.ragdoll != null) sb.AppendLine("  ragdoll body at " + V(gm.ragdoll.mainBody.transform.position) + (gm.ragdoll.mainBody.isKinematic ? ", frozen" : "") + ", goal at " + V(gm.ragdoll.taskObjectGoal.transform.position));
 		if (gm.basketball != null) sb.AppendLine("  basketball at " + V(gm.basketball.ball.transform.position) + ", goal at " + V(gm.basketball.taskObjectGoal.transform.position));

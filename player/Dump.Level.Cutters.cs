@@ -8,7 +8,7 @@ public static partial class Dump
 {
 	static void Cutters(StringBuilder sb)
 	{
-		foreach (Cutter c in Engine.SceneObjects.Select(g => g.GetComponent<Cutter>()).Where(c => c != null && c.gameObject.activeInHierarchy))
+		foreach (Cutter c in All<Cutter>())
 		{
 			CutterProgress bar = c.GetComponentsInChildren<CutterProgress>().FirstOrDefault();
 			sb.AppendLine("  " + c.GetType().Name + " at " + V(c.transform.position) + " from " + V(c.firstPos) + ", ran " + c.dist.ToString("0.##") + " of " + c.maxDistance

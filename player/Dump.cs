@@ -1,4 +1,5 @@
 // The player's `dump`: the scene's objects, as a tree, with their components.
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -20,6 +21,12 @@ public static partial class Dump
 		Tutorials(sb);
 		Effects(sb);
 		return sb.ToString();
+	}
+
+	/// <summary>The components of that type on the scene's objects: those in the hierarchy's active part, or all.</summary>
+	static IEnumerable<T> All<T>(bool inactiveToo = false) where T : Component
+	{
+		return Engine.SceneObjects.Select(g => g.GetComponent<T>()).Where(c => c != null && (inactiveToo || c.gameObject.activeInHierarchy));
 	}
 
 	static void Tree(StringBuilder sb, GameObject go, int depth)

@@ -12,15 +12,6 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	static void RegisterCreator()
-	{
-		foreach (string name in new[] { "LevelCreator", "level_scene_creator" })
-		{
-			Builders[name] = BuildCreator;
-			if (!BuildOrder.Contains(name)) BuildOrder.Add(name);
-		}
-	}
-
 	/// <summary>The play scene records the tool uses of a level played from the editor as hints.</summary>
 	static void HintRecording()
 	{

@@ -14,15 +14,6 @@ public static partial class Scenes
 	/// <summary>The level played when --level is not given.</summary>
 	public const string DefaultLevel = "level_01";
 
-	static void RegisterLevel()
-	{
-		foreach (string name in new[] { "level_scene_final", "level_scene" })
-		{
-			Builders[name] = BuildLevel;
-			if (!BuildOrder.Contains(name)) BuildOrder.Add(name);
-		}
-	}
-
 	/// <summary>A component as the editor adds it: its serializer leaves no list, array or string field null.</summary>
 	public static T Add<T>(GameObject go) where T : Component
 	{

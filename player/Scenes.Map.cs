@@ -11,12 +11,6 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	static void RegisterMap()
-	{
-		Builders["mainmenu"] = BuildMap;
-		if (!BuildOrder.Contains("mainmenu")) BuildOrder.Add("mainmenu");
-	}
-
 	static void BuildMap()
 	{
 		GameObject camGo = Make("Map Camera");

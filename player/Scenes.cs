@@ -16,10 +16,20 @@ public static partial class Scenes
 
 	static Scenes()
 	{
-		RegisterLevel();
-		RegisterCreator();
-		RegisterMap();
+		Register(BuildLevel, "level_scene_final", "level_scene");
+		Register(BuildCreator, "LevelCreator", "level_scene_creator");
+		Register(BuildMap, "mainmenu");
 		RegisterCustomLevels();
+	}
+
+	/// <summary>A builder under each of its scene names, in build order.</summary>
+	static void Register(Action build, params string[] names)
+	{
+		foreach (string name in names)
+		{
+			Builders[name] = build;
+			BuildOrder.Add(name);
+		}
 	}
 
 	public static bool Build(string name)

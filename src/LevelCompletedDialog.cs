@@ -15,7 +15,6 @@ public class LevelCompletedDialog : MonoBehaviour {
 	public GameObject btnNext;
 	public GameObject btnReplay;
 	public GameObject btnMenu;
-	public string levelName;
 	/// <summary>
 	/// Whether the goal that ended the level was completed rather than failed.
 	/// </summary>
@@ -30,14 +29,12 @@ public class LevelCompletedDialog : MonoBehaviour {
 	/// goal, as that is what opens the next one on the map.
 	/// </summary>
 	public IEnumerator AnimateIn(string levelName, bool completed) {
-		this.levelName = levelName;
 		isActiveTaskCompleted = completed;
 		TaskManager tm = GameManager.Instance.GetTaskManager();
 		titleLabel.text = levelName;
 		starsLabel.text = tm.completedTasks.Count + "/" + tm.tasks.Count;
 		coinsLabel.text = PlayInfos.Instance.GetCoins().ToString("#,##0");
 		btnNext.SetActive(PlayInfos.Instance.GetOrCreatePlayInfo(levelName).completedTasks.Count > 0);
-		gameObject.SetActive(true);
 		if(!PreviewLabs.PlayerPrefs.HasKey("firstComplete") && Tutorial.instance != null) Tutorial.instance.ShowFirstComplete(completed);
 		transform.localScale = Vector3.zero;
 		iTween.ScaleTo(gameObject, Vector3.one, 0.5f);

@@ -178,8 +178,9 @@ public class LevelCreator : MonoBehaviour {
 	/// </summary>
 	public void UploadLevel() {
 		LevelClient client = GetComponent<LevelClient>();
-		WriteLevel(GetAssetFilename());
-		client.levelData = File.ReadAllText(GetAssetFilename());
+		string f = GetAssetFilename();
+		WriteLevel(f);
+		client.levelData = File.ReadAllText(f);
 		StartCoroutine(client.SubmitLevel());
 	}
 	

@@ -14,9 +14,6 @@ public class PurchaseConfirmBox : MonoBehaviour {
 	public ConfirmDelegate Confirm;
 	public bool ask;
 	public Hashtable data;
-	public string text;
-	public string price;
-	public int currency;
 	
 	public UILabel textLabel;
 	public UILabel priceLabel;
@@ -36,9 +33,6 @@ public class PurchaseConfirmBox : MonoBehaviour {
 	}
 	
 	public void Initialize (string text, string price, int currency) {
-		this.text = text;
-		this.price = price;
-		this.currency = currency;
 		textLabel.text = text;
 		priceLabel.text = price;
 		coinIcon.SetActive(currency == 0);

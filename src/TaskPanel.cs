@@ -12,7 +12,6 @@ public class TaskPanel : MonoBehaviour {
 	public GameObject root;
 	public TaskPanelTask taskTemplate;
 	public float rowHeight = 60f;
-	public List<TaskBase> tasks = new List<TaskBase>();
 	public List<TaskPanelTask> rows = new List<TaskPanelTask>();
 	
 	void Awake () {
@@ -24,7 +23,7 @@ public class TaskPanel : MonoBehaviour {
 	/// their rows anew.
 	/// </summary>
 	public IEnumerator Initialize () {
-		tasks = new List<TaskBase>(GameManager.Instance.GetTaskManager().tasks);
+		List<TaskBase> tasks = GameManager.Instance.GetTaskManager().tasks;
 		foreach(TaskPanelTask row in rows) {
 			Destroy(row.gameObject);
 		}

@@ -1,4 +1,3 @@
-using System.Threading;
 using System.Xml.Linq;
 using ChartboostSDK;
 using StandInServer;
@@ -31,13 +30,6 @@ public class AdTests : IDisposable
 		lock (Debug.lines) Debug.lines.Clear();
 		Start(name);
 		Run("frames 5");
-	}
-
-	/// <summary>Frames until the downloads have done their part.</summary>
-	static void Until(Func<bool> done)
-	{
-		for (int i = 0; i < 1000 && !done(); i++) { Engine.Frame(); Thread.Sleep(2); }
-		Assert.True(done());
 	}
 
 	static bool Logged(string text) { lock (Debug.lines) return Debug.lines.Any(l => l.Contains(text)); }

@@ -155,17 +155,6 @@ public class BombTests
 		Assert.False(Cutter.LineIntersectsRect(new Vector2(-1, 3), new Vector2(5, 3), r));
 	}
 
-	static Stick Beam(float x1, float y1, float x2, float y2)
-	{
-		Node a = new GameObject("n").AddComponent<Node>(), b = new GameObject("n").AddComponent<Node>();
-		a.transform.position = new Vector3(x1, y1);
-		b.transform.position = new Vector3(x2, y2);
-		Stick s = new GameObject("s").AddComponent<Stick>();
-		s.node1 = a;
-		s.node2 = b;
-		return s;
-	}
-
 	[Fact]
 	public void CutIsAtTheCrossingOrAtTheSecondNodeOfABeamInTheBand()
 	{

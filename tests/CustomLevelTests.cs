@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.Xml.Linq;
 using StandInServer;
 using static Player;
@@ -45,20 +44,12 @@ public class CustomLevelTests : IDisposable
 		Player.Start(scene);
 	}
 
-	/// <summary>Frames until the condition holds (a reply comes in real time).</summary>
-	static void Until(Func<bool> done)
-	{
-		Stopwatch clock = Stopwatch.StartNew();
-		while (!done() && clock.Elapsed.TotalSeconds < 20) { Engine.Frame(); System.Threading.Thread.Sleep(1); }
-		Frames(30);
-		Assert.True(done(), "timed out");
-	}
-
 	/// <summary>The custom level scene for that id, run until its download is saved and loaded.</summary>
 	GameManager PlayCustom(string id)
 	{
 		Start("CustomLevel", id);
 		Until(() => File.Exists(Path.Combine(Application.persistentDataPath, id + ".xml")) && GameManager.Instance.enabled);
+		Frames(30);
 		return GameManager.Instance;
 	}
 

@@ -102,13 +102,8 @@ public class CutterTests
 
 	static Stick Beam(GameManager gm, Transform parent, float x1, float y1, float x2, float y2)
 	{
-		Node a = new GameObject("n").AddComponent<Node>(), b = new GameObject("n").AddComponent<Node>();
-		a.transform.position = new Vector3(x1, y1);
-		b.transform.position = new Vector3(x2, y2);
-		Stick s = new GameObject("s").AddComponent<Stick>();
+		Stick s = Player.Beam(x1, y1, x2, y2);
 		s.transform.parent = parent;
-		s.node1 = a;
-		s.node2 = b;
 		gm.sticks.Add(s);
 		return s;
 	}

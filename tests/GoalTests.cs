@@ -4,12 +4,13 @@ using static Player;
 [Collection("Engine")]
 public class GoalTests
 {
-	static readonly string Data = Path.Combine(Path.GetTempPath(), "goal-tests");
+	string data;
 
-	static GameManager Play(string level, bool fresh = true)
+	/// <summary>The level on new saved data, or (fresh false) on what the last play saved.</summary>
+	GameManager Play(string level, bool fresh = true)
 	{
-		if (fresh && Directory.Exists(Data)) Directory.Delete(Data, true);
-		return Level(level, Data);
+		if (fresh) data = NewFolder("goal-tests");
+		return Level(level, data);
 	}
 
 	/// <summary>Every stick taken off its hinges, as a blast does.</summary>
@@ -141,8 +142,7 @@ public class GoalTests
 	public void PlayInfosRoundTripAndStarLevels()
 	{
 		Engine.Reset();
-		Application.persistentDataPath = Data;
-		if (Directory.Exists(Data)) Directory.Delete(Data, true);
+		Application.persistentDataPath = NewFolder("goal-tests");
 		PlayInfos pi = new GameObject("p").AddComponent<PlayInfos>();
 		Assert.Equal(XmlValues.Instance.initialCoins, pi.GetCoins());
 		pi.AddCoins(-500);

@@ -4,7 +4,7 @@ using static Player;
 [Collection("Engine")]
 public class LevelTests
 {
-	static GameManager Play(string level, Action<LevelRead> setup = null) { return Level(level, Path.Combine(Path.GetTempPath(), "level-tests"), setup: setup); }
+	static GameManager Play(string level, Action<LevelRead> setup = null) { return Level(level, NewFolder("level-tests"), setup: setup); }
 
 	[Fact]
 	public void ShippedLevelIsBuiltAndStarted()

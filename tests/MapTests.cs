@@ -4,16 +4,14 @@ using static Player;
 [Collection("Engine")]
 public class MapTests
 {
-	static readonly string Data = Path.Combine(Path.GetTempPath(), "map-tests");
-
 	/// <summary>The map, with level_01's saved goals when given.</summary>
 	static MapManager Map(params string[] done)
 	{
-		if (Directory.Exists(Data)) Directory.Delete(Data, true);
-		Directory.CreateDirectory(Data);
+		string data = NewFolder("map-tests");
+		Directory.CreateDirectory(data);
 		Application.dataPath = Assets;
-		Application.persistentDataPath = Data;
-		File.WriteAllText(Path.Combine(Data, "playinfos.xml"), "<playinfos><coins>0</coins><bills>0</bills><level name=\"level_01\" badge=\"false\">"
+		Application.persistentDataPath = data;
+		File.WriteAllText(Path.Combine(data, "playinfos.xml"), "<playinfos><coins>0</coins><bills>0</bills><level name=\"level_01\" badge=\"false\">"
 			+ string.Concat(done.Select(d => "<task>" + d + "</task>")) + "</level></playinfos>");
 		Start("mainmenu");
 		Frames(5);

@@ -40,17 +40,6 @@ public class OnlineMapTests : IDisposable
 		return AzureManager.Instance;
 	}
 
-	/// <summary>Frames until the condition holds (replies arrive on other threads).</summary>
-	static void Until(Func<bool> condition)
-	{
-		Stopwatch sw = Stopwatch.StartNew();
-		while (!condition())
-		{
-			Assert.True(sw.Elapsed.TotalSeconds < 20, "timed out");
-			Engine.Frame();
-		}
-	}
-
 	JArray Players() { return JArray.Parse(http.GetStringAsync(url + "tables/DukePlayerProfile").Result); }
 
 	void AddPlayer(string client, int stars, string level)

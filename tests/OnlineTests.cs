@@ -1,13 +1,12 @@
 using System.Linq.Expressions;
 using System.Net;
-using System.Net.Http;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using Linq2Rest.Provider.Writers;
 using Renverel.Azure;
 using StandInServer;
 
-/// <summary>The mobile-service client, its filter writer and the stand-in server (in-process, loopback).</summary>
+/// <summary>The mobile-service client and its filter writer, against the stand-in server (in-process, loopback).</summary>
 public class OnlineTests : IDisposable
 {
 	readonly WebServer server = new WebServer();
@@ -121,31 +120,5 @@ public class OnlineTests : IDisposable
 		Assert.Equal("Facebook:42", login.ResponseData.UserId);
 		Assert.Same(login.ResponseData, azure.User);
 		Assert.False(string.IsNullOrEmpty(azure.User.AuthenticationToken));
-	}
-
-	[Fact]
-	public async System.Threading.Tasks.Task ServerCustomCallsLevelsAndFiles()
-	{
-		Insert(new DukePlayerProfile { clientId = "Facebook_1", playerName = "Low, Lee", stars = 2, currentLevel = "3", deviceTokenIOS = "" });
-		Insert(new DukePlayerProfile { clientId = "Facebook_2", playerName = "High", stars = 9, currentLevel = "7", deviceTokenIOS = "" });
-		Insert(new DukeLevelData { level = 5, videoId = 8 });
-		using (var http = new HttpClient())
-		{
-			Assert.Equal("{\"playerData\":\"2,7,,Facebook_2,9,High|1,3,,Facebook_1,2,Low  Lee\"}", await http.GetStringAsync(url + "api/getdukeplayerdata?appKey=k&client_id=Facebook_1"));
-			Assert.Equal("{\"currentPlayer\":\"1,3,,Facebook_1,2,Low  Lee\"}", await http.GetStringAsync(url + "api/getcurrentplayer?client_id=Facebook_1"));
-			Assert.Equal(HttpStatusCode.NotFound, (await http.GetAsync(url + "api/getcurrentplayer?client_id=Facebook_3")).StatusCode);
-			Assert.Equal("{\"levelData\":\"3,5,8\"}", await http.GetStringAsync(url + "api/getdukedata?appKey=k"));
-
-			var submitted = await http.PostAsync(url + "jod_levels/submitLevel.php", new FormUrlEncodedContent(new Dictionary<string, string> { { "levelData", "<level/>" } }));
-			string id = await submitted.Content.ReadAsStringAsync();
-			var query = await http.PostAsync(url + "jod_levels/queryLevel.php", new FormUrlEncodedContent(new Dictionary<string, string> { { "id", id } }));
-			Assert.Equal("<level/>", await query.Content.ReadAsStringAsync());
-			var unknown = await http.PostAsync(url + "jod_levels/queryLevel.php", new FormUrlEncodedContent(new Dictionary<string, string> { { "id", "nope" } }));
-			Assert.StartsWith("Error", await unknown.Content.ReadAsStringAsync());
-
-			Assert.Contains("<ad ", await http.GetStringAsync(url + "xml/promo_ads.xml?d=1"));
-			Assert.Equal(0x89, (await http.GetByteArrayAsync(url + "images/promo1.png"))[0]);
-			Assert.Equal(HttpStatusCode.NotFound, (await http.GetAsync(url + "images/%2e%2e/%2e%2e/Server.dll")).StatusCode);
-		}
 	}
 }

@@ -62,6 +62,14 @@ static class Player
 
 	public static void Frames(int n) { for (int i = 0; i < n; i++) Engine.Frame(); }
 
+	/// <summary>Frames until the condition holds: replies from the loopback server come in real time, within 20 s.</summary>
+	public static void Until(Func<bool> condition)
+	{
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!condition() && clock.Elapsed.TotalSeconds < 20) { Engine.Frame(); System.Threading.Thread.Sleep(1); }
+		Assert.True(condition(), "timed out");
+	}
+
 	/// <summary>The line putting the pointer over the world point.</summary>
 	public static string World(float x, float y) { return Line("world", x, y); }
 
@@ -81,6 +89,18 @@ static class Player
 	public static void Plant(GameManager gm, ToolName tn, float x, float y) { Run(OverButton(gm, tn), "down", World(x, y), "frames 3", "up"); }
 
 	public static ToolInfo Tool(GameManager gm, ToolName tn) { return gm.toolPanel.toolInfos.GetToolInfo(tn); }
+
+	/// <summary>A loose stick between two new nodes at (x1, y1) and (x2, y2).</summary>
+	public static Stick Beam(float x1, float y1, float x2, float y2)
+	{
+		Node a = new GameObject("n").AddComponent<Node>(), b = new GameObject("n").AddComponent<Node>();
+		a.transform.position = new Vector3(x1, y1);
+		b.transform.position = new Vector3(x2, y2);
+		Stick s = new GameObject("s").AddComponent<Stick>();
+		s.node1 = a;
+		s.node2 = b;
+		return s;
+	}
 
 	/// <summary>The components of that type on the scene's objects.</summary>
 	public static T[] All<T>() where T : Component { return Engine.SceneObjects.Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray(); }

@@ -9,7 +9,7 @@ public class TutorialTests
 
 	static string MakeAssets()
 	{
-		string src = Path.Combine(Player.Assets, "LevelDataXml", "Resources"), res = Path.Combine(Path.GetTempPath(), "tutorial-tests", "Assets", "Resources");
+		string src = Path.Combine(Player.Assets, "LevelDataXml", "Resources"), res = Path.Combine(NewFolder("tutorial-tests"), "Assets", "Resources");
 		Directory.CreateDirectory(res);
 		foreach (string n in new[] { "level_01", "level_02", "level_03", "level_04", "level_05", "wickerman" })
 			File.Copy(Path.Combine(src, (n.StartsWith("level_0") && n != "level_05" ? n : "level_01") + ".xml"), Path.Combine(res, n + ".xml"), true);

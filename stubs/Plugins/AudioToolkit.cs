@@ -84,14 +84,6 @@ public class AudioObject : MonoBehaviour
 		set { mVolume = value; }
 	}
 
-	/// <summary>
-	/// The object's own volume times its category's and the global volume.
-	/// </summary>
-	public float volumeTotal
-	{
-		get { return mVolume * (category != null ? category.Volume : 1f) * AudioController.GetGlobalVolume(); }
-	}
-
 	public float clipLength
 	{
 		get { return mClipLength; }
@@ -429,17 +421,6 @@ public class AudioController : MonoBehaviour
 	{
 		AudioCategory c;
 		return name != null && categories.TryGetValue(name, out c) ? c : null;
-	}
-
-	public static AudioCategory NewCategory(string name)
-	{
-		AudioCategory c = GetCategory(name);
-		if (c == null)
-		{
-			c = new AudioCategory(name);
-			categories[name] = c;
-		}
-		return c;
 	}
 
 	/// <summary>

@@ -14,8 +14,6 @@ public static class Everyplay
 	static bool recording;
 	static bool hasRecording;
 	static float recordingStartedAt;
-	static int maxRecordingMinutes;
-	static bool lowMemoryDevice;
 
 	/// <summary>
 	/// Metadata given with SetMetadata, for the recording being made or just made.
@@ -62,29 +60,14 @@ public static class Everyplay
 		return recording;
 	}
 
-	public static bool HasRecording()
-	{
-		return hasRecording;
-	}
-
-	public static int MaxRecordingMinutesLength
-	{
-		get { return maxRecordingMinutes; }
-	}
-
-	public static bool LowMemoryDevice
-	{
-		get { return lowMemoryDevice; }
-	}
-
+	/// <summary>Nothing is recorded for real, so the memory setting changes nothing.</summary>
 	public static void SetLowMemoryDevice(bool state)
 	{
-		lowMemoryDevice = state;
 	}
 
+	/// <summary>No length limit applies: recordings here are instant.</summary>
 	public static void SetMaxRecordingMinutesLength(int minutes)
 	{
-		maxRecordingMinutes = minutes;
 	}
 
 	public static void SetMetadata(string key, object value)

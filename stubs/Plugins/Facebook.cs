@@ -46,14 +46,8 @@ public static class FB
 	public static string LocalFirstName = "Local";
 	public static string LocalLastName = "User";
 
-	static bool initialized;
 	static string userId = "";
 	static string accessToken = "";
-
-	public static bool IsInitialized
-	{
-		get { return initialized; }
-	}
 
 	public static bool IsLoggedIn
 	{
@@ -80,7 +74,6 @@ public static class FB
 
 	public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity, string authResponse)
 	{
-		initialized = true;
 		Debug.Log("FB: initialized (local sign-in)");
 		if (onInitComplete != null)
 		{

@@ -80,19 +80,6 @@ public class NotificationCenter : MonoBehaviour
 		}
 	}
 
-	public void RemoveObserver(Component observer, string name)
-	{
-		List<Component> list;
-		if (observers.TryGetValue(name, out list))
-		{
-			list.Remove(observer);
-			if (list.Count == 0)
-			{
-				observers.Remove(name);
-			}
-		}
-	}
-
 	public void PostNotification(Component aSender, string aName)
 	{
 		PostNotification(new Notification(aSender, aName));

@@ -132,11 +132,6 @@ public static class Vector
 		vectorCamera = cam;
 	}
 
-	public static Camera GetCamera()
-	{
-		return vectorCamera;
-	}
-
 	public static void SetTextureScale(VectorLine line, float textureScale)
 	{
 		line.textureScale = textureScale;

@@ -67,10 +67,6 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout = true;
-
-		public static void print(object message) { Debug.Log(message); }
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
 
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -82,7 +78,7 @@ namespace UnityEngine
 			if (e == null)
 			{
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-				return new Coroutine();
+				return new Coroutine { done = true };
 			}
 			return Engine.StartCoroutine(this, e, methodName);
 		}
@@ -92,8 +88,6 @@ namespace UnityEngine
 		public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
 
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
 
 		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 

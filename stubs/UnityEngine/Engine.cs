@@ -41,7 +41,7 @@ namespace UnityEngine
 		/// <summary>The label of the OnGUI button to press in the next OnGUI pass.</summary>
 		public static string GuiPress;
 
-		internal static IEnumerable<GameObject> Live() { return objects.Where(g => !g.destroyed && !g.isPrefab).ToList(); }
+		internal static List<GameObject> Live() { return objects.Where(g => !g.destroyed && !g.isPrefab).ToList(); }
 
 		/// <summary>Every live scene object (for the player's dump).</summary>
 		public static IEnumerable<GameObject> SceneObjects { get { return Live(); } }
@@ -66,7 +66,7 @@ namespace UnityEngine
 		public static void EndLoad()
 		{
 			if (--loading > 0) return;
-			foreach (GameObject go in Live().ToList())
+			foreach (GameObject go in Live())
 				if (go.activeInHierarchy) Activate(go);
 		}
 
@@ -170,7 +170,7 @@ namespace UnityEngine
 		{
 			foreach (Component c in go.components.ToList())
 				if (c is Behaviour) Disable((Behaviour)c);
-			coroutines.RemoveAll(co => co.owner != null && co.owner.gameObject == go);
+			StopCoroutines(co => co.owner != null && co.owner.gameObject == go);
 			foreach (Transform t in go.transform.children.ToList())
 				Deactivate(t.gameObject);
 		}
@@ -195,11 +195,8 @@ namespace UnityEngine
 		static void Each(string method)
 		{
 			foreach (Behaviour b in ActiveBehaviours())
-				if (!b.destroyed && b.enabled && b.gameObject.activeInHierarchy)
-				{
-					if (!b.started) continue;
+				if (b.started && !b.destroyed && b.enabled && b.gameObject.activeInHierarchy)
 					Call(b, method, null, false);
-				}
 		}
 
 		// ---- reflection ----
@@ -324,8 +321,7 @@ namespace UnityEngine
 				if (co.done || !coroutines.Contains(co)) continue;
 				if (co.owner == null || !co.owner.gameObject.activeInHierarchy)
 				{
-					co.done = true;
-					coroutines.Remove(co);
+					StopCoroutines(c => c == co);
 					continue;
 				}
 				if (!Ready(co)) continue;
@@ -335,7 +331,13 @@ namespace UnityEngine
 
 		internal static void StopCoroutines(MonoBehaviour owner, string name)
 		{
-			foreach (Coroutine co in coroutines.Where(c => c.owner == owner && (name == null || c.methodName == name)).ToList())
+			StopCoroutines(c => c.owner == owner && (name == null || c.methodName == name));
+		}
+
+		/// <summary>Ends the matching coroutines: a coroutine that waits on one of them goes on.</summary>
+		static void StopCoroutines(Predicate<Coroutine> match)
+		{
+			foreach (Coroutine co in coroutines.Where(c => match(c)).ToList())
 			{
 				co.done = true;
 				coroutines.Remove(co);
@@ -384,16 +386,20 @@ namespace UnityEngine
 			else obj.destroyed = true;
 		}
 
-		static void DestroyComponent(Component c)
+		/// <summary>OnDisable and OnDestroy of a behaviour that goes.</summary>
+		static void TearDown(Component c)
 		{
 			Behaviour b = c as Behaviour;
-			if (b != null)
-			{
-				Disable(b);
-				if (b.awoken) Call(b, "OnDestroy", null, false);
-				coroutines.RemoveAll(co => co.owner == b);
-				invokes.RemoveAll(i => i.owner == b);
-			}
+			if (b == null) return;
+			Disable(b);
+			if (b.awoken) Call(b, "OnDestroy", null, false);
+		}
+
+		static void DestroyComponent(Component c)
+		{
+			TearDown(c);
+			StopCoroutines(co => co.owner == c);
+			invokes.RemoveAll(i => i.owner == c);
 			c.destroyed = true;
 			if (c.gameObject != null) c.gameObject.components.Remove(c);
 		}
@@ -404,15 +410,8 @@ namespace UnityEngine
 			foreach (Transform t in go.transform.children.ToList())
 				DestroyGameObject(t.gameObject);
 			foreach (Component c in go.components.ToList())
-			{
-				Behaviour b = c as Behaviour;
-				if (b != null)
-				{
-					Disable(b);
-					if (b.awoken) Call(b, "OnDestroy", null, false);
-				}
-			}
-			coroutines.RemoveAll(co => co.owner != null && co.owner.gameObject == go);
+				TearDown(c);
+			StopCoroutines(co => co.owner != null && co.owner.gameObject == go);
 			invokes.RemoveAll(i => i.owner != null && i.owner.gameObject == go);
 			go.transform.SetParentRaw(null);
 			foreach (Component c in go.components) c.destroyed = true;
@@ -433,11 +432,7 @@ namespace UnityEngine
 
 		static void CheckTriggers()
 		{
-			var colliders = new List<Collider>();
-			foreach (GameObject go in Live())
-				if (go.activeInHierarchy)
-					foreach (Component c in go.components)
-						if (c is Collider && ((Collider)c).enabled) colliders.Add((Collider)c);
+			List<Collider> colliders = Physics.Colliders(-1).ToList();
 			var now = new HashSet<KeyValuePair<Collider, Collider>>();
 			foreach (Collider t in colliders.Where(c => c.isTrigger))
 			{

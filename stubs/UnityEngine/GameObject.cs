@@ -197,8 +197,6 @@ namespace UnityEngine
 			return Engine.Live().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
 		}
 
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			return Engine.Live().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();

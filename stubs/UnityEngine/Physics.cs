@@ -52,9 +52,7 @@ namespace UnityEngine
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
 
-		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return RaycastAll(ray, distance, DefaultRaycastLayers); }
 		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, Mathf.Infinity, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask) { return RaycastAll(new Ray(origin, direction), distance, layerMask); }
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance) { return RaycastAll(new Ray(origin, direction), distance, DefaultRaycastLayers); }
 
 		public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask)
@@ -65,21 +63,11 @@ namespace UnityEngine
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { return Raycast(ray, out hit, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, float distance, int layerMask) { RaycastHit h; return Raycast(ray, out h, distance, layerMask); }
-		public static bool Raycast(Ray ray, float distance) { RaycastHit h; return Raycast(ray, out h, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray) { RaycastHit h; return Raycast(ray, out h); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask) { return Raycast(new Ray(origin, direction), out hit, distance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance) { return Raycast(new Ray(origin, direction), out hit, distance); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) { return Raycast(new Ray(origin, direction), out hit); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { return Raycast(new Ray(origin, direction), distance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { return Raycast(new Ray(origin, direction), distance); }
-		public static bool Raycast(Vector3 origin, Vector3 direction) { return Raycast(new Ray(origin, direction)); }
 
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
+		public static Collider[] OverlapSphere(Vector3 position, float radius)
 		{
 			var r = new List<Collider>();
-			foreach (Collider c in Colliders(layerMask))
+			foreach (Collider c in Colliders(-1))
 			{
 				Bounds b = c.bounds;
 				Vector3 closest = Vector3.Max(b.min, Vector3.Min(b.max, position));
@@ -87,21 +75,12 @@ namespace UnityEngine
 			}
 			return r.ToArray();
 		}
-
-		public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, -1); }
-	}
-
-	public class PhysicMaterial : Object
-	{
-		public float bounciness, dynamicFriction, staticFriction;
 	}
 
 	public class Collider : Component
 	{
 		public bool enabled = true;
 		public bool isTrigger;
-		public PhysicMaterial material;
-		public PhysicMaterial sharedMaterial;
 
 		public Rigidbody attachedRigidbody
 		{
@@ -117,16 +96,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>The world bounds of the local box this collider covers.</summary>
-		public virtual Bounds bounds { get { return WorldBox(Vector3.zero, Vector3.one); } }
-
-		internal Bounds WorldBox(Vector3 center, Vector3 size)
-		{
-			Vector3 e = size * 0.5f;
-			Bounds b = new Bounds(transform.TransformPoint(center), Vector3.zero);
-			for (int i = 0; i < 8; i++)
-				b.Encapsulate(transform.TransformPoint(center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z)));
-			return b;
-		}
+		public virtual Bounds bounds { get { return transform.WorldBounds(new Bounds(Vector3.zero, Vector3.one)); } }
 
 		public bool Raycast(Ray ray, out RaycastHit hit, float distance)
 		{
@@ -149,8 +119,6 @@ namespace UnityEngine
 			if (by >= bz) return new Vector3(0, Mathf.Sign(l.y), 0);
 			return new Vector3(0, 0, Mathf.Sign(l.z));
 		}
-
-		public Vector3 ClosestPointOnBounds(Vector3 p) { Bounds b = bounds; return Vector3.Max(b.min, Vector3.Min(b.max, p)); }
 	}
 
 	public class BoxCollider : Collider
@@ -158,7 +126,7 @@ namespace UnityEngine
 		public Vector3 center = Vector3.zero;
 		public Vector3 size = Vector3.one;
 
-		public override Bounds bounds { get { return WorldBox(center, size); } }
+		public override Bounds bounds { get { return transform.WorldBounds(new Bounds(center, size)); } }
 	}
 
 	public class SphereCollider : Collider
@@ -177,40 +145,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class CapsuleCollider : Collider
-	{
-		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f;
-		public float height = 2f;
-		public int direction = 1;
-
-		public override Bounds bounds
-		{
-			get
-			{
-				Vector3 size = Vector3.one * radius * 2f;
-				size[direction] = Math.Max(height, radius * 2f);
-				return WorldBox(center, size);
-			}
-		}
-	}
-
-	public class MeshCollider : Collider
-	{
-		public Mesh sharedMesh;
-		public bool convex;
-
-		public override Bounds bounds
-		{
-			get
-			{
-				if (sharedMesh == null || sharedMesh.vertices.Length == 0) return base.bounds;
-				Bounds m = sharedMesh.bounds;
-				return WorldBox(m.center, m.size);
-			}
-		}
-	}
-
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
@@ -218,19 +152,11 @@ namespace UnityEngine
 		public float mass = 1f;
 		public float drag;
 		public float angularDrag = 0.05f;
-		public bool useGravity = true;
 		public bool isKinematic;
-		public bool freezeRotation;
-		public bool detectCollisions = true;
 		public RigidbodyConstraints constraints;
-		public Vector3 centerOfMass;
-		[NotCloned] bool sleeping;
 
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-
-		public void MovePosition(Vector3 p) { transform.position = p; }
-		public void MoveRotation(Quaternion r) { transform.rotation = r; }
 
 		static Vector3 Change(Vector3 f, ForceMode mode, float mass)
 		{
@@ -247,13 +173,10 @@ namespace UnityEngine
 		{
 			if (isKinematic) return;
 			velocity += Change(force, mode, mass);
-			sleeping = false;
 		}
 
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
-
-		public void AddRelativeForce(Vector3 force, ForceMode mode) { AddForce(transform.TransformDirection(force), mode); }
 
 		public void AddTorque(Vector3 torque, ForceMode mode)
 		{
@@ -285,10 +208,6 @@ namespace UnityEngine
 
 		public void AddExplosionForce(float force, Vector3 explosionPosition, float radius, float upwardsModifier) { AddExplosionForce(force, explosionPosition, radius, upwardsModifier, ForceMode.Force); }
 		public void AddExplosionForce(float force, Vector3 explosionPosition, float radius) { AddExplosionForce(force, explosionPosition, radius, 0f, ForceMode.Force); }
-
-		public void Sleep() { sleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-		public void WakeUp() { sleeping = false; }
-		public bool IsSleeping() { return sleeping; }
 	}
 
 	public struct JointLimits
@@ -296,34 +215,19 @@ namespace UnityEngine
 		public float min, max, minBounce, maxBounce;
 	}
 
-	public struct JointSpring
-	{
-		public float spring, damper, targetPosition;
-	}
-
-	public struct JointMotor
-	{
-		public float targetVelocity, force;
-		public bool freeSpin;
-	}
-
 	public class Joint : Component
 	{
 		public Rigidbody connectedBody;
 		public Vector3 anchor;
 		public Vector3 axis = Vector3.right;
-		public Vector3 connectedAnchor;
 		public float breakForce = Mathf.Infinity;
 		public float breakTorque = Mathf.Infinity;
 	}
 
 	public class HingeJoint : Joint
 	{
-		public bool useLimits, useSpring, useMotor;
+		public bool useLimits;
 		public JointLimits limits;
-		public JointSpring spring;
-		public JointMotor motor;
-		public float angle { get { return 0f; } }
 	}
 
 	public class FixedJoint : Joint { }
@@ -332,7 +236,6 @@ namespace UnityEngine
 	{
 		public Vector3 point;
 		public Vector3 normal;
-		public Collider thisCollider, otherCollider;
 	}
 
 	public class Collision
@@ -349,7 +252,7 @@ namespace UnityEngine
 		{
 			this.other = other;
 			this.relativeVelocity = relativeVelocity;
-			contacts = new[] { new ContactPoint { point = point, normal = Vector3.up, otherCollider = other.GetComponent<Collider>() } };
+			contacts = new[] { new ContactPoint { point = point, normal = Vector3.up } };
 		}
 
 		public GameObject gameObject { get { return other; } }

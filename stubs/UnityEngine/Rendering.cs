@@ -7,11 +7,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public class Shader : Object
-	{
-		public static Shader Find(string name) { return new Shader { name = name }; }
-	}
-
 	public class Texture : Object
 	{
 		public virtual int width { get; set; }
@@ -26,11 +21,8 @@ namespace UnityEngine
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 
 		public void Apply() { }
-		public void SetPixel(int x, int y, Color c) { }
-		public Color GetPixel(int x, int y) { return Color.clear; }
 		public void ReadPixels(Rect source, int destX, int destY) { }
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
-		public bool Resize(int w, int h) { width = w; height = h; return true; }
 
 		/// <summary>A valid, fully transparent PNG of this texture's size.</summary>
 		public byte[] EncodeToPNG()
@@ -81,7 +73,6 @@ namespace UnityEngine
 
 		public static RenderTexture active;
 		public bool Create() { return true; }
-		public void Release() { }
 	}
 
 	public class Material : Object
@@ -89,26 +80,14 @@ namespace UnityEngine
 		public Color color = Color.white;
 		public Texture mainTexture;
 		public Vector2 mainTextureScale = Vector2.one;
-		public Vector2 mainTextureOffset = Vector2.zero;
-		public Shader shader;
-		public int renderQueue = 2000;
-		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
 		public Material() { }
-		public Material(Material source) { color = source.color; mainTexture = source.mainTexture; shader = source.shader; name = source.name; }
-		public Material(Shader shader) { this.shader = shader; }
-
-		public void SetColor(string property, Color c) { if (property == "_Color") color = c; else colors[property] = c; }
-		public Color GetColor(string property) { Color c; return property == "_Color" ? color : colors.TryGetValue(property, out c) ? c : Color.clear; }
-		public void SetTextureScale(string property, Vector2 s) { mainTextureScale = s; }
-		public void SetTextureOffset(string property, Vector2 o) { mainTextureOffset = o; }
+		public Material(Material source) { color = source.color; mainTexture = source.mainTexture; name = source.name; }
 	}
 
 	public class Renderer : Component
 	{
 		public bool enabled = true;
-		public bool castShadows = true;
-		public bool receiveShadows = true;
 		public Material sharedMaterial;
 		[NotCloned] Material instance;
 
@@ -124,23 +103,15 @@ namespace UnityEngine
 		}
 
 		public Material[] materials { get { return new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
-		public Material[] sharedMaterials { get { return new[] { sharedMaterial }; } set { sharedMaterial = value.Length > 0 ? value[0] : null; } }
 
 		public Bounds bounds
 		{
 			get
 			{
 				MeshFilter f = GetComponent<MeshFilter>();
-				Bounds local = f != null && f.sharedMesh != null ? f.sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.one);
-				Bounds b = new Bounds(transform.TransformPoint(local.center), Vector3.zero);
-				Vector3 e = local.extents;
-				for (int i = 0; i < 8; i++)
-					b.Encapsulate(transform.TransformPoint(local.center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z)));
-				return b;
+				return transform.WorldBounds(f != null && f.sharedMesh != null ? f.sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.one));
 			}
 		}
-
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -150,23 +121,7 @@ namespace UnityEngine
 		public Mesh sharedMesh;
 	}
 
-	public class LineRenderer : Renderer
-	{
-		public bool useWorldSpace = true;
-		[NotCloned] public List<Vector3> points = new List<Vector3>();
-		public float startWidth, endWidth;
-		public Color startColor = Color.white, endColor = Color.white;
-
-		public void SetVertexCount(int count)
-		{
-			while (points.Count < count) points.Add(Vector3.zero);
-			if (points.Count > count) points.RemoveRange(count, points.Count - count);
-		}
-
-		public void SetPosition(int index, Vector3 position) { points[index] = position; }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
-	}
+	public class LineRenderer : Renderer { }
 
 	public class Mesh : Object
 	{
@@ -174,7 +129,6 @@ namespace UnityEngine
 		public int[] triangles = new int[0];
 		public Vector2[] uv = new Vector2[0];
 		public Vector3[] normals = new Vector3[0];
-		public Color[] colors = new Color[0];
 		public Bounds bounds;
 
 		public Vector3[] vertices
@@ -182,8 +136,6 @@ namespace UnityEngine
 			get { return (Vector3[])verts.Clone(); }
 			set { verts = value == null ? new Vector3[0] : (Vector3[])value.Clone(); RecalculateBounds(); }
 		}
-
-		public int vertexCount { get { return verts.Length; } }
 
 		public void Clear() { verts = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; normals = new Vector3[0]; bounds = new Bounds(); }
 
@@ -206,8 +158,6 @@ namespace UnityEngine
 			for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
 			normals = n;
 		}
-
-		public void Optimize() { }
 	}
 
 	public class MeshFilter : Component
@@ -239,18 +189,15 @@ namespace UnityEngine
 		public AnimationClip clip;
 		public float time;
 		public float speed = 1f;
-		public float weight = 1f;
 		public bool enabled;
 		public WrapMode wrapMode;
 
 		public float length { get { return clip == null ? 0f : clip.length; } }
-		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
 	}
 
 	public class Animation : Behaviour, IEnumerable<AnimationState>
 	{
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 		[NotCloned] readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		[NotCloned] readonly List<string> queued = new List<string>();
@@ -307,8 +254,6 @@ namespace UnityEngine
 			return Play(name);
 		}
 		public bool Play() { return clip != null && Play(clip.name); }
-		public void CrossFade(string name) { Play(name); }
-		public void CrossFade(string name, float fadeLength) { Play(name); }
 
 		public void Stop() { queued.Clear(); foreach (AnimationState s in states.Values) s.enabled = false; }
 		public void Stop(string name) { AnimationState s = State(name); if (s != null) s.enabled = false; }

@@ -18,7 +18,6 @@ namespace UnityEngine
 		public static float fixedDeltaTime = 0.02f;
 		public static float timeScale = 1f;
 		public static int frameCount { get; private set; }
-		public static float timeSinceLevelLoad { get { return time; } }
 		internal static bool inFixed;
 		static float frameDelta;
 
@@ -44,18 +43,6 @@ namespace UnityEngine
 	{
 		public static int width = 1024;
 		public static int height = 768;
-		public static float dpi = 160f;
-		public static bool sleepTimeout;
-	}
-
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
-	public struct Touch
-	{
-		public int fingerId;
-		public Vector2 position;
-		public Vector2 deltaPosition;
-		public TouchPhase phase;
 	}
 
 	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, A = 97, D = 100, S = 115, W = 119, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276 }
@@ -64,29 +51,15 @@ namespace UnityEngine
 	public static class Input
 	{
 		public static Vector3 mousePosition;
-		public static bool multiTouchEnabled;
 		static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
-		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
-		public static List<Touch> touchList = new List<Touch>();
+		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
 
 		public static bool GetMouseButton(int b) { return held[b]; }
 		public static bool GetMouseButtonDown(int b) { return down[b]; }
 		public static bool GetMouseButtonUp(int b) { return up[b]; }
-		public static int touchCount { get { return Touches().Count; } }
-		public static Touch GetTouch(int i) { return Touches()[i]; }
-		public static Touch[] touches { get { return Touches().ToArray(); } }
-
-		/// <summary>The touches set, else a pressed pointer as one finger (till the frame it lifts), as on the touch devices the game is made for.</summary>
-		static List<Touch> Touches()
-		{
-			if (touchList.Count > 0 || !(held[0] || up[0])) return touchList;
-			return new List<Touch> { new Touch { position = mousePosition, phase = down[0] ? TouchPhase.Began : up[0] ? TouchPhase.Ended : TouchPhase.Moved } };
-		}
+		/// <summary>A pressed pointer is one finger (till the frame it lifts), as on the touch devices the game is made for.</summary>
+		public static int touchCount { get { return held[0] || up[0] ? 1 : 0; } }
 		public static bool GetKey(KeyCode k) { return keys.Contains(k); }
-		public static bool GetKeyDown(KeyCode k) { return keysDown.Contains(k); }
-		public static bool GetKeyUp(KeyCode k) { return keysUp.Contains(k); }
-		public static bool anyKey { get { return keys.Count > 0 || held.Any(h => h); } }
-		public static bool anyKeyDown { get { return keysDown.Count > 0 || down.Any(h => h); } }
 
 		public static void SetButton(int b, bool pressed)
 		{
@@ -95,25 +68,19 @@ namespace UnityEngine
 			held[b] = pressed;
 		}
 
-		public static void PressKey(KeyCode k)
-		{
-			keys.Add(k);
-			keysDown.Add(k);
-		}
+		/// <summary>Holds the key down for the next frame.</summary>
+		public static void PressKey(KeyCode k) { keys.Add(k); }
 
 		internal static void EndFrame()
 		{
 			for (int i = 0; i < 3; i++) down[i] = up[i] = false;
-			foreach (KeyCode k in keysDown) keysUp.Add(k);
-			keys.ExceptWith(keysDown);
-			keysDown.Clear();
+			keys.Clear();
 		}
 
 		internal static void Reset()
 		{
 			for (int i = 0; i < 3; i++) held[i] = down[i] = up[i] = false;
-			keys.Clear(); keysDown.Clear(); keysUp.Clear();
-			touchList.Clear();
+			keys.Clear();
 			mousePosition = Vector3.zero;
 		}
 	}
@@ -130,9 +97,6 @@ namespace UnityEngine
 		public static int loadedLevel = -1;
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
 		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
-		public static bool runInBackground;
-		public static int targetFrameRate = -1;
 		public static List<string> openedUrls = new List<string>();
 
 		public static void LoadLevel(string name) { Engine.RequestLoad(name); }
@@ -147,15 +111,12 @@ namespace UnityEngine
 			Engine.RequestLoad(Engine.SceneNames[index]);
 		}
 
-		public static int levelCount { get { return Engine.SceneNames.Count; } }
-
 		public static void OpenURL(string url)
 		{
 			openedUrls.Add(url);
 			Debug.Log("OpenURL " + url);
 		}
 
-		public static void Quit() { Debug.Log("Application.Quit"); }
 	}
 
 	/// <summary>Kept in PlayerPrefs.json in persistentDataPath; every change is written at once.</summary>
@@ -200,8 +161,6 @@ namespace UnityEngine
 		public static void SetString(string key, string v) { Values[key] = v ?? ""; Write(); }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (Values.Remove(key)) Write(); }
-		public static void DeleteAll() { Values.Clear(); Write(); }
-		public static void Save() { Write(); }
 	}
 
 	public static class Resources
@@ -243,8 +202,6 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild = true;
-
 		/// <summary>Every line logged, for the player and the tests to read.</summary>
 		public static readonly List<string> lines = new List<string>();
 
@@ -263,11 +220,6 @@ namespace UnityEngine
 		public static void LogError(object message, Object context) { Write("Error: ", message); }
 		public static void LogException(Exception e) { Write("Exception: ", e); }
 		public static void Break() { Write("", "Debug.Break"); }
-		public static void DrawLine(Vector3 a, Vector3 b) { }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c, float duration) { }
-		public static void DrawRay(Vector3 o, Vector3 d) { }
-		public static void DrawRay(Vector3 o, Vector3 d, Color c) { }
 	}
 
 	public class GUILayoutOption { }
@@ -282,15 +234,9 @@ namespace UnityEngine
 			return true;
 		}
 
-		public static void Label(string text, params GUILayoutOption[] options) { }
 		public static void BeginVertical(params GUILayoutOption[] options) { }
 		public static void EndVertical() { }
-		public static void BeginHorizontal(params GUILayoutOption[] options) { }
-		public static void EndHorizontal() { }
 		public static void BeginArea(Rect r) { }
 		public static void EndArea() { }
-		public static void Space(float pixels) { }
-		public static GUILayoutOption Width(float w) { return new GUILayoutOption(); }
-		public static GUILayoutOption Height(float h) { return new GUILayoutOption(); }
 	}
 }

@@ -100,6 +100,5 @@ namespace UnityEngine
 		public void Dispose() { }
 
 		public static string EscapeURL(string s) { return System.Net.WebUtility.UrlEncode(s); }
-		public static string UnEscapeURL(string s) { return System.Net.WebUtility.UrlDecode(s); }
 	}
 }
