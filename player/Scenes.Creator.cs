@@ -1,4 +1,4 @@
-// The level editor, LevelCreator (level_scene_creator is the same): the main camera with its
+// The level editor, LevelCreator: the main camera with its
 // limits, the UI cameras, the touch plane, one object with GameManagerGrid + LevelCreator +
 // CommandHistory, the editor's buttons (play, stop, the node and cannon buttons dragged from),
 // the tool selection, the state templates (edit object, pan, grouped object, cannon with its

@@ -17,7 +17,7 @@ public static partial class Scenes
 	static Scenes()
 	{
 		Register(BuildLevel, "level_scene_final", "level_scene");
-		Register(BuildCreator, "LevelCreator", "level_scene_creator");
+		Register(BuildCreator, "LevelCreator");
 		Register(BuildMap, "mainmenu");
 		RegisterCustomLevels();
 	}

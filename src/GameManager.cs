@@ -65,6 +65,10 @@ public class GameManager : MonoBehaviour {
 	public StateCutter stateCutter;
 	public StateLaserCutter stateLaserCutter;
 	StateBase activeState;
+	/// <summary>
+	/// The laser cutter picked on the tool bar: its state begins on the next press in the level.
+	/// </summary>
+	ToolInfo pickedLaser;
 	Collider touchCollider;
 	
 	float startTime = -1f;
@@ -134,6 +138,7 @@ public class GameManager : MonoBehaviour {
 	/// the file the level editor wrote) is played, else the one set on this object.
 	/// </summary>
 	IEnumerator Start() {
+		GameStateHelper.State = GameStateHelper.GameViewLoading;
 		// Playing the level again (ResetLevel) keeps its ambience; only entering it fades to it.
 		bool entering = !levelLoaded;
 		object editorLevel = GameEvents.GetData("levelEditorLoadLevel");
@@ -225,7 +230,8 @@ public class GameManager : MonoBehaviour {
 	
 	/// <summary>
 	/// A press on a tool button picks that tool; a press on a bomb in the level starts moving it. A
-	/// press on a placed cannon's aim (its middle) aims it, on the rest of it drags it.
+	/// press on a placed cannon's aim (its middle) aims it, on the rest of it drags it. After the
+	/// laser cutter's button, the next press in the level begins its state there.
 	/// </summary>
 	void Update() {
 		if(!Input.GetMouseButtonDown(0)) return;
@@ -233,6 +239,11 @@ public class GameManager : MonoBehaviour {
 		if(Physics.Raycast(UICamera.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity)) {
 			ToolButton button = hit.collider.GetComponent<ToolButton>();
 			if(button != null) SelectTool(button);
+			return;
+		}
+		if(pickedLaser != null) {
+			StartState(stateLaserCutter, pickedLaser);
+			pickedLaser = null;
 			return;
 		}
 		Cannon aimed = CheckCannon(Input.mousePosition);
@@ -278,7 +289,8 @@ public class GameManager : MonoBehaviour {
 		NotificationCenter.DefaultCenter.PostNotification(this, GameEvents.OnToolSelect, iTween.Hash("ToolInfo", toolInfo));
 		if(Tutorial.instance != null && state == stateCutter) Tutorial.instance.ShowChainsawTutorial();
 		if(Tutorial.instance != null && state == stateLaserCutter) Tutorial.instance.ShowLaserCutterTutorial();
-		StartState(state, toolInfo);
+		pickedLaser = state == stateLaserCutter ? toolInfo : null;
+		if(pickedLaser == null) StartState(state, toolInfo);
 	}
 	
 	/// <summary>

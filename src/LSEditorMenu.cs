@@ -22,7 +22,8 @@ public class LSEditorMenu : MonoBehaviour
 	void InitTaskSets()
 	{
 		TaskManager tm = GameManager.Instance.GetTaskManager();
-		tm.Initialize();
+		// The editor collected its goals before its level was read in: collect them again.
+		if(tm != null) tm.Initialize();
 		
 		if(tm == null || tm.tasks.Count == 0)
 		{
@@ -136,9 +137,9 @@ public class LSEditorMenu : MonoBehaviour
 		GameEvents.SetData("activeTask", tm.tasks.IndexOf(ts.task));
 		GameEvents.SetData("hintSetToPlay", tm.tasks.IndexOf(ts.task));
 		
-		// Clicks reload level_scene_creator; fromStart skips the reload.
+		// Clicks reload LevelCreator; fromStart skips the reload.
 		if(!fromStart)
-			Application.LoadLevel("level_scene_creator");
+			Application.LoadLevel("LevelCreator");
 	}
 	
 	

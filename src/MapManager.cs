@@ -78,7 +78,11 @@ public class MapManager : MonoBehaviour {
 		// The music starts with the game; back from a level, its ambience fades back to the music.
 		if(EffectManager.Instance != null) {
 			if(AudioController.GetPlayingAudioObjects().Length == 0) EffectManager.Instance.StartMusicFirstTime();
-			else if(!AudioController.IsPlaying("gameMusic")) EffectManager.Instance.StartCoroutine(EffectManager.Instance.GameStopRoutine());
+			else if(!AudioController.IsPlaying("gameMusic")) {
+				EffectManager.Instance.StartCoroutine(EffectManager.Instance.GameStopRoutine());
+				// Back from a level the promo ad counts the visit, once the ads have started.
+				MelterioAds.Instance.Invoke("Show", 0);
+			}
 		}
 		Tutorial tutorial = FindObjectOfType(typeof(Tutorial)) as Tutorial;
 		if(tutorial != null) tutorial.ShowMapFirstTutorial();

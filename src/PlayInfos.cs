@@ -84,7 +84,7 @@ public class PlayInfos : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Negative amounts spend. Nothing is saved until WritePlayinfos or WriteStats.
+	/// Negative amounts spend. Nothing is saved until WritePlayinfos or WriteStats, or the game quits.
 	/// </summary>
 	public void AddCoins (int amount) {
 		Load();
@@ -142,6 +142,16 @@ public class PlayInfos : MonoBehaviour {
 		}
 		Directory.CreateDirectory(Application.persistentDataPath);
 		root.Save(FileName);
+		// The tools used or restocked are saved with the progress.
+		if(ToolStatus.ToolDatas != null) ToolStatus.WriteAllToolStatuses();
+	}
+	
+	/// <summary>
+	/// Leaving the game saves what was bought and used since the last save.
+	/// </summary>
+	void OnApplicationQuit () {
+		WritePlayinfos();
+		PreviewLabs.PlayerPrefs.Flush();
 	}
 	
 	public void WriteStats () {

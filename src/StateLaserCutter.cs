@@ -40,10 +40,11 @@ public class StateLaserCutter : StateBase {
 
         if(Input.GetMouseButton(0))
         {
-            // The first press builds the laser where it is pressed.
+            // The first press builds the laser using the stored start point.
             if (Input.GetMouseButtonDown(0) && cutter == null)
             {
                 cutter = CreateCutter(0);
+                cutter.firstPos = firstPos;
                 firstFinger = false;             
             }
             // Later presses take a new start point.

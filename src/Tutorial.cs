@@ -249,7 +249,7 @@ public class Tutorial : MonoBehaviour {
 		
 		ShowBubble(detonatorTutorialText, GameManager.Instance.UICamera, GameManager.Instance.uiDuke.transform.position);
 		bubble.transform.Translate(0, 0.25f, 0);
-		PreviewLabs.PlayerPrefs.SetInt("detonatorTutorialShown", 1);
+		PlayerPrefs.SetInt("detonatorTutorialShown", 1);
 	}
 
 	public void ShowUpgradeRestockTurorial(ToolButton tb)

@@ -35,6 +35,9 @@ public class CutterTests
 	/// <summary>A tap on the tool's button, then a press at (x, y).</summary>
 	static void Select(GameManager gm, ToolName tn, float x, float y) { Run(OverButton(gm, tn), "down", "up", World(x, y), "down"); }
 
+	/// <summary>A tap on the laser's button, a tap at its start (x1, y1), then a press at (x2, y2).</summary>
+	static void Laser(GameManager gm, float x1, float y1, float x2, float y2) { Run(OverButton(gm, ToolName.LaserCutter), "down", "up", World(x1, y1), "down", "up", World(x2, y2), "down"); }
+
 	static T Tool<T>() where T : Cutter { return All<T>().Single(); }
 
 	static int Count(GameManager gm, ToolName tn) { return Player.Tool(gm, tn).count; }
@@ -67,11 +70,11 @@ public class CutterTests
 	}
 
 	[Fact]
-	public void LaserCutsEveryBeamOnTheLineFromPressToRelease()
+	public void LaserCutsEveryBeamOnTheLineFromItsTapToTheRelease()
 	{
 		GameManager gm = Play();
-		Select(gm, ToolName.LaserCutter, -1, 1);
-		Run(World(3, 3), "frames 3", World(7, 5), "frames 3");
+		Laser(gm, -1, 1, 3, 3);
+		Run(World(7, 5), "frames 3");
 		Assert.Equal(new Vector3(-1, 1, 0), R(Tool<LaserCutter>().firstPos));
 		Assert.Empty(heard.cuts);
 		Run("up", "frames 2");
@@ -92,7 +95,7 @@ public class CutterTests
 		Run("up", "frames 2");
 		Assert.False(saw.gameObject.activeSelf);
 		Assert.Equal(2, saw.dist, 2);
-		Select(gm, ToolName.LaserCutter, 8, 8);
+		Laser(gm, 8, 8, 8, 8);
 		Run("up", "frames 2");
 		Assert.Equal(new[] { 19, 19 }, new[] { Count(gm, ToolName.CutterTool), Count(gm, ToolName.LaserCutter) });
 		Assert.Equal(2, heard.used.Count);

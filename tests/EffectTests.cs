@@ -57,7 +57,7 @@ public class EffectTests
 		Assert.Equal("chainsawStart chainsawLoop1", string.Join(" ", AudioController.PlayLog.Take(2)));
 		Assert.Equal("chainsawEnd", AudioController.PlayLog.Last());
 		AudioController.PlayLog.Clear();
-		Run("mouse 458 84", "down", "up", "world -1 1", "down", "world 3 3", "frames 3", "world 7 5", "frames 3", "up", "frames 2");
+		Run("mouse 458 84", "down", "up", "world -1 1", "down", "up", "world 3 3", "down", "frames 3", "world 7 5", "frames 3", "up", "frames 2");
 		Assert.Equal("laserCutter", Log());
 	}
 

@@ -33,6 +33,23 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void ALevelStartedAfterTheMapOrAnotherLevelShowsNoTutorialBeforeItsToolBar()
+	{
+		string data = NewFolder("level-tests");
+		Directory.CreateDirectory(data);
+		File.WriteAllText(Path.Combine(data, "playinfos.xml"), "<playinfos><coins>0</coins><bills>0</bills><level name=\"level_01\" badge=\"false\">"
+			+ "<task>TaskDemolPercent_100__</task></level></playinfos>");
+		int logged;
+		lock (Debug.lines) logged = Debug.lines.Count;
+		// The map's state is left for level_02, then level_02's for level_01.
+		GameStateHelper.State = GameStateHelper.MapViewActive;
+		Level("level_02", data);
+		Level("level_01", data);
+		lock (Debug.lines) Assert.DoesNotContain(Debug.lines.Skip(logged), l => l.StartsWith("Exception") && l.Contains("Tutorial_"));
+		Assert.Equal(GameStateHelper.GameViewActive, GameStateHelper.State);
+	}
+
+	[Fact]
 	public void LevelReadScalesSkipsAndOverrides()
 	{
 		Resources.Register("test_level", new TextAsset("test_level", "<level><name>t</name><stickMaterial>Iron</stickMaterial><tasks/><objects>"

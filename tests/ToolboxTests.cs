@@ -108,6 +108,22 @@ public class ToolboxTests
 	}
 
 	[Fact]
+	public void ToolsUsedAndCoinsSpentAreSavedOnQuit()
+	{
+		GameManager gm = Level("level_01", data = NewFolder("toolbox-tests"));
+		for (int i = 0; i < 3; i++) Plant(gm, ToolName.Tnt, -15, 20);
+		Press(Runner.Find("OpenToolbox"));
+		Frames(60);
+		Press(Item(ToolName.Tnt).restockButton);
+		Answer("OK");
+		Assert.Equal(19000, Pi.GetCoins());
+		Engine.Quit();
+		Level("level_01", data);
+		Assert.Equal(19000, Pi.GetCoins());
+		Assert.Equal(17, Player.Tool(GameManager.Instance, ToolName.Tnt).count);
+	}
+
+	[Fact]
 	public void ShortOfCoinsBuysThemForBillsShortOfBillsOpensTheStore()
 	{
 		Toolbox toolbox = Open();

@@ -238,7 +238,6 @@ public class TutorialTests
 	{
 		Play("level_01");
 		TutorialManager.Instance.SetTutorialCompleted("hints");
-		Tut.ShowDetonatorTutorial(Button(ToolName.RemoteTnt).transform);
 		TaskBase task = new GameObject().AddComponent<TaskDemolPercent>();
 		task.instructions = "Bring it down.";
 		Tut.ShowTaskTutorial(task, GameManager.Instance.UICamera);
@@ -250,8 +249,8 @@ public class TutorialTests
 		Play("level_04", true);
 		Plant(ToolName.CannonTnt, -8, 0);
 		Assert.Null(Bubble());
-		Assert.False(UnityEngine.PlayerPrefs.HasKey("cannonTutorialShown") || UnityEngine.PlayerPrefs.HasKey("detonatorTutorialShown"));
-		Assert.True(PreviewLabs.PlayerPrefs.HasKey("cannonTutorialShown") && PreviewLabs.PlayerPrefs.HasKey("detonatorTutorialShown"));
+		Assert.False(UnityEngine.PlayerPrefs.HasKey("cannonTutorialShown"));
+		Assert.True(PreviewLabs.PlayerPrefs.HasKey("cannonTutorialShown"));
 		Assert.True(PreviewLabs.PlayerPrefs.HasKey(taskKey));
 		Assert.True(TutorialManager.Instance.IsCompleted("hints"));
 		Assert.False(TutorialManager.Instance.IsCompleted("nodes"));

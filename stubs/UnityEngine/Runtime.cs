@@ -176,7 +176,8 @@ namespace UnityEngine
 		{
 			Object o;
 			if (registered.TryGetValue(path, out o)) return o;
-			if (!Directory.Exists(Application.dataPath)) return null;
+			// only Resources folders are searched: a rooted path finds nothing
+			if (Path.IsPathRooted(path) || !Directory.Exists(Application.dataPath)) return null;
 			foreach (string dir in Directory.GetDirectories(Application.dataPath, "Resources", SearchOption.AllDirectories))
 			{
 				string baseName = Path.Combine(dir, path.Replace('/', Path.DirectorySeparatorChar));
