@@ -26,6 +26,8 @@ public static partial class Dump
 				sb.AppendLine("  icon " + icon.GetComponent<TaskButton>().task.CodeString + " in " + icon.transform.parent.name + (icon.activeSelf ? "" : " (hidden)") + " at " + V(icon.transform.localPosition));
 			sb.AppendLine("  smiley " + gm.taskPipe.smiley.activeSelf + ", frowney " + gm.taskPipe.frowney.activeSelf);
 		}
+		foreach (TaskCompletedEffect e in All<TaskCompletedEffect>())
+			sb.AppendLine("  completed effect of " + e.task.CodeString + (e.root.activeSelf ? " shown" : " hidden"));
 		HUDManager hud = Object.FindObjectOfType(typeof(HUDManager)) as HUDManager;
 		if (hud != null) sb.AppendLine("HUD next " + (hud.btnNext.activeSelf ? "shown" : "hidden"));
 		LevelCompletedDialog d = gm.levelCompletedDialog;

@@ -2,7 +2,7 @@
 // ToolInfo's itemPrefab: a body to drag, its aim in the middle with the trajectory dots, and the
 // shell it fires: a blast, a cutter's cut line or a cluster of small blasts), the anvil and the
 // ball breaker templates, the states GameManager copies for them, the water of the ice scenery,
-// and the ragdoll and basketball goal templates.
+// and the ragdoll and basketball goal templates, each goal with its TaskCompletedEffect.
 using UnityEngine;
 
 public static partial class Scenes
@@ -117,6 +117,7 @@ public static partial class Scenes
 		task.objects.Add(body);
 		task.objectTaskPrefabName = "RagDoll";
 		task.centerOfGoal = goal.transform;
+		CompletedEffect(task);
 		bullseye.AddComponent<BoxCollider>().isTrigger = true;
 		BullseyeTrigger bt = Add<BullseyeTrigger>(bullseye);
 		bt.task = task;
@@ -138,6 +139,14 @@ public static partial class Scenes
 		return rag;
 	}
 
+	/// <summary>The goal's TaskCompletedEffect, its root shown when that goal completes.</summary>
+	static void CompletedEffect(TaskBase task)
+	{
+		TaskCompletedEffect effect = Add<TaskCompletedEffect>(Make("CompletedEffect", task.transform));
+		effect.root = Make("Root", effect.transform);
+		effect.task = task;
+	}
+
 	/// <summary>The basketball goal's object: the ball, and 10 to its right and 4 up the hoop: the goal trigger with the back wall behind it and the rim.</summary>
 	static GameObject BasketballTemplate()
 	{
@@ -154,6 +163,7 @@ public static partial class Scenes
 		b.taskObjectGoal.objects.Add(b.ball);
 		b.taskObjectGoal.objectTaskPrefabName = "Basketball";
 		b.taskObjectGoal.centerOfGoal = goal.transform;
+		CompletedEffect(b.taskObjectGoal);
 		GameObject wall = Make("BackWall", hoop.transform), rim = Make("Rim", hoop.transform);
 		wall.transform.localPosition = new Vector3(1, 1, 0);
 		wall.AddComponent<BoxCollider>().size = new Vector3(0.2f, 2, 1);

@@ -4,7 +4,8 @@
 // name (its bubbles and arrows are children named after its fields); and for a level of the map
 // (levels.xml) the map, left off, for what the level's tutorials read of it, and Tutorial_Tasks
 // with one child per phase (Tasks; TntUsage, the hand showing the TNT; Restocking and Upgrading
-// with their arrows; Nodes; the others empty).
+// with their arrows; Nodes; the others empty). The map has Tutorial_Tasks with its phases empty;
+// both scenes Tutorial_StartGeneral with its two phases.
 using System;
 using System.IO;
 using System.Reflection;
@@ -58,6 +59,7 @@ public static partial class Scenes
 		duke.mainRoot = Inactive(Make("Root", helper.transform));
 		gm.uiDuke = helper;
 		PointingArrow3 gradient = Add<PointingArrow3>(Make("RoundGradient", uiCam.transform));
+		StartGeneral(uiCam.transform);
 		string level = Path.GetFileNameWithoutExtension((GameEvents.GetData("levelNameToLoad") ?? gm.levelName).ToString());
 		LevelScript(gm, level);
 		// A level off the map is played as the editor's test play is, without the map's tutorials.
@@ -132,10 +134,23 @@ public static partial class Scenes
 		}
 	}
 
+	/// <summary>Tutorial_StartGeneral: its phases, the blueprint's and the play's.</summary>
+	static void StartGeneral(Transform parent)
+	{
+		Transform t = Add<Tutorial_StartGeneral>(Make("StartGeneral", parent)).transform;
+		Phase("Blueprint", t);
+		Phase("Play", t);
+	}
+
 	static void MapTutorial(GameManager gm, MapManager map, Camera uiCam)
 	{
 		TutorialBubbles(uiCam.transform.parent);
 		gm.mapManager = map;
 		gm.blueprint = (UnityEngine.Object.FindObjectOfType(typeof(BlueprintRenderer)) as BlueprintRenderer).blueprint;
+		StartGeneral(uiCam.transform);
+		// Tutorial_Tasks with its phases in order; on the map it shows Welcome and Achievements.
+		Transform tasks = Add<Tutorial_Tasks>(Make("Tutorials", uiCam.transform)).transform;
+		foreach (string name in new[] { "Tasks", "TntUsage", "Restocking", "Upgrading", "Hints", "Welcome", "Briefing", "Briefing2", "Coinstore", "Achievements", "Sandbox", "Nodes" })
+			Phase(name, tasks);
 	}
 }

@@ -213,6 +213,7 @@ public class CannonTests
 		Assert.Equal(new Vector3(3, 11, 0), gm.ragdoll.mainBody.transform.position);
 		Run("move Armature 10 0 0", "frames 2");
 		Assert.Equal(1, goal.completion);
+		Assert.True(goal.GetComponentInChildren<TaskCompletedEffect>().root.activeSelf);
 		Assert.True(gm.ragdoll.mainBody.isKinematic);
 		Assert.Single(heard.names);
 

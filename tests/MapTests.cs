@@ -28,6 +28,9 @@ public class MapTests
 		return br;
 	}
 
+	/// <summary>The phase the scene's tutorial of that type shows, or null.</summary>
+	static string Shown<T>() where T : TutorialBase { return All<T>().Single().transform.Cast<Transform>().FirstOrDefault(c => c.gameObject.activeSelf)?.name; }
+
 	static string[] Sprites(MapLevel l) { return l.threeStars.Select(s => s.GetComponent<UISprite>().spriteName).ToArray(); }
 
 	class DukeWatch : MonoBehaviour
@@ -40,8 +43,8 @@ public class MapTests
 	public void MapShowsEachLevelFromTheSavedPlay()
 	{
 		MapManager map = Map("TaskDemolPercent_100__", "TaskDemolPercent_100__45");
-		Assert.Equal(new[] { "level_01", "level_02" }, map.mapLevels.Select(l => l.levelName));
-		Assert.Equal(new[] { "mapLevelVisited", "mapLevelUnlocked" }, map.mapLevels.Select(l => l.levelButton.spriteName));
+		Assert.Equal(new[] { "level_01", "level_02", "level_03", "level_04" }, map.mapLevels.Select(l => l.levelName));
+		Assert.Equal(new[] { "mapLevelVisited", "mapLevelUnlocked", "mapLevelLocked", "mapLevelLocked" }, map.mapLevels.Select(l => l.levelButton.spriteName));
 		Assert.Equal(new[] { "mapIcon_starChalk", "mapIcon_starChalk", "mapIcon_starChalkBorder" }, Sprites(map.mapLevels[0]));
 		Assert.Equal("1", map.mapLevels[0].levelNumTxt.text);
 		Assert.Equal(2, map.GetAllStarCount());
@@ -74,6 +77,8 @@ public class MapTests
 		Assert.Equal(new[] { "9 Vector StickLine", "18 Vector Node", "4 Vector WallLine" }, br.holder.Cast<Transform>().GroupBy(t => t.name).Select(g => g.Count() + " " + g.Key));
 		br = OpenedBlueprint();
 		Assert.Equal(GameStateHelper.BluePrintLoaded, GameStateHelper.State);
+		Frames(1);
+		Assert.Equal("Blueprint", Shown<Tutorial_StartGeneral>());
 		Assert.Empty(br.holder.Cast<Transform>());
 		Assert.NotNull(br.vecCam.GetComponent<RenderCamera>().image);
 		Assert.Equal(Vector3.one, br.blueprint.sprite.transform.localScale);
@@ -87,6 +92,23 @@ public class MapTests
 		Assert.True(map.enabled);
 		Assert.Equal(GameStateHelper.MapViewActive, GameStateHelper.State);
 		Assert.Empty(UnityEngine.Object.FindObjectsOfType(typeof(TaskBase)));
+	}
+
+	[Fact]
+	public void MapWelcomesANewPlayerAndShowsAchievementsOnTheThirdLevel()
+	{
+		Map();
+		Assert.Equal("Welcome", Shown<Tutorial_Tasks>());
+		MapManager map = Map("TaskDemolPercent_100__");
+		Assert.Null(Shown<Tutorial_Tasks>());
+		PlayInfos.Instance.GetOrCreatePlayInfo("level_02").completedTasks.Add("TaskDemolPercent_100__");
+		Frames(1);
+		Tap(map.mapLevels[2]);
+		Frames(5);
+		Assert.Null(Shown<Tutorial_Tasks>());
+		Frames(200);
+		Assert.Same(map.mapLevels[2], map.duke.currentLevel);
+		Assert.Equal("Achievements", Shown<Tutorial_Tasks>());
 	}
 
 	[Fact]
@@ -105,7 +127,7 @@ public class MapTests
 		gm.BackToMenu();
 		Frames(5);
 		map = MapManager.Instance;
-		Assert.Equal(new[] { "mapLevelVisited", "mapLevelUnlocked" }, map.mapLevels.Select(l => l.levelButton.spriteName));
+		Assert.Equal(new[] { "mapLevelVisited", "mapLevelUnlocked", "mapLevelLocked", "mapLevelLocked" }, map.mapLevels.Select(l => l.levelButton.spriteName));
 		Assert.Equal(3, map.mapLevels[0].starCount);
 		Assert.Same(map.mapLevels[1], map.duke.currentLevel);
 	}
@@ -115,7 +137,7 @@ public class MapTests
 	{
 		MapManager map = Map();
 		MapLevel first = map.mapLevels[0], second = map.mapLevels[1];
-		Assert.Equal(new[] { "mapLevelUnlocked", "mapLevelLocked" }, map.mapLevels.Select(l => l.levelButton.spriteName));
+		Assert.Equal(new[] { "mapLevelUnlocked", "mapLevelLocked", "mapLevelLocked", "mapLevelLocked" }, map.mapLevels.Select(l => l.levelButton.spriteName));
 		Assert.False(map.IsLevelPlayable(second));
 		Tap(second);
 		Frames(60);
@@ -125,7 +147,7 @@ public class MapTests
 
 		first.playInfos.completedTasks.Add("TaskDemolPercent_100__");
 		Frames(1);
-		Assert.Equal(new[] { "mapLevelVisited", "mapLevelUnlocked" }, map.mapLevels.Select(l => l.levelButton.spriteName));
+		Assert.Equal(new[] { "mapLevelVisited", "mapLevelUnlocked", "mapLevelLocked", "mapLevelLocked" }, map.mapLevels.Select(l => l.levelButton.spriteName));
 		Assert.True(map.IsLevelPlayable(second));
 		Assert.Equal(new[] { "mapIcon_starChalk", "mapIcon_starChalkBorder", "mapIcon_starChalkBorder" }, Sprites(first));
 		first.playInfos.completedTasks.Clear();
