@@ -44,16 +44,6 @@ public class AchievementTests
 	}
 
 	[Fact]
-	public void TimedGoalFinishedWithHalfItsTimeLeftCompletesTheSpeedyOne()
-	{
-		List<TaskBase> t = Play("level_02");
-		foreach (Stick s in GameManager.Instance.sticks) s.isInvalid = true;
-		Frames(2);
-		Assert.Equal(1, t[1].completion);
-		Assert.True(Ach<AchievementSpeedyGonzales>().completed);
-	}
-
-	[Fact]
 	public void BombsAndShotsStepTheToolCountsUpWhenTheGoalEnds()
 	{
 		List<TaskBase> t = Play("level_02");
@@ -155,6 +145,12 @@ public class AchievementTests
 	[Fact]
 	public void SpeedyNeedsHalfTheLimitOrItsOwnSecondsAndATimeLimit()
 	{
+		List<TaskBase> t = Play("level_02");
+		foreach (Stick s in GameManager.Instance.sticks) s.isInvalid = true;
+		Frames(2);
+		Assert.Equal(1, t[1].completion);
+		Assert.True(Ach<AchievementSpeedyGonzales>().completed);
+
 		Fresh();
 		AchievementSpeedyGonzales half = Alone<AchievementSpeedyGonzales>("half"), ten = Alone<AchievementSpeedyGonzales>("ten");
 		ten.timeLeftFactor = 10;

@@ -99,21 +99,6 @@ public class AdTests : IDisposable
 	}
 
 	[Fact]
-	public void TesterButtonsChangeTheInterval()
-	{
-		Scene("mainmenu");
-		AdManagerMelterio m = AdManagerMelterio.Instance;
-		Until(m.providers[0].HasCachedAd);
-		Assert.Equal(new float[] { 10, 8 }, new[] { "Increase Interval", "OnStartup" }.Select(b => { Run("gui " + b); return m.interval; }));
-		for (int i = 0; i < 7; i++) Run("gui Next Level");
-		Assert.Equal(7, m.levelEnds);
-		Run("gui Next Level");
-		Assert.Equal((0, 7f), (m.levelEnds, m.interval));
-		Run("gui Reset Interval");
-		Assert.Equal(2, m.interval);
-	}
-
-	[Fact]
 	public void CameraButtonRecordsAndTheDoneScreenOffersTheReplay()
 	{
 		Scene("mainmenu");
@@ -145,6 +130,15 @@ public class AdTests : IDisposable
 		Until(m.providers[0].HasCachedAd);
 		for (int i = 0; i < 3; i++) m.ShowAd();
 		Assert.Equal((0, 3f), (m.levelEnds, m.interval));
+		Run("frames 2", "click GameAdClose OnClick");
+		Until(m.providers[0].HasCachedAd);
+		Assert.Equal(new float[] { 11, 9 }, new[] { "Increase Interval", "OnStartup" }.Select(b => { Run("gui " + b); return m.interval; }));
+		for (int i = 0; i < 8; i++) Run("gui Next Level");
+		Assert.Equal(8, m.levelEnds);
+		Run("gui Next Level");
+		Assert.Equal((0, 8f), (m.levelEnds, m.interval));
+		Run("gui Reset Interval");
+		Assert.Equal(3, m.interval);
 	}
 
 	[Fact]

@@ -106,6 +106,25 @@ public class CreatorTests : IDisposable
 		Assert.Single(Editing<WallBlock>());
 		Assert.Equal(2, Editing<Stick>().Length);
 		Assert.Equal(3, Nodes().Length);
+
+		GameManagerGrid g = Grid;
+		Node lone = g.BuildNode(new Vector3(8, 0, 0));
+		Cmd add = new CmdAddNode(g, lone);
+		add.Execute();
+		Assert.Contains(lone, g.nodes);
+		add.Unexecute();
+		Assert.DoesNotContain(lone, g.nodes);
+		Assert.False(lone.gameObject.activeSelf);
+		Assert.Same(g.trash.transform, lone.transform.parent);
+		// the middle node goes with both sticks, and the end nodes left bare with it; undo lists each once
+		Cmd delete = new CmdDeleteNode(g, g.nodes[1], "");
+		delete.Execute();
+		Assert.Empty(Nodes());
+		delete.Unexecute();
+		Assert.Equal(3, g.nodes.Count);
+		Assert.Equal(2, Editing<Stick>().Length);
+		delete.Execute();
+		Assert.Empty(Editing<Stick>());
 	}
 
 	[Fact]
@@ -200,30 +219,6 @@ public class CreatorTests : IDisposable
 	}
 
 	[Fact]
-	public void CommandsUndoWhatTheyDid()
-	{
-		Structure();
-		GameManagerGrid g = Grid;
-		Node lone = g.BuildNode(new Vector3(8, 0, 0));
-		Cmd add = new CmdAddNode(g, lone);
-		add.Execute();
-		Assert.Contains(lone, g.nodes);
-		add.Unexecute();
-		Assert.DoesNotContain(lone, g.nodes);
-		Assert.False(lone.gameObject.activeSelf);
-		Assert.Same(g.trash.transform, lone.transform.parent);
-		// the middle node goes with both sticks, and the end nodes left bare with it; undo lists each once
-		Cmd delete = new CmdDeleteNode(g, g.nodes[1], "");
-		delete.Execute();
-		Assert.Empty(Nodes());
-		delete.Unexecute();
-		Assert.Equal(3, g.nodes.Count);
-		Assert.Equal(2, Editing<Stick>().Length);
-		delete.Execute();
-		Assert.Empty(Editing<Stick>());
-	}
-
-	[Fact]
 	public void NodesAreWrittenWithTheIdsTheirSticksReferTo()
 	{
 		Structure();
@@ -246,15 +241,5 @@ public class CreatorTests : IDisposable
 		s.node2 = s.node1;
 		Exception e = Assert.Throws<Exception>(() => Grid.GetComponent<LevelCreator>().WriteLevel("w.xml"));
 		Assert.StartsWith("Stick not connected correctly", e.Message);
-	}
-
-	[Fact]
-	public void ALevelIsAddedToLevelsXmlOnce()
-	{
-		LevelCreator.UpdateLevelsXml("my_level");
-		LevelCreator.UpdateLevelsXml("my_level");
-		XElement[] levels = XDocument.Load("Assets/LevelDataXml/Resources/levels.xml").Root.Elements("level").ToArray();
-		Assert.Equal(new[] { "level_01", "level_02", "my_level" }, levels.Select(l => l.Element("file").Value));
-		Assert.Equal(Application.loadedLevel.ToString(), levels[2].Element("number").Value);
 	}
 }

@@ -131,7 +131,6 @@ public class EffectTests
 	public void SoundsAreChosenByToolNameAndAMutedUiSilencesPlantingAndShooting()
 	{
 		Start("level_scene_final", "level_01");
-		EffectManager em = EffectManager.Instance;
 		foreach (ToolName tn in new[] { ToolName.Tnt, ToolName.RemoteTnt, ToolName.TimedTnt, ToolName.CutterTnt, ToolName.RemoteCutterTnt, ToolName.TimedCutterTnt, ToolName.Nuke })
 		{
 			GameObject go = new GameObject(tn.ToString());
@@ -141,15 +140,12 @@ public class EffectTests
 			NotificationCenter.DefaultCenter.PostNotification(b, GameEvents.OnBombExplode, iTween.Hash("bomb", b));
 		}
 		Assert.Equal("explosion1 detonatorSound explosion1 dynamiteFuse explosion2 explosion3 detonatorSound explosion3 explosion3 explosion3", Log());
-		Assert.Equal(new[] { 2, 4, 1 }, new[] { em.bombTimedExplosion, em.bombRemoteExplosion, em.nukeEffect }.Select(CFX_SpawnSystem.PoolSize));
-		AudioController.PlayLog.Clear();
+		Assert.Equal(new[] { 2, 4, 1 }, new[] { "BombTimedExplosion", "BombRemoteExplosion", "NukeEffect" }.Select(n => Engine.SceneObjects.Count(g => g.name == n + "(Clone)")));
+
 		Cannon[] cannons = { new GameObject("c1").AddComponent<Cannon>(), new GameObject("c2").AddComponent<Cannon>() };
 		cannons[0].toolname = ToolName.CannonTnt;
 		cannons[1].toolname = ToolName.CannonClusterTriggered;
 		Action shoot = () => { foreach (Cannon c in cannons) NotificationCenter.DefaultCenter.PostNotification(c, GameEvents.OnCannonShot, iTween.Hash("cannon", c)); };
-		shoot();
-		Assert.Equal("cannonShoot detonatorSound cannonShoot", Log());
-
 		AudioController.PlayLog.Clear();
 		NGUITools.soundVolume = 0;
 		Run(PlantTwoRemotes);

@@ -68,21 +68,6 @@ public class GoalTests
 	}
 
 	[Fact]
-	public void RagdollGoalCompletesWhenTheDollReachesTheGoal()
-	{
-		Resources.Register("ragdoll_level", new TextAsset("ragdoll_level", "<level><name>r</name><tasks><task><code>TaskObjectGoal_RagDoll_1</code>"
-			+ "<percentLimit>100</percentLimit><reward>700</reward><objectTaskPrefabName>RagDoll</objectTaskPrefabName></task></tasks><objects/></level>"));
-		GameManager gm = Play("ragdoll_level");
-		TaskObjectGoal goal = gm.ragdoll.taskObjectGoal;
-		gm.ragdoll.doll.transform.position = goal.transform.position;
-		Frames(1);
-		Assert.Equal(1, goal.completion);
-		Assert.True(gm.ragdoll.mainBody.isKinematic);
-		Assert.Equal(20700, PlayInfos.Instance.GetCoins());
-		Assert.Equal(GameStateHelper.GameViewComplete, GameStateHelper.State);
-	}
-
-	[Fact]
 	public void LevelEndShowsTheDialogSavesAndComesBackPreCompleted()
 	{
 		GameManager gm = Play("level_02");

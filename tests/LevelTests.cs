@@ -118,16 +118,12 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void ToolStatusCapacityAndTimeText()
+	public void ToolStatusCapacity()
 	{
 		ToolStatus ts = new GameObject("ts").AddComponent<ToolStatus>();
 		ts.level = 3;
 		Assert.Equal(20, ts.capacity);
 		ts.capacityValues = new float[] { 20, 25 };
 		Assert.Equal(25, ts.capacity);
-		Assert.Equal("1h 2m ", ToolStatus.GetTimeText(3725));
-		Assert.Equal("45s", ToolStatus.GetTimeText(45));
-		Assert.Equal("1d 1h ", ToolStatus.GetTimeText(90061));
-		Assert.Equal("0s", ToolStatus.GetTimeText(0.5));
 	}
 }

@@ -218,6 +218,10 @@ public class ToolboxTests
 		Assert.Equal(1, ts.GetUpgradeHurryPriceBills());
 		Assert.Equal(1, ts.GetRestockHurryPriceBills());
 		Assert.Equal("1m 5s", ToolStatus.GetTimeText(65));
+		Assert.Equal("1h 2m ", ToolStatus.GetTimeText(3725));
+		Assert.Equal("45s", ToolStatus.GetTimeText(45));
+		Assert.Equal("1d 1h ", ToolStatus.GetTimeText(90061));
+		Assert.Equal("0s", ToolStatus.GetTimeText(0.5));
 	}
 
 	[Fact]

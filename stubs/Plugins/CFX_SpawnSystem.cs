@@ -54,18 +54,4 @@ public class CFX_SpawnSystem : MonoBehaviour
 	{
 		return GetNextObject(sourceObj, true);
 	}
-
-	/// <summary>
-	/// How many clones of prefab the pool holds.
-	/// </summary>
-	public static int PoolSize(GameObject sourceObj)
-	{
-		List<GameObject> pool;
-		if (sourceObj == null || !pools.TryGetValue(sourceObj, out pool))
-		{
-			return 0;
-		}
-		pool.RemoveAll(go => go == null);
-		return pool.Count;
-	}
 }

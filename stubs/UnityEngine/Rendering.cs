@@ -171,16 +171,11 @@ namespace UnityEngine
 		}
 	}
 
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-
 	public enum AnimationPlayMode { Stop = 0, Queue = 1, Mix = 2 }
 
 	public class AnimationClip : Object
 	{
 		public float length = 1f;
-		public WrapMode wrapMode;
 	}
 
 	public class AnimationState
@@ -190,7 +185,6 @@ namespace UnityEngine
 		public float time;
 		public float speed = 1f;
 		public bool enabled;
-		public WrapMode wrapMode;
 
 		public float length { get { return clip == null ? 0f : clip.length; } }
 	}
@@ -198,7 +192,6 @@ namespace UnityEngine
 	public class Animation : Behaviour, IEnumerable<AnimationState>
 	{
 		public AnimationClip clip;
-		public WrapMode wrapMode;
 		[NotCloned] readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		[NotCloned] readonly List<string> queued = new List<string>();
 		public List<AnimationClip> clips = new List<AnimationClip>();
@@ -214,7 +207,7 @@ namespace UnityEngine
 			AnimationClip c = clips.FirstOrDefault(x => x.name == name);
 			if (c == null && clip != null && clip.name == name) c = clip;
 			if (c == null) return null;
-			s = new AnimationState { name = name, clip = c, wrapMode = c.wrapMode != WrapMode.Default ? c.wrapMode : wrapMode };
+			s = new AnimationState { name = name, clip = c };
 			states[name] = s;
 			return s;
 		}
@@ -227,7 +220,7 @@ namespace UnityEngine
 			clips.Add(c);
 		}
 
-		public bool Play(string name, PlayMode mode)
+		public bool Play(string name)
 		{
 			AnimationState s = State(name);
 			if (s == null)
@@ -240,8 +233,6 @@ namespace UnityEngine
 			s.time = s.speed < 0f ? s.length : 0f;
 			return true;
 		}
-
-		public bool Play(string name) { return Play(name, PlayMode.StopSameLayer); }
 
 		/// <summary>Queue waits until what plays now has ended.</summary>
 		public bool Play(string name, AnimationPlayMode mode)
@@ -256,7 +247,6 @@ namespace UnityEngine
 		public bool Play() { return clip != null && Play(clip.name); }
 
 		public void Stop() { queued.Clear(); foreach (AnimationState s in states.Values) s.enabled = false; }
-		public void Stop(string name) { AnimationState s = State(name); if (s != null) s.enabled = false; }
 
 		public bool isPlaying { get { return states.Values.Any(s => s.enabled); } }
 		public bool IsPlaying(string name) { AnimationState s; return states.TryGetValue(name, out s) && s.enabled; }
@@ -275,7 +265,6 @@ namespace UnityEngine
 				{
 					if (!s.enabled) continue;
 					s.time += dt * s.speed;
-					if (s.wrapMode == WrapMode.Loop || s.wrapMode == WrapMode.PingPong || s.wrapMode == WrapMode.ClampForever) continue;
 					if (s.time >= s.length || s.time < 0f) s.enabled = false;
 				}
 				if (!a.isPlaying && a.queued.Count > 0)
