@@ -138,6 +138,7 @@ public class GameManager : MonoBehaviour {
 	/// the file the level editor wrote) is played, else the one set on this object.
 	/// </summary>
 	IEnumerator Start() {
+		// Loading, whatever state the scene before left, until the level is built and started.
 		GameStateHelper.State = GameStateHelper.GameViewLoading;
 		// Playing the level again (ResetLevel) keeps its ambience; only entering it fades to it.
 		bool entering = !levelLoaded;

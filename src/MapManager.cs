@@ -80,7 +80,7 @@ public class MapManager : MonoBehaviour {
 			if(AudioController.GetPlayingAudioObjects().Length == 0) EffectManager.Instance.StartMusicFirstTime();
 			else if(!AudioController.IsPlaying("gameMusic")) {
 				EffectManager.Instance.StartCoroutine(EffectManager.Instance.GameStopRoutine());
-				// Back from a level the promo ad counts the visit, once the ads have started.
+				// Back from a level the promo ad counts the visit; invoked, it runs after the ads' Start hides them.
 				MelterioAds.Instance.Invoke("Show", 0);
 			}
 		}
