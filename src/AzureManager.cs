@@ -116,6 +116,11 @@ public class AzureManager : MonoBehaviour {
 
     public void ReadAllLevelDatas(AzureResponse<List<DukeLevelData>> response)
     {
+        if (response.Status != AzureResponseStatus.Success)
+        {
+            return;
+        }
+
         levelDatas.Clear();
 
         List<DukeLevelData> allLevels = response.ResponseData;
@@ -197,7 +202,7 @@ public class AzureManager : MonoBehaviour {
 
 	private void GetNewLevelData(AzureResponse<DukeLevelData> response)
     {
-		if (response != null)
+		if (response != null && response.Status == AzureResponseStatus.Success)
         {
 			levelDatas.Add(response.ResponseData);
 		}
@@ -297,10 +302,7 @@ public class AzureManager : MonoBehaviour {
                 }
             }
         }
-		else
-        {
-			allPlayers.Sort((l1, l2) => l2.stars.CompareTo(l1.stars));
-        }
+		allPlayers.Sort((l1, l2) => l2.stars.CompareTo(l1.stars));
 
         yield return null;
 
@@ -422,6 +424,8 @@ public class AzureManager : MonoBehaviour {
 
         catch (Exception)
         {
+            currentPlayer = null;
+            makingNewPlayer = false;
         }
 
     }
@@ -429,6 +433,12 @@ public class AzureManager : MonoBehaviour {
 	private void GetNewPlayer(AzureResponse<DukePlayerProfile> response){
 
 		DukePlayerProfile player = response.ResponseData;
+
+		if (response.Status != AzureResponseStatus.Success){
+			currentPlayer = null;
+			makingNewPlayer = false;
+			return;
+		}
 
 		currentPlayer = player;
 
@@ -506,7 +516,7 @@ public class AzureManager : MonoBehaviour {
 			isActive = false;
 		}
 
-		return initDone;
+		return isActive && initDone;
 	}
 
     public bool levelsRecieved;
@@ -588,7 +598,7 @@ public class AzureManager : MonoBehaviour {
 		int savedLevelStr = ParseLevelStr(currentPlayer.currentLevel);
 		int nowLevelStr = ParseLevelStr(nowLevel);
 
-		if (nowLevelNum >= savedLevelNum && nowLevelStr >= savedLevelStr){
+		if (nowLevelStr > savedLevelStr || (nowLevelStr == savedLevelStr && nowLevelNum >= savedLevelNum)){
 			return true;
 		}
 
@@ -598,7 +608,7 @@ public class AzureManager : MonoBehaviour {
 	private int ParseLevelNum(string levelStr){
 		int index = MiscUtil.IndexOfNum(levelStr, 0);
 
-		string value = levelStr.Substring(index, 2);
+		string value = levelStr.Substring(index, Math.Min(2, levelStr.Length - index));
 
 		if (value.Substring(0, 1) == "0"){
 			value = value.Substring(1, 1);

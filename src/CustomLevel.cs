@@ -11,7 +11,7 @@ public class CustomLevel : MonoBehaviour
     public string serverUrl = "http://levels.example/jod_levels/queryLevel.php";
 
     /// <summary>
-    /// Posts the level id, saves the server's reply as &lt;levelId&gt;.xml in persistent storage,
+    /// Posts the level id, saves a reply without an error as &lt;levelId&gt;.xml in persistent storage,
     /// then tells LevelRead to load that file.
     /// </summary>
     IEnumerator Start()
@@ -25,8 +25,8 @@ public class CustomLevel : MonoBehaviour
 
         //writes the level to local storage
         string filename = Application.persistentDataPath + "/" + levelId + ".xml";
-        // The response is written without an error check, so a failed request still overwrites the
-        // local file.
+        // Only a reply without an error is written, so a failed request keeps the level saved before.
+        if (string.IsNullOrEmpty(www.error))
         using (StreamWriter sw = new StreamWriter(filename))
         {
             sw.WriteLine(www.text);

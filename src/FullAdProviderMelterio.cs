@@ -143,6 +143,8 @@ public class FullAdProviderMelterio : FullAdProvider
     private IEnumerator PreloadAd()
     {
 		hasCachedAd = false;
+		if(ads.Count == 0)
+			yield break;
 		activeAd = ads[adIndex];
 		
 		if(activeAd.WasClicked())
@@ -166,6 +168,8 @@ public class FullAdProviderMelterio : FullAdProvider
 			hasCachedAd = true;
         } else {
             Debug.Log("error loading melterio ad image: " + WWWUrl.error);
+            Destroy(textFb2);
+            WWWUrl.Dispose();
         }
         yield return null;
        

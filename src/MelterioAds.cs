@@ -111,6 +111,8 @@ public class MelterioAds : MonoBehaviour
 		}
 		else{
 			Debug.Log(url.error);
+			Destroy(textFb2);
+			url.Dispose();
 		}
 		
 		yield return null;
@@ -149,7 +151,7 @@ public class MelterioAds : MonoBehaviour
    
 			iTween.MoveTo(panel , iTween.Hash("x", 0, "time", 1, "isLocal", true));           
 			// adIndex advances only when the panel is shown and wraps to 0 past the end of the
-			// list; PreloadAd itself does not advance it.
+			// list; PreloadAd itself does not advance it, Hide preloads the ad it then names.
 			adIndex++;
 			PlayerPrefs.SetInt("melterioAdShown", 1);
 			
@@ -171,6 +173,7 @@ public class MelterioAds : MonoBehaviour
         root.SetActive(false);
         iTween.MoveTo(panel, iTween.Hash("x", 2000, "time", 1, "isLocal", true));
 		Invoke("FinalizeHide", 1);
+		StartCoroutine(PreloadAd());
 	}
 	
 	void FinalizeHide()

@@ -49,10 +49,13 @@ public class AdTests : IDisposable
 		Run("click PromoAdImage OnClick");
 		Assert.Equal("market://details?id=com.example.promo.one", Application.openedUrls.Last());
 		Assert.False(promo.root.activeSelf);
-		// On the first map level it shows at once.
+		// On the first map level it shows at once, with the next ad.
+		Until(() => promo.hasCachedAd);
 		MapManager.Instance.currentLevel = 0;
 		Run("click PromoAds Show");
 		Assert.True(promo.root.activeSelf);
+		Run("click PromoAdImage OnClick");
+		Assert.Equal("market://details?id=com.example.promo.two", Application.openedUrls.Last());
 	}
 
 	[Fact]

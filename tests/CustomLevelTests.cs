@@ -67,13 +67,16 @@ public class CustomLevelTests : IDisposable
 	}
 
 	[Fact]
-	public void UnknownIdSavesTheServersErrorAndTheLoadReportsIt()
+	public void AFailedRequestSavesNothingAndKeepsTheLevelSavedBefore()
 	{
-		GameManager gm = PlayCustom("99");
-		Assert.Equal("Error: no level with id 99", File.ReadAllText(Path.Combine(work.Dir, "persistent", "99.xml")).Trim());
-		Assert.True(gm.originalStickCount < 0);
-		Assert.Contains("XmlException", log.ToString());
-		Assert.Contains("Level 99 could not be loaded", log.ToString());
+		Start("CustomLevel", "99");
+		Until(() => log.ToString().Contains("Level 99 could not be loaded"));
+		Assert.False(File.Exists(Path.Combine(work.Dir, "persistent", "99.xml")));
+		PlayCustom("7");
+		server.Dispose();
+		GameManager gm = PlayCustom("7");
+		Assert.True(gm.originalStickCount > 0);
+		Assert.Equal(File.ReadAllText(Path.Combine(server.FilesRoot, "levels", "7.xml")).Trim(), File.ReadAllText(Path.Combine(work.Dir, "persistent", "7.xml")).Trim());
 	}
 
 	[Fact]

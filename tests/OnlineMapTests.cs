@@ -71,6 +71,21 @@ public class OnlineMapTests : IDisposable
 	}
 
 	[Fact]
+	public void ServerGoingDownDuringTheLoginLeavesNoHalfMadeProfile()
+	{
+		AddPlayer("Facebook_other", 5, "1");
+		AzureManager azure = Start();
+		Until(() => azure.thereWasInternet && azure.levelsRecieved);
+		Run("click FacebookLoginPanel LoginPressed");
+		Until(() => azure.allPlayers.Count == 1);
+		server.Dispose();
+		Until(() => azure.makingNewPlayer);
+		Until(() => !azure.makingNewPlayer);
+		Assert.Null(azure.currentPlayer);
+		Assert.DoesNotContain(null, azure.allPlayers);
+	}
+
+	[Fact]
 	public void FinishingALevelUpdatesTheProfileOnTheMap()
 	{
 		AddPlayer("Facebook_local-user", 0, "1");

@@ -21,8 +21,9 @@ namespace Linq2Rest.Provider.Writers
                 stream.Seek(0, SeekOrigin.Begin);
             }
 
-            byte[] bytes = new byte[stream.Length];
-            stream.Read(bytes, 0, bytes.Length);
+            MemoryStream buffer = new MemoryStream();
+            stream.CopyTo(buffer);
+            byte[] bytes = buffer.ToArray();
             string base64 = Convert.ToBase64String(bytes);
             // For example, bytes 01 02 03 encode to AQID and are written as X'AQID'.
             return string.Format("X'{0}'", base64);
