@@ -101,8 +101,8 @@ public class BlueprintRenderer : MonoBehaviour
           // the dictionary lookup throws.
           if (skipIds.Contains(ni.id))
             continue;
-          float x = float.Parse(node.SelectSingleNode("x").InnerText) * factor;
-          float y = float.Parse(node.SelectSingleNode("y").InnerText) * factor;
+          float x = float.Parse(node.SelectSingleNode("x").InnerText, XmlHelpers.culture) * factor;
+          float y = float.Parse(node.SelectSingleNode("y").InnerText, XmlHelpers.culture) * factor;
           if (reverse)
             y *= -1;
           XmlNode typeNode = node.SelectSingleNode("nodeType");
@@ -127,8 +127,8 @@ public class BlueprintRenderer : MonoBehaviour
         }
         if (type.InnerText == "wall")
         {
-          wallsFrom.Add(new Vector2(float.Parse(node.SelectSingleNode("x1").InnerText) * factor, float.Parse(node.SelectSingleNode("y1").InnerText) * factor));
-          wallsTo.Add(new Vector2(float.Parse(node.SelectSingleNode("x2").InnerText) * factor, float.Parse(node.SelectSingleNode("y2").InnerText) * factor));
+          wallsFrom.Add(new Vector2(float.Parse(node.SelectSingleNode("x1").InnerText, XmlHelpers.culture) * factor, float.Parse(node.SelectSingleNode("y1").InnerText, XmlHelpers.culture) * factor));
+          wallsTo.Add(new Vector2(float.Parse(node.SelectSingleNode("x2").InnerText, XmlHelpers.culture) * factor, float.Parse(node.SelectSingleNode("y2").InnerText, XmlHelpers.culture) * factor));
           // Both wall ends count toward the bounding box, so a wall that sticks out past every
           // node still fits in the rendered plan.
           minX = Mathf.Min(wallsFrom[wallsFrom.Count - 1].x, minX);

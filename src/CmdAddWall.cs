@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// There is no Execute override; the block is parented under editorObjects when the command is
-/// constructed, so adding happens at creation time.
+/// The block is parented under editorObjects when the command is constructed, so adding happens
+/// at creation time; Execute brings an undone block back for a redo.
 /// </summary>
 public class CmdAddWall : Cmd
 {
@@ -15,6 +15,12 @@ public class CmdAddWall : Cmd
         block = b;
 
         b.transform.parent = manager.editorObjects.transform;
+    }
+
+    public override void Execute()
+    {
+        block.transform.parent = manager.editorObjects.transform;
+        block.gameObject.SetActiveRecursively(true);
     }
 
     public override void Unexecute()

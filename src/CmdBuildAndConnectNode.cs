@@ -22,6 +22,8 @@ public class CmdBuildAndConnectNode : Cmd
     public override void Execute()
     {
         manager.nodes.Add(newNode);
+        newNode.gameObject.transform.parent = manager.editorObjects.transform;
+        newNode.gameObject.SetActiveRecursively(true);
         connectCmd.Execute();
     }
 

@@ -23,6 +23,9 @@ public class CmdConnectNodes : Cmd
     public override void Execute()
     {
         ConnectNodes(fromNode, toNode);
+
+        stick.transform.parent = manager.editorObjects.transform;
+        stick.SetActiveRecursively(true);
     }
 
     /// <summary>

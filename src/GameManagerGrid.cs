@@ -105,7 +105,6 @@ public class GameManagerGrid : MonoBehaviour
             int mode = PreviewLabs.PlayerPrefs.GetInt("lastEditorMode");
             if(activeState != null)
             {
-                activeState.EndState();
                 activeState = null;
                 
             }
@@ -386,7 +385,6 @@ public class GameManagerGrid : MonoBehaviour
     	// the new tool.
     	if(activeState != null)
     	{
-    		activeState.EndState();
     		activeState = null;
     	}
 
@@ -397,7 +395,6 @@ public class GameManagerGrid : MonoBehaviour
     {
     	if(activeState != null)
     	{
-    		activeState.EndState();
     		activeState = null;
     	}
     	
@@ -408,7 +405,6 @@ public class GameManagerGrid : MonoBehaviour
     {
     	if(activeState != null)
     	{
-    		activeState.EndState();
     		activeState = null;
     	}
     	
@@ -419,7 +415,6 @@ public class GameManagerGrid : MonoBehaviour
     {
     	if(activeState != null)
     	{
-    		activeState.EndState();
     		activeState = null;
     	}
 

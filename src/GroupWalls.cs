@@ -47,11 +47,12 @@ public class GroupWalls {
 
     /// <summary>
     /// A depth-first chain walk from wb.toPos. Blocks already in wbs are skipped, which stops
-    /// cycles, and the recursion depth grows with the chain length.
+    /// cycles, and so are blocks of an earlier group, so no block joins two groups. The recursion
+    /// depth grows with the chain length.
     /// </summary>
     public void GetGroup(WallBlock wb, List<WallBlock> wbs, List<WallBlock> allBlocks) {
         foreach (WallBlock block in allBlocks) {
-            if (!wbs.Contains(block)) {
+            if (!wbs.Contains(block) && !isContained(block)) {
                 // Ends closer than connectTolerance (0.5 by default) count as touching.
                 if (Vector3.Distance(wb.toPos, block.fromPos) < connectTolerance)
                 {

@@ -29,14 +29,16 @@ public class IndDistance : MonoBehaviour
 		float addTo = ((radius*2f)/NrOfPoints);
 		
 	
-		foreach (Transform t in circle.transform)
+		// Children go last first, so removing one does not shift the ones still to come.
+		for (int i = circle.transform.childCount - 1; i >= 0; i--)
 		{
+			Transform t = circle.transform.GetChild(i);
 			if (t == circle.transform)
 				continue;
 			if (t.gameObject == source)
 				continue;
 				
-			Destroy(t.gameObject);
+			DestroyImmediate(t.gameObject);
 		}
 				
 				

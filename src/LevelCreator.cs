@@ -396,13 +396,12 @@ public class LevelCreator : MonoBehaviour {
 	public static void WriteWallBlock(XmlWriter w, WallBlock wb) {
 		w.WriteStartElement("object");
 		w.WriteElementString("type", "wall");
-		// float.ToString() uses the current culture's decimal separator, and the reader has to
-		// parse with that same culture.
-		w.WriteElementString("x1", wb.fromPos.x.ToString());
-		w.WriteElementString("y1", wb.fromPos.y.ToString());
-		w.WriteElementString("x2", wb.toPos.x.ToString());
-		w.WriteElementString("y2", wb.toPos.y.ToString());
-		w.WriteElementString("scaleZ", wb.transform.localScale.z.ToString());
+		// Numbers are written in the invariant culture, which the reader parses with.
+		w.WriteElementString("x1", wb.fromPos.x.ToString(XmlHelpers.culture));
+		w.WriteElementString("y1", wb.fromPos.y.ToString(XmlHelpers.culture));
+		w.WriteElementString("x2", wb.toPos.x.ToString(XmlHelpers.culture));
+		w.WriteElementString("y2", wb.toPos.y.ToString(XmlHelpers.culture));
+		w.WriteElementString("scaleZ", wb.transform.localScale.z.ToString(XmlHelpers.culture));
 		w.WriteEndElement();
 			
 	}
@@ -420,7 +419,7 @@ public class LevelCreator : MonoBehaviour {
 		w.WriteStartElement("mainCamera");
 		w.WriteElementString("position", XmlHelpers.ConvertVector3ToString(cam.transform.position));
 		w.WriteElementString("rotation", XmlHelpers.ConvertQuaternionToString(cam.transform.rotation));
-		w.WriteElementString("fov", cam.fieldOfView.ToString());
+		w.WriteElementString("fov", cam.fieldOfView.ToString(XmlHelpers.culture));
 		CameraLimits p = cam.gameObject.GetComponent<CameraLimits>();
 		// Limits are written only when the camera has CameraLimits.
 		if (p != null) {
@@ -436,8 +435,8 @@ public class LevelCreator : MonoBehaviour {
 		w.WriteElementString("type", "cannon");
 		w.WriteElementString("feature", cannon.type);
 		w.WriteElementString("count", cannon.GetCount().ToString());
-		w.WriteElementString("x", cannon.cannon.transform.position.x.ToString());
-		w.WriteElementString("y", cannon.cannon.transform.position.y.ToString());
+		w.WriteElementString("x", cannon.cannon.transform.position.x.ToString(XmlHelpers.culture));
+		w.WriteElementString("y", cannon.cannon.transform.position.y.ToString(XmlHelpers.culture));
 		w.WriteEndElement();
 	}
 	
@@ -449,8 +448,8 @@ public class LevelCreator : MonoBehaviour {
 		w.WriteElementString("type", "cannon");
 		w.WriteElementString("feature", cannon.CannonType);
 		w.WriteElementString("count", cannon.availBullets.ToString());
-		w.WriteElementString("x", cannon.transform.position.x.ToString());
-		w.WriteElementString("y", cannon.transform.position.y.ToString());
+		w.WriteElementString("x", cannon.transform.position.x.ToString(XmlHelpers.culture));
+		w.WriteElementString("y", cannon.transform.position.y.ToString(XmlHelpers.culture));
 		w.WriteEndElement();
 	}
 
@@ -481,8 +480,8 @@ public class LevelCreator : MonoBehaviour {
 		w.WriteElementString("id", n.id.ToString());
 		
 		
-		w.WriteElementString("x", n.transform.position.x.ToString());
-		w.WriteElementString("y", n.transform.position.y.ToString());
+		w.WriteElementString("x", n.transform.position.x.ToString(XmlHelpers.culture));
+		w.WriteElementString("y", n.transform.position.y.ToString(XmlHelpers.culture));
         
 		// Materials other than Iron, Stone and Ice are written as "wood".
 		string s = "wood";

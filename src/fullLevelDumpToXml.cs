@@ -111,6 +111,9 @@ public class fullLevelDumpToXml : MonoBehaviour {
         image.ReadPixels (new Rect(0, 0, x, y), 0, 0, true);
         image.Apply();
         byte[] pngShot = image.EncodeToPNG();
+        RenderTexture.active = null;
+        Destroy (RenderTexture);
+        Destroy (image);
 
         // Only {0} is used in the format; the size and time arguments are ignored, so each level
         // overwrites its own file.
@@ -169,9 +172,8 @@ public class fullLevelDumpToXml : MonoBehaviour {
                     t.gameObject.layer = 8;
                 }
             }
-            // These two lines run even when node1 or node2 was null in the checks above.
-            objects.Add (s.node1.gameObject);
-            objects.Add (s.node2.gameObject);
+            if (s.node1 != null) objects.Add (s.node1.gameObject);
+            if (s.node2 != null) objects.Add (s.node2.gameObject);
         }
 
         Object[] walls = GameObject.FindSceneObjectsOfType (typeof(WallBlock));
@@ -190,11 +192,11 @@ public class fullLevelDumpToXml : MonoBehaviour {
             objects.Add (b.gameObject);
         }
 
-        // Results of FindSceneObjectsOfType are components, so the "as GameObject" cast yields
-        // null and this block is skipped for them.
+        // Results of FindSceneObjectsOfType are components, so each holder is the component's
+        // GameObject.
         Object[] sceneObjectsHolder = GameObject.FindSceneObjectsOfType (typeof(SceneObjects));
         foreach (Object so in sceneObjectsHolder) {
-            var holder = so as GameObject;
+            var holder = (so as SceneObjects).gameObject;
             if (holder != null && holder.GetComponent<HelperGuy> () == null) {
                 foreach(Transform helper in holder.transform) {
                     GameObject helperGo = helper.gameObject;
@@ -207,12 +209,10 @@ public class fullLevelDumpToXml : MonoBehaviour {
         // Needs at least one stick; an empty gm.sticks throws here.
         Transform container = gm.sticks [0].transform.parent;
 
-        Vector3 pos2 = cam.WorldToViewportPoint(container.position);
-        // Example: pos2 (0.5,0.5), minX 0, maxX 10 gives x = 0.5 + 0 + 5 = 5.5, because / binds
-        // tighter than +.
-        cam.transform.position = new Vector3(pos2.x + minX + maxX / 2, pos2.y + minY + maxY / 2, cam.transform.position.z);
+        // The camera faces the middle of the bounds: minX 0 and maxX 10 give x = 5.
+        cam.transform.position = new Vector3((minX + maxX) / 2, (minY + maxY) / 2, cam.transform.position.z);
 
-        cam.transform.LookAt (new Vector3(pos2.x + maxX / 2, pos2.y + maxY / 2, pos2.z));
+        cam.transform.LookAt (new Vector3((minX + maxX) / 2, (minY + maxY) / 2, container.position.z));
 
         int x = 256;
         int y = 256;
@@ -223,12 +223,16 @@ public class fullLevelDumpToXml : MonoBehaviour {
         RenderTexture.active = RenderTexture;
         cam.targetTexture = RenderTexture;
         cam.Render();
+        cam.targetTexture = null;
         cam.fov = camFov;
         Texture2D image = new Texture2D(x, y, TextureFormat.ARGB32, true);
         Rect rect = new Rect (0, 0, x, y);
         image.ReadPixels (rect, 0, 0, false);
         image.Apply();
         byte[] pngShot = image.EncodeToPNG();
+        RenderTexture.active = null;
+        Destroy (RenderTexture);
+        Destroy (image);
 
         // The "Construction_" prefix keeps this file apart from the plain screenshot of the same
         // level.

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml.Linq;
 using static Player;
 
@@ -53,6 +54,15 @@ public class CreatorTests : IDisposable
 		Assert.Single(Grid.nodes[0].connectedSticks);
 		Run("click LevelCreator UndoClicked");
 		Assert.Equal(new[] { Vector3.zero, new Vector3(0, 4) }, Nodes());
+		// undone and done again, as a redo does: the new node and both sticks come back
+		GameManagerGrid g = Grid;
+		Cmd build = g.CreateAndConnectNodes(g.nodes[1], new Vector3(4, 4)), connect = g.ConnectNodes(g.nodes[2], g.nodes[0]);
+		connect.Unexecute();
+		build.Unexecute();
+		build.Execute();
+		connect.Execute();
+		Assert.Equal(new[] { Vector3.zero, new Vector3(0, 4), new Vector3(4, 4) }, Nodes());
+		Assert.Equal(3, Editing<Stick>().Length);
 	}
 
 	[Fact]
@@ -67,6 +77,9 @@ public class CreatorTests : IDisposable
 		Assert.Equal("Add Wall", Grid.GetComponent<CommandHistory>().UndoDescription);
 		Run("click LevelCreator UndoClicked");
 		Assert.Empty(Editing<WallBlock>());
+		// done again, as a redo does
+		new CmdAddWall(Grid, wall).Execute();
+		Assert.Same(wall, Editing<WallBlock>().Single());
 	}
 
 	[Fact]
@@ -133,6 +146,11 @@ public class CreatorTests : IDisposable
 		Run("click LevelCreator ToolCameraClicked", World(0, 0), "down", "frames 1", World(-10, -2), "frames 1", "up", "frames 1");
 		Near(new Vector3(10, 7, -60), Camera.main.transform.position);
 		Assert.Null(Grid.activeState);
+		// another tool picked while a press pans: the pan state is ended once
+		int logged;
+		lock (Debug.lines) logged = Debug.lines.Count;
+		Run(World(0, 0), "down", "click LevelCreator ToolSelectClicked");
+		lock (Debug.lines) Assert.Single(Debug.lines.Skip(logged), l => l.EndsWith("=== ENDSTATE"));
 	}
 
 	[Fact]
@@ -149,7 +167,12 @@ public class CreatorTests : IDisposable
 		Run("click LevelCreator ToolWallClicked");
 		Drag(-8, -1, 8, -1);
 		Run("click CannonButton OnClick", World(-6, 2), "down", "up", "click LevelCreator AddRagDoll", "frames 1");
-		Run("click LevelCreator PlayLevel", "frames 30");
+		// written where the decimal separator is a comma
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		Run("click LevelCreator PlayLevel");
+		CultureInfo.CurrentCulture = culture;
+		Run("frames 30");
 		GameManager gm = GameManager.Instance;
 		Assert.Equal(new[] { Vector3.zero, new Vector3(0, 4), new Vector3(4, 4) }, gm.nodes.Select(n => n.transform.position));
 		Assert.Equal(2, gm.originalStickCount);
@@ -159,7 +182,8 @@ public class CreatorTests : IDisposable
 		Assert.Equal("Green", root.Element("environment").Value);
 		Assert.Equal("0,5,-60", root.Element("mainCamera").Element("position").Value);
 		Assert.Equal("TaskObjectGoal_RagDoll_1", root.Element("tasks").Element("task").Element("code").Value);
-		Assert.Single(root.Element("objects").Elements(), o => o.Element("type").Value == "cannon");
+		XElement cannon = root.Element("objects").Elements().Single(o => o.Element("type").Value == "cannon");
+		Near(new Vector3(-6, 2), new Vector3(float.Parse(cannon.Element("x").Value, CultureInfo.InvariantCulture), float.Parse(cannon.Element("y").Value, CultureInfo.InvariantCulture)));
 		Run("load LevelCreator", "frames 10");
 		Assert.Equal(new[] { Vector3.zero, new Vector3(0, 4), new Vector3(4, 4) }, Nodes());
 		Assert.Equal(2, Editing<Stick>().Length);

@@ -92,7 +92,14 @@ public class CustomLevelTests : IDisposable
 	public void LevelDumpWritesAConstructionShotPerLevel()
 	{
 		Start("LevelDump", "level_02");
-		Frames(600);
+		Frames(50);
+		// a holder of helper objects in the level: its helpers go on the shot's layer
+		GameObject helper = new GameObject("helper");
+		helper.transform.parent = new GameObject("holder").AddComponent<SceneObjects>().transform;
+		Frames(550);
+		Assert.Equal(8, helper.layer);
+		// the shot's camera faces the middle of the nodes and walls: x -2 to 10, y -4 to 11
+		Assert.Equal(new Vector3(4, 3.5f, -50), UnityEngine.Object.FindObjectOfType<fullLevelDumpToXml>().cam.transform.position);
 		string shots = Path.Combine(work.Dir, "Assets", "Screenshots", "Resources");
 		Assert.Equal(new[] { "Construction_level_02.png" }, Directory.GetFiles(shots, "*.png").Select(Path.GetFileName));
 		byte[] png = File.ReadAllBytes(Path.Combine(shots, "Construction_level_02.png"));

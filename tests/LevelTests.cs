@@ -92,6 +92,12 @@ public class LevelTests
 		Assert.Equal(new Vector3(4, 0), b.fromPos);
 		Assert.Equal(new[] { new Vector2(12, -4), new Vector2(8, 0), new Vector2(4, 0), Vector2.zero }, g.wallgroups[0].points);
 		Assert.False(g.wallgroups[1].IsClosed);
+		// a block listed before the one leading into it stays in one group
+		Engine.Reset();
+		WallBlock e = Block(4, 0, 8, 0);
+		Block(0, 0, 4, 0);
+		g.GroupAllWalls();
+		Assert.Single(g.wallgroups, w => w.Contains(e));
 	}
 
 	[Fact]
