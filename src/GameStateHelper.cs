@@ -33,7 +33,7 @@ public class GameStateHelper
 
     public const int StartUpSceneActive = 10;
 
-    public const int LevelCompletedActivating = 7;
+    public const int LevelCompletedActivating = 17;
 
     public const int LevelCompletedActivated = 8;
     

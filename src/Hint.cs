@@ -34,8 +34,8 @@ public class Hint{
 			w.WriteElementString("power", power.ToString());
 			w.WriteElementString("force", XmlHelpers.ConvertVector3ToString(force));
 			w.WriteElementString("triggeredAt", XmlHelpers.ConvertVector3ToString(triggeredAt));
-			w.WriteElementString("time", time.ToString());
-			w.WriteElementString("triggerTime", triggerTime.ToString());
+			w.WriteElementString("time", time.ToString(XmlHelpers.culture));
+			w.WriteElementString("triggerTime", triggerTime.ToString(XmlHelpers.culture));
 		}
 	
 		public virtual void ReadXml(System.Xml.Linq.XElement n){

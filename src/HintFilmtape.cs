@@ -7,7 +7,7 @@ public class HintFilmtape : MonoBehaviour
 	
 	void Start ()
 	{
-		// The starting scale is captured once and reapplied on every physics step.
+		// The starting scale is captured once and reapplied on every physics step outside loading.
 		normalScale = sprite.transform.localScale;
 	}
 	
@@ -18,6 +18,10 @@ public class HintFilmtape : MonoBehaviour
 		{
 			scale.x += Time.deltaTime*2;
 		}
-		sprite.transform.localScale = normalScale;
+		else
+		{
+			scale = normalScale;
+		}
+		sprite.transform.localScale = scale;
 	}
 }

@@ -77,7 +77,7 @@ public class TaskBase : MonoBehaviour {
 		w.WriteElementString("reward", reward.ToString());
 		w.WriteElementString("toolcount", toolcount.ToString());
 		w.WriteElementString("toolname", toolname.ToString());
-		w.WriteElementString("timeLimit", timeLimit.ToString());
+		w.WriteElementString("timeLimit", timeLimit.ToString(XmlHelpers.culture));
 		w.WriteElementString("instructions", instructions.ToString());
 		w.WriteElementString("instructionsShown", instructionsShown.ToString());
 		w.WriteElementString("orderNumber", orderNumber.ToString());
@@ -393,12 +393,12 @@ public class TaskBase : MonoBehaviour {
 			}
 		}
 		
-		// This replaces the label chosen above, so the percent text survives only when the task is
-		// neither tool nor timed. A time limit then takes priority over both.
+		// A tool count replaces the label chosen above, and a tool task without one is cleared, so
+		// the percent text stays unless the task has a tool or a time. A time limit takes priority.
 		if(button.task.toolcount > 0){
 			button.label.text = "x" + button.task.toolcount;
 		}
-		else {
+		else if(button.task.toolname != ToolName.None) {
 			button.label.text = string.Empty;
 		}
 		
@@ -461,7 +461,7 @@ public class TaskBase : MonoBehaviour {
 	public virtual void UpdateColor() {
 		// Values are written on a 0–255 scale and divided by 255 below.
 		Color c = new Color(71, 107, 249);
-		if(completion == 1.0f && isActive) {
+		if(completion == 1.0f && !isActive) {
 			c = new Color(11, 195, 3);
 		}
 		// Failure colour wins over completion colour.

@@ -74,10 +74,12 @@ public class TaskObjectGoal : TaskBase {
 	{
 		Debug.Log ("Luetaan TaskObjectGoal task node = " + n.Value);
 
-		// Saved transforms are applied by position; more saved entries than objects throws.
+		// Saved transforms are applied by position, skipping the empty slots the writer skips; more
+		// saved entries than objects throws.
 		int i = 0;
 		foreach(XElement e in n.Elements( "objectTransform" ) )
 		{
+			while(objects[i] == null) i++;
 			objects[i].transform.localPosition = XmlHelpers.ConvertStringToVector3(e.Element("pos").Value);
 			objects[i].transform.localRotation = XmlHelpers.ConvertStringToQuaternion(e.Element("rot").Value);
 			i++;
@@ -122,21 +124,19 @@ public class TaskObjectGoal : TaskBase {
 
 		if(this.isActive && objectsToGoal.Contains(c.gameObject))
 		{
-			objectsToGoal.Remove(c.gameObject);
-			goaledObjects.Add(c.gameObject);
-
 			if(IsBasketball())
 			{
-				// For a basketball an object still moving up is counted as goaled but does not
-				// progress the goal, and it is no longer in the to-goal list, so it cannot trigger
-				// again.
-				float velY = objects[0].rigidbody.velocity.y;
+				// For a basketball an object still moving up does not count yet; it stays in the
+				// to-goal list, so it counts when it enters again on its way down.
+				float velY = c.gameObject.rigidbody.velocity.y;
 				Debug.Log("Basketball velocity Y: " + velY);
 				if(velY > 0f)
 				{
 					return;
 				}
 			}
+			objectsToGoal.Remove(c.gameObject);
+			goaledObjects.Add(c.gameObject);
 			if(goalType == 0)
 			{
 				if(objectsToGoal.Count > 0)

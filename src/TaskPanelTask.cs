@@ -79,9 +79,8 @@ public class TaskPanelTask : MonoBehaviour
             bg.color = new Color(1f, 0f, 0f, 1f);
         }
 
-        // This check runs outside the sender match, so any failed timed task resets the label of
-        // every timed panel to "00:00"; a sender that is not a TaskBase makes t null here.
-        if (t.timeLimit > 0 && task.timeLimit > 0)
+        // Only this panel's own timed task resets its label to "00:00".
+        if (t == task && task.timeLimit > 0)
         {
             this.taskLabel.color = new Color(1f, 0.5f, 0.5f);
             this.taskLabel.text = "00:00";
@@ -103,11 +102,11 @@ public class TaskPanelTask : MonoBehaviour
                 completeInd.gameObject.SetActive(true);
             }
 
-            if (mainStar != null && mainStar.gameObject.activeSelf && task.completion == 1)
+            if (mainStar != null && !mainStar.gameObject.activeSelf && task.completion == 1)
             {
                 mainStar.gameObject.SetActive(true);
             }
-            if (mainStar != null && !mainStar.gameObject.activeSelf)
+            if (mainStar != null && mainStar.gameObject.activeSelf && task.completion != 1)
             {
                 mainStar.gameObject.SetActive(false);
             }

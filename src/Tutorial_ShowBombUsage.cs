@@ -67,8 +67,8 @@ public class Tutorial_ShowBombUsage : TutorialBase {
             handSprite.color = c;
         }
 
-        // Any left click or tap ends the tutorial.
-        if (Input.GetMouseButtonDown(0)) {
+        // Any left click or tap ends the tutorial, once: a stopped tutorial has hidden its hand.
+        if (Input.GetMouseButtonDown(0) && handSprite.gameObject.activeSelf) {
             StopTutorial();
         }
     }
@@ -76,7 +76,7 @@ public class Tutorial_ShowBombUsage : TutorialBase {
     void StopTutorial() {
         NotificationCenter.DefaultCenter.PostNotification(this, "OnToolTutorialEnd");
         stopMoving = true;
-        Destroy(splineLine.vectorObject);
+        if (splineLine != null) Destroy(splineLine.vectorObject);
         toolObject.gameObject.SetActive(false);
         handSprite.gameObject.SetActive(false);
     }
@@ -86,12 +86,14 @@ public class Tutorial_ShowBombUsage : TutorialBase {
         List<Vector3> points = new List<Vector3>();
 
         foreach (Transform t in positions) {
-            t.gameObject.GetComponent<MeshRenderer>().enabled = false;
+            MeshRenderer rend = t.gameObject.GetComponent<MeshRenderer>();
+            if (rend != null) rend.enabled = false;
         }
 
         // With a cannon, the path is just the cannon point plus the derived second point below.
         if (cannonTransform == null) {
-            if (toolName != ToolName.None) {
+            // A tool with no button on the panel has no toolbox point.
+            if (toolName != ToolName.None && ToolPanel.Instance.buttons.Exists(b => b.toolInfo.toolname == toolName)) {
                 Transform t = null;
                 ToolButton btn = null;
                 foreach (ToolButton b in ToolPanel.Instance.buttons) {

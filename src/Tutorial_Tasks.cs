@@ -292,13 +292,12 @@ public class Tutorial_Tasks : TutorialBase
 			}
 		}
 
-		// This overrides the percent label set above: with toolcount 0 a 50% goal ends with an
-		// empty label.
+		// A tool count overrides the percent label set above; a tool task without one is cleared.
 		if (tb.toolcount > 0)
 		{
 			taskLabel.text = "x" + tb.toolcount;
 		}
-		else
+		else if (tb.toolname != ToolName.None)
 		{
 			taskLabel.text = string.Empty;
 		}

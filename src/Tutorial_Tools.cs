@@ -137,12 +137,12 @@ public class Tutorial_Tools : TutorialBase
 			}
 		}
 
-		// Tool count overrides the percent label set above; a count of 0 clears it.
+		// Tool count overrides the percent label set above; a tool task with a count of 0 is cleared.
 		if (tb.toolcount > 0)
 		{
 			taskLabel.text = "x" + tb.toolcount;
 		}
-		else
+		else if (tb.toolname != ToolName.None)
 		{
 			taskLabel.text = string.Empty;
 		}

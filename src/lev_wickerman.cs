@@ -167,10 +167,11 @@ public class lev_wickerman : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		// After 0.7 s ShowFinishBubble runs on every frame, because isFinished is never cleared.
+		// After 0.7 s ShowFinishBubble runs once; isFinished is cleared first.
 		if(isFinished) {
 			timer -= Time.deltaTime;
 			if(timer < 0) {
+				isFinished = false;
 				ShowFinishBubble();
 			}
 		}

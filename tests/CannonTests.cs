@@ -238,6 +238,13 @@ public class CannonTests
 		ball.transform.position = gm.basketball.taskObjectGoal.transform.position;
 		Run("frames 2");
 		Assert.Equal(0, gm.basketball.taskObjectGoal.completion);
+		// Out and back in on its way down, it counts.
+		ball.transform.position = Vector3.zero;
+		ball.rigidbody.velocity = Vector3.down;
+		Run("frames 2");
+		ball.transform.position = gm.basketball.taskObjectGoal.transform.position;
+		Run("frames 2");
+		Assert.Equal(1, gm.basketball.taskObjectGoal.completion);
 	}
 
 	[Fact]

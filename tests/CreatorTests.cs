@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml.Linq;
 using static Player;
 
@@ -187,9 +188,15 @@ public class CreatorTests : IDisposable
 	public void TheTaskSetMenuPicksTheActiveGoal()
 	{
 		Run("click LevelCreator AddBasketball", "click LevelCreator AddRagDoll", "frames 1");
+		Grid.GetComponent<LevelCreator>().taskManager.tasks[1].timeLimit = 1.5f;
+		// Written where the decimal separator is a comma, the time limit reads back the same.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("fi-FI");
 		Run("click LevelCreator PlayLevel", "frames 30", "load LevelCreator", "frames 10", "click LevelCreator LevelSelector", "frames 1");
+		CultureInfo.CurrentCulture = culture;
 		TaskManager tm = Grid.GetComponent<LevelCreator>().taskManager;
 		Assert.Equal(new[] { false, true }, tm.tasks.Select(t => t.isActive));
+		Assert.Equal(1.5f, tm.tasks[1].timeLimit);
 		Run("click TaskSet(Clone)#1 OnClick", "frames 10", "click LevelCreator LevelSelector", "frames 1");
 		tm = Grid.GetComponent<LevelCreator>().taskManager;
 		Assert.Equal(new[] { true, false }, tm.tasks.Select(t => t.isActive));

@@ -51,6 +51,15 @@ public class GoalTests
 		Assert.Equal(1, timed.completion);
 		Assert.Equal(left, row.taskLabel.text);
 		Assert.StartsWith("49:", left);
+
+		// Another timed goal failing leaves the row of one done before as it was.
+		Resources.Register("two_timed", new TextAsset("two_timed", File.ReadAllText(Path.Combine(Assets, "LevelDataXml", "Resources", "level_02.xml")).Replace("<timeLimit>0<", "<timeLimit>2<")));
+		Directory.CreateDirectory(data = NewFolder("goal-tests"));
+		File.WriteAllText(Path.Combine(data, "playinfos.xml"), "<playinfos><coins>0</coins><bills>0</bills><level name=\"two_timed\" badge=\"false\"><task>TaskDemolPercent_100__60</task></level></playinfos>");
+		Play("two_timed", false);
+		Frames(150);
+		Assert.True(TaskPanel.Instance.rows[0].task.failed);
+		Assert.Equal("60:00", TaskPanel.Instance.rows[1].taskLabel.text);
 	}
 
 	[Fact]

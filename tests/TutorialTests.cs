@@ -74,6 +74,7 @@ public class TutorialTests
 		Plant(ToolName.Tnt, 3, 6);
 		Assert.Equal("Tasks", Phase());
 		Assert.Equal("toolIcon_star", Tutorial_Tasks.Instance.taskSprite.spriteName);
+		Assert.Equal("100%", Tutorial_Tasks.Instance.taskLabel.text);
 		Assert.StartsWith("Bring the building down.", Tutorial_Tasks.Instance.explText.text);
 
 		Play("level_03");
@@ -194,6 +195,9 @@ public class TutorialTests
 		Assert.False(script.finishOk.gameObject.activeSelf || script.nextArrow.activeSelf);
 		Assert.True(script.replayArrow.GetComponent<SinPosition>().enabled);
 		Assert.False(script.levelmenuArrow.GetComponent<SinPosition>().enabled);
+		// Shown once: its arrows' tweens end.
+		Run("seconds 1");
+		Assert.Empty(script.replayArrow.GetComponents<iTween>());
 	}
 
 	[Fact]
