@@ -23,8 +23,9 @@ public class Detonator : MonoBehaviour {
    
     public void ContinueAnimation()
     {
-		// Plays the sound cue along with restarting the named clip.
+		// Plays the sound cue and resumes the named clip from the time StopAnimation stored.
 		AudioController.Play("uuwiih");
         animation.Play(animName);
+        animation[animName].time = animPos;
     }
 }

@@ -65,10 +65,10 @@ public class StarsView : MonoBehaviour {
 		int visibleLevel = PlayInfos.playerLevel;
 		levelLabel.text = visibleLevel.ToString();
 		float lastLevel= 0;
-		// Level 1 starts from 0 stars. With limits [5,10,20,40], level 3 and 25 stars, last is 10,
-		// next is 40, and the slider is (25-10)/30 = 0.5.
-		if(visibleLevel >= 2){
-			lastLevel = PlayInfos.Instance.levelStarLimits[visibleLevel-2];
+		// Level 0 starts from 0 stars. With limits [5,10,20,40], level 3 and 25 stars, last is 20,
+		// next is 40, and the slider is (25-20)/20 = 0.25. At the cap the slider is full.
+		if(visibleLevel >= 1 && visibleLevel < PlayInfos.Instance.levelStarLimits.Count){
+			lastLevel = PlayInfos.Instance.levelStarLimits[visibleLevel-1];
 		}
 
 		// The index is clamped to the last entry so it stays inside levelStarLimits.

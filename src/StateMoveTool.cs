@@ -30,7 +30,7 @@ public class StateMoveTool : StateBase {
 		Bomb bomb = n.data["bomb"] as Bomb;
 		if(bomb != null){
 			if(dummyBomb != null){
-				if(bomb.gameObject == dummyBomb	){
+				if(bomb == dummyBomb	){
 					ToolPanel.Instance.trashCan.SetActive(false);
 				}
 			}

@@ -388,10 +388,10 @@ public class ToolButton : MonoBehaviour
                     sprite.color = color1;
                 }
                 
-                // This compares bg but assigns sprite, so the bg color is never changed here.
+                // The background is dimmed with the icon.
                 if (bg.color != color1)
                 {
-                    sprite.color = color1;
+                    bg.color = color1;
                 }
 
                 if (restockingView.activeSelf)
@@ -414,8 +414,8 @@ public class ToolButton : MonoBehaviour
             }
             else
             {
-                // This repeats the hint-mode label rule from Reset on every frame and can override
-                // the zero-count hiding below.
+                // This repeats the hint-mode label rule from Reset on every frame; outside hint mode
+                // the label follows isAvailable, so the zero-count hiding below holds.
                 if (GameManager.Instance != null)
                 {
                     if (GameManager.Instance.HintMode)
@@ -424,7 +424,7 @@ public class ToolButton : MonoBehaviour
                     }
                     else
                     {
-                        this.countLabel.enabled = true;
+                        this.countLabel.enabled = isAvailable;
                     }
                 }
 
@@ -441,6 +441,12 @@ public class ToolButton : MonoBehaviour
                 if (!bg.enabled)
                 {
                     bg.enabled = true;
+                }
+
+                // Undoes the locked dimming of the background once the tool is unlocked.
+                if (bg.color == new Color(1f, 1f, 1f, 0.25f))
+                {
+                    bg.color = color;
                 }
 
                 // button disabled

@@ -136,7 +136,7 @@ public class ToolButtonRestocking : MonoBehaviour {
 			// open.
 			if(pi.GetBills() < price){
 				int missingBills = price - pi.GetBills();
-				NotificationCenter.DefaultCenter.PostNotification(this, "OnInsufficientFunds", iTween.Hash("context","toolupgrade","toolinfo",tool,"missing",missingBills));
+				NotificationCenter.DefaultCenter.PostNotification(this, "OnInsufficientFunds", iTween.Hash("context","toolrestock","toolinfo",tool,"missing",missingBills));
 			}else{
 				pi.AddBills(-price);
 				// Only coins are added; the player must press restock again to spend them.

@@ -14,10 +14,14 @@ public class ToolSlots : MonoBehaviour {
 	bool repositionGrid;
 	
 	/// <summary>
-	/// Loads the saved loadout; when no file exists, the loadout defaults to a single TimedTnt.
+	/// Loads the saved loadout; when no file exists or it can't be read, the loadout defaults to a
+	/// single TimedTnt.
 	/// </summary>
 	void Start () {
-		bool readFile = Read();
+		bool readFile = false;
+		try {
+			readFile = Read();
+		} catch(Exception ) { }
 		
 		if (!readFile) {
 			Debug.Log("Ei ollu");

@@ -146,7 +146,7 @@ public class ToolStatus : MonoBehaviour {
 			to = ToolName.TimedTnt;
 		}
 		if(feature.ToLower() == "remote") {
-			to = ToolName.RemoteCutterTnt;
+			to = ToolName.RemoteTnt;
 		}
 		
 		if(tooltype.ToLower() == "ballbreakertool") {

@@ -77,7 +77,7 @@ public class Toolbox : MonoBehaviour {
 		root.SetActive(true);
 		StartCoroutine(MiscUtil.DoFadeIn(bg.GetComponent<UIWidget>(), animTime, 0, 1, null));
 		bg.SetActive(true);
-		iTween.MoveTo(gameObject, iTween.Hash("y", centerPos.position.y,"t", animTime, "ignoretimescale", true, "oncomplete", "FinalizeShow", "oncompletetarget", gameObject ));
+		iTween.MoveTo(gameObject, iTween.Hash("y", centerPos.position.y,"time", animTime, "ignoretimescale", true, "oncomplete", "FinalizeShow", "oncompletetarget", gameObject ));
 
 	}
 	

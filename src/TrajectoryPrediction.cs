@@ -64,7 +64,7 @@ public class TrajectoryPrediction : MonoBehaviour
 		distanceFactor = 15;
 		if (transform.parent != null) {
 			Bomb b = transform.parent.GetComponent<Bomb>();
-			if(b != null && GameStateHelper.State == GameStateHelper.LevelEditor)
+			if(b != null && GameStateHelper.State != GameStateHelper.LevelEditor)
 			{
 				bombLevel = ToolStatus.GetToolStatus(b.toolname).level;			
 			}
