@@ -168,10 +168,7 @@ public class CreatorTests : IDisposable
 		Drag(-8, -1, 8, -1);
 		Run("click CannonButton OnClick", World(-6, 2), "down", "up", "click LevelCreator AddRagDoll", "frames 1");
 		// written where the decimal separator is a comma
-		CultureInfo culture = CultureInfo.CurrentCulture;
-		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-		Run("click LevelCreator PlayLevel");
-		CultureInfo.CurrentCulture = culture;
+		InCulture("de-DE", () => Run("click LevelCreator PlayLevel"));
 		Run("frames 30");
 		GameManager gm = GameManager.Instance;
 		Assert.Equal(new[] { Vector3.zero, new Vector3(0, 4), new Vector3(4, 4) }, gm.nodes.Select(n => n.transform.position));
@@ -213,10 +210,7 @@ public class CreatorTests : IDisposable
 		Run("click LevelCreator AddBasketball", "click LevelCreator AddRagDoll", "frames 1");
 		Grid.GetComponent<LevelCreator>().taskManager.tasks[1].timeLimit = 1.5f;
 		// Written where the decimal separator is a comma, the time limit reads back the same.
-		CultureInfo culture = CultureInfo.CurrentCulture;
-		CultureInfo.CurrentCulture = new CultureInfo("fi-FI");
-		Run("click LevelCreator PlayLevel", "frames 30", "load LevelCreator", "frames 10", "click LevelCreator LevelSelector", "frames 1");
-		CultureInfo.CurrentCulture = culture;
+		InCulture("fi-FI", () => Run("click LevelCreator PlayLevel", "frames 30", "load LevelCreator", "frames 10", "click LevelCreator LevelSelector", "frames 1"));
 		TaskManager tm = Grid.GetComponent<LevelCreator>().taskManager;
 		Assert.Equal(new[] { false, true }, tm.tasks.Select(t => t.isActive));
 		Assert.Equal(1.5f, tm.tasks[1].timeLimit);

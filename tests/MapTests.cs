@@ -1,4 +1,3 @@
-using System.Globalization;
 using static Player;
 
 /// <summary>The map (mainmenu) as the player builds it: levels from saved play, the duke, the blueprint, play and back.</summary>
@@ -179,11 +178,8 @@ public class MapTests
 		Assert.Equal(new Vector3(centre.x, centre.y - 60, br.holder.position.z), br.holder.position);
 
 		// A device whose decimal separator is a comma reads the dots the same: 0 to 250, halved to 125.
-		CultureInfo culture = CultureInfo.CurrentCulture;
-		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		Resources.Register("plan_dot", new TextAsset("plan_dot", "<level><objects>" + Node(1, 0, 0) + "<object><type>node</type><id>2</id><x>0</x><y>62.5</y></object></objects></level>"));
-		br.StartCoroutine(br.Render("plan_dot"));
-		CultureInfo.CurrentCulture = culture;
+		InCulture("de-DE", () => br.StartCoroutine(br.Render("plan_dot")));
 		Assert.Equal(82.5f, br.vecCam.orthographicSize);
 	}
 

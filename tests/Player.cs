@@ -62,6 +62,15 @@ static class Player
 
 	public static void Frames(int n) { for (int i = 0; i < n; i++) Engine.Frame(); }
 
+	/// <summary>The action run where the current culture is the named one; the old one is put back after.</summary>
+	public static void InCulture(string name, Action action)
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo(name);
+		try { action(); }
+		finally { CultureInfo.CurrentCulture = culture; }
+	}
+
 	/// <summary>Frames until the condition holds: replies from the loopback server come in real time, within 20 s.</summary>
 	public static void Until(Func<bool> condition)
 	{
