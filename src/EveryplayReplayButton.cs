@@ -19,7 +19,7 @@ public class EveryplayReplayButton : MonoBehaviour
 	
 	void Update () 
 	{
-		bool show = false;
+		bool hide = false;
 		if(EveryplayManager.Instance != null && EveryplayManager.Instance.IsReady())
 		{
 			if(GameStateHelper.State == GameStateHelper.GameViewComplete)
@@ -94,21 +94,21 @@ public class EveryplayReplayButton : MonoBehaviour
 				}
 				else
 				{
-					show = true;
+					hide = true;
 				}
 			}
 			else
 			{
-				show = true;
+				hide = true;
 			}
 		}
 		else
 		{
-			show = true;
+			hide = true;
 		}
 		
 		// Any other state, or Everyplay not ready, hides both roots.
-		if(show == true)
+		if(hide == true)
 		{
 			if(recordedRoot.activeSelf == true)
 			{

@@ -153,22 +153,22 @@ public class FullAdProviderMelterio : FullAdProvider
 		}
 
 		Debug.Log ("MelterioAds Preloading ad " + activeAd.id);
-        Texture2D textFb2 = new Texture2D(activeAd.width, activeAd.height,TextureFormat.DXT5, false);
+        Texture2D adTexture = new Texture2D(activeAd.width, activeAd.height,TextureFormat.DXT5, false);
         var WWWUrl = new WWW("https://www.games-host.example/images/"+WWW.EscapeURL(activeAd.image) + "?d=" + DateTime.Now.Ticks);
         yield return WWWUrl;
         if (WWWUrl.error == null)
         {
 			if(ad.renderer.material.mainTexture != null)
 				Destroy(ad.renderer.material.mainTexture);
-			WWWUrl.LoadImageIntoTexture(textFb2);
-			ad.renderer.material.mainTexture = textFb2;
+			WWWUrl.LoadImageIntoTexture(adTexture);
+			ad.renderer.material.mainTexture = adTexture;
 			WWWUrl.Dispose();
 			WWWUrl = null;
 			Debug.Log ("MelterioAds was cached!");
 			hasCachedAd = true;
         } else {
             Debug.Log("error loading melterio ad image: " + WWWUrl.error);
-            Destroy(textFb2);
+            Destroy(adTexture);
             WWWUrl.Dispose();
         }
         yield return null;

@@ -38,16 +38,16 @@ public class HighScoreObject : MonoBehaviour
 	}
 	
 	
-	public void Initialize(DukePlayerProfile dld)
+	public void Initialize(DukePlayerProfile profile)
 	{
 		// show
 		transform.localScale = Vector3.one;
 		 
 		// image, namen, stars
-		nameLabel.text = dld.playerName;
-		starsLevelAll.text = dld.stars + "";
+		nameLabel.text = profile.playerName;
+		starsLevelAll.text = profile.stars + "";
 		
-		string id = AzureManager.Instance.GetUserId(dld.clientId);
+		string id = AzureManager.Instance.GetUserId(profile.clientId);
 		
 		try
 		{

@@ -93,15 +93,15 @@ public class MelterioAds : MonoBehaviour
 		// exceeded.
 		activeAd = ads[adIndex]; 
 		 
-		Texture2D textFb2 = new Texture2D(800, 450, TextureFormat.DXT5, false);
+		Texture2D adTexture = new Texture2D(800, 450, TextureFormat.DXT5, false);
 		WWW url = new WWW("http://www.promo.example/images/" + activeAd.image + "?d=" +DateTime.Now.Ticks );  
 		yield return url;
 		
 		if (url.error == null) 
 		{
 			 
-			url.LoadImageIntoTexture(textFb2);
-			ad.renderer.material.mainTexture = textFb2; 
+			url.LoadImageIntoTexture(adTexture);
+			ad.renderer.material.mainTexture = adTexture; 
 			 
 			url.Dispose(); 
 			url = null;
@@ -111,7 +111,7 @@ public class MelterioAds : MonoBehaviour
 		}
 		else{
 			Debug.Log(url.error);
-			Destroy(textFb2);
+			Destroy(adTexture);
 			url.Dispose();
 		}
 		
