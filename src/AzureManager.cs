@@ -216,8 +216,7 @@ public class AzureManager : MonoBehaviour {
         {
             if (dld.level == level)
             {
-                int videoId = dld.videoId;
-                return videoId.ToString();
+                return dld.videoId.ToString();
             }
         }
 
@@ -614,9 +613,7 @@ public class AzureManager : MonoBehaviour {
 			value = value.Substring(1, 1);
 		}
 
-		int val = int.Parse(value);
-
-		return val;
+		return int.Parse(value);
 	}
 
 	private int ParseLevelStr(string levelStr){
@@ -668,8 +665,6 @@ public class AzureManager : MonoBehaviour {
 
     public string GetUserId(string fullId){
 
-        string sub = fullId.Substring(fullId.IndexOf("_") + 1, (fullId.Length - fullId.IndexOf("_") - 1));
-
-        return sub;
+        return fullId.Substring(fullId.IndexOf("_") + 1, (fullId.Length - fullId.IndexOf("_") - 1));
     }
 }
