@@ -67,9 +67,7 @@ public class BlueprintRenderer : MonoBehaviour
     if (data == null)
       UnityEngine.Debug.Log("Error loading resource: " + filename);
 
-    TextAsset xmlFile = data;
-
-    doc.LoadXml(xmlFile.text);
+    doc.LoadXml(data.text);
 
     // Level coordinates are scaled by 4 here; Draw later halves them, so a node at x=10 in the
     // file ends up 20 units from the origin before the min offset.
@@ -405,7 +403,7 @@ public class BlueprintRenderer : MonoBehaviour
       // Alpha climbs at twice the frame time, so the fade takes about half a second.
       fadeTime += Time.deltaTime * 2;
       Color c = gradient.color;
-      c.a = (float)fadeTime;
+      c.a = fadeTime;
       gradient.color = c;
       if (c.a >= 1)
       {
