@@ -209,10 +209,10 @@ public class BlueprintRenderer : MonoBehaviour
     float yDiff = maxY - minY;
 
     vecCam.gameObject.SetActive(true);
-    Ray worldLeftTopRay = vecCam.ViewportPointToRay(new Vector3(0.5f, 0.5f, 1.0f));
-    Vector3 topLeft = worldLeftTopRay.GetPoint(0);
-    topLeft.z = holder.transform.position.z;
-    holder.transform.position = topLeft; ;
+    Ray centreRay = vecCam.ViewportPointToRay(new Vector3(0.5f, 0.5f, 1.0f));
+    Vector3 centre = centreRay.GetPoint(0);
+    centre.z = holder.transform.position.z;
+    holder.transform.position = centre; ;
     // Centres the drawing on the camera view: the holder starts at the view centre and moves back
     // by half the drawing's width and height.
     holder.transform.Translate(-xDiff / 2, -yDiff / 2, 0);
