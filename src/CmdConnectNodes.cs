@@ -50,7 +50,7 @@ public class CmdConnectNodes : Cmd
         float newRotZ = 90 + (float)System.Math.Atan2(toOther.y, toOther.x) * 180 / (float)System.Math.PI;
 
         // The midpoint of the two nodes, for example (0,0) and (4,2) give (2,1).
-        Vector3 adjust = (Vector3)(n1.pos + (n2.pos - n1.pos) / 2);
+        Vector3 adjust = n1.pos + (n2.pos - n1.pos) / 2;
         stick.transform.position = new Vector3(adjust.x, adjust.y, 0);
 
         // Y scale is distance divided by 6, so nodes 12 units apart give a scale of 2; this

@@ -42,7 +42,7 @@ public class StateEditObject : StateBase {
 	/// </summary>
 	void Fit (Stick s) {
 		Vector2 a = s.node1.pos, b = s.node2.pos;
-		s.transform.position = (Vector3)((a + b) / 2f);
+		s.transform.position = (a + b) / 2f;
 		s.transform.localScale = new Vector3(1, Vector2.Distance(a, b) / 6.0f, 1);
 		s.transform.localEulerAngles = new Vector3(0, 0, 90 + Mathf.Atan2(b.y - a.y, b.x - a.x) * Mathf.Rad2Deg);
 	}
