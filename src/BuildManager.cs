@@ -92,7 +92,7 @@ public class BuildManager : MonoBehaviour {
 		Vector2 angle = toPos - fromPos;
 		// The stick is scaled along its local y axis, so 90 degrees is added to the Atan2 angle
 		// measured from x. Pointing right gives 90, pointing up gives 180.
-		float rotation = 90f + (float)System.Math.Atan2(angle.y, angle.x) * 180f / 3.1415927f;
+		float rotation = 90f + (float)System.Math.Atan2(angle.y, angle.x) * 180f / Mathf.PI;
 		
 		// center point
 		Vector2 center = fromPos + (toPos - fromPos) / 2f;
