@@ -14,8 +14,8 @@ public class CoordinateView : MonoBehaviour {
 	void Update ()
 	{
         // The label shows the extent of the area (end minus start on each axis), not a position.
-        double startX = manager.endX - manager.startX;
-        double startY = manager.endY - manager.startY;
-        label.text = startX + ", " + startY;
+        double extentX = manager.endX - manager.startX;
+        double extentY = manager.endY - manager.startY;
+        label.text = extentX + ", " + extentY;
 	}
 }

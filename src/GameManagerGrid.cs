@@ -550,9 +550,9 @@ public class GameManagerGrid : MonoBehaviour
         // Counts only active sticks under editorObjects, because inactive children are skipped.
         stickCount.text = "" + editorObjects.GetComponentsInChildren<Stick>().Length;
 
-        double startX = endX - this.startX;
-        double startY = endY - this.startY;
-        coordinateView.text = startX + ", " + startY;
+        double extentX = endX - startX;
+        double extentY = endY - startY;
+        coordinateView.text = extentX + ", " + extentY;
     }
     private void PausePressed()
     {
