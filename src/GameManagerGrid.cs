@@ -252,8 +252,7 @@ public class GameManagerGrid : MonoBehaviour
    	
    	private void ToolButtonDown(GameObject btn)
     {
-      GameObject btnTarget = btn.GetComponent<CreatorToolButton>().Target;
-      draggedObject = btnTarget;
+      draggedObject = btn.GetComponent<CreatorToolButton>().Target;
     }
     
     private StateBase CreateState(GameObject go)

@@ -199,8 +199,7 @@ public class fullLevelDumpToXml : MonoBehaviour {
             var holder = (so as SceneObjects).gameObject;
             if (holder != null && holder.GetComponent<HelperGuy> () == null) {
                 foreach(Transform helper in holder.transform) {
-                    GameObject helperGo = helper.gameObject;
-                    helperGo.layer = 8;
+                    helper.gameObject.layer = 8;
                 }
             }
 
