@@ -139,7 +139,7 @@ public class HelperGuy : MonoBehaviour {
 		lastGroup = anims;
 
 		// Random.value can be 1.0, giving index == Length, hence the clamp. An empty array throws.
-		int index = (int)(((float)anims.Length * Random.value));	
+		int index = (int)(anims.Length * Random.value);	
 		if(index >= anims.Length)
 			index = anims.Length - 1;
 		string anim = anims[index];

@@ -210,11 +210,11 @@ public class TaskManager : MonoBehaviour {
 
 				if( t.timeLimit == 0 && t.toolname == ToolName.None) 
 				{
-					demolTask = (TaskDemolPercent)t;
+					demolTask = t;
 				}
 				else if( t.toolname != ToolName.None)
 				{
-					toolTask = (TaskDemolPercent)t; 
+					toolTask = t; 
 				}
 				t.gameObject.name =  "0" + t.orderNumber + t.CodeString +t.toolcount;
 			}

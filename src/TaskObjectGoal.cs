@@ -142,7 +142,7 @@ public class TaskObjectGoal : TaskBase {
 				if(objectsToGoal.Count > 0)
 				{	
 					// Progress counts down, e.g. 1 of 4 in gives 0.75.
-					progress = 1.0f - ((float)goaledObjects.Count / (float)totalObjects);
+					progress = 1.0f - ((float)goaledObjects.Count / totalObjects);
 				} 
 				else 
 				{
