@@ -228,22 +228,22 @@ public class TaskBase : MonoBehaviour {
 
 		// Builds a text key. Ragdoll and basketball take priority over tool count, which takes
 		// priority over time.
-		string playTime = "taskexpl_";
+		string descriptionKey = "taskexpl_";
 		
 		if (IsRagdoll()) {
-			playTime += "ragdoll";	
+			descriptionKey += "ragdoll";	
 		}else if(IsBasketball()){
 			
-			playTime += "basketball";
+			descriptionKey += "basketball";
 		}else if (toolcount > 0) {
-			playTime += "tool";
+			descriptionKey += "tool";
 		}else if(timeLimit > 0){
-			playTime += "time";
+			descriptionKey += "time";
 		}
 		else{
-			playTime += "demol";
+			descriptionKey += "demol";
 		}
-		return   playTime;
+		return   descriptionKey;
 	}
 	#endregion
 	
