@@ -106,8 +106,8 @@ public class Tutorial_ShowBombUsage : TutorialBase {
 
                 Camera uiCam = GameManager.Instance.UICamera;
                 Vector3 tworld = t.position;
-                Vector3 iTween = uiCam.WorldToViewportPoint(tworld);
-                Vector3 md = uiCam.ViewportToWorldPoint(iTween);
+                Vector3 tviewport = uiCam.WorldToViewportPoint(tworld);
+                Vector3 md = uiCam.ViewportToWorldPoint(tviewport);
                 Ray rr = uiCam.ViewportPointToRay(new Vector3(1, 0, 1));
                 // If the button lies past the right edge of the UI camera's view, the camera
                 // shifts right by the overshoot plus three times the sprite's x scale.
@@ -133,8 +133,8 @@ public class Tutorial_ShowBombUsage : TutorialBase {
                 // The button's UI viewport position is mapped into mainCam's world, offset 0.2
                 // right and 0.2 down, at the depth of positions[0]. So positions must not be
                 // empty.
-                Vector3 mryy = GameManager.Instance.UICamera.WorldToViewportPoint(t.position);
-                Vector3 lp = mainCam.ViewportToWorldPoint(mryy);
+                Vector3 buttonViewport = GameManager.Instance.UICamera.WorldToViewportPoint(t.position);
+                Vector3 lp = mainCam.ViewportToWorldPoint(buttonViewport);
                 lp.x += 0.2f;
                 lp.y -= 0.2f;
                 lp.z = positions[0].position.z;
