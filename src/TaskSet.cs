@@ -22,8 +22,7 @@ public class TaskSet : MonoBehaviour {
 			checkedSprite.enabled = false;
 			return;
 		}
-		string p = task.GeticonSprite();
-		iconsprite.spriteName = p;
+		iconsprite.spriteName = task.GeticonSprite();
 		
 		bg.enabled = true;
 		checkedSprite.enabled = task.isActive;

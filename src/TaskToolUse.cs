@@ -20,9 +20,7 @@ public class TaskToolUse : TaskBase {
 	
 	void OnPerfectScore(NotificationCenter.Notification n)
 	{
-		int toolsUsed = toolInfo.count;
-		
-		if(toolsUsed >= targetAmount && isActive)
+		if(toolInfo.count >= targetAmount && isActive)
 		{
 			completion = 1.0f;
 			NotifyTaskCompletionChange();
