@@ -30,9 +30,6 @@ public class TaskPipe : MonoBehaviour {
 
 	public void CreateObjectTaskUI(TaskBase t, int index)
 	{
-		GameObject instantiatedUI = null;
-		
-		instantiatedUI = taskUITemplate;
 		// The template itself is hidden afterwards; only clones are shown.
 		GameObject uiObject = (GameObject)Instantiate(taskUITemplate, Vector3.zero, Quaternion.identity);
 		TaskButton taskView = uiObject.GetComponent<TaskButton>();
@@ -52,7 +49,7 @@ public class TaskPipe : MonoBehaviour {
 
 		taskView.task = t;
 
-		instantiatedUI.gameObject.SetActive(false);
+		taskUITemplate.gameObject.SetActive(false);
 	}
 
 	public void ActivateTaskButtons()
