@@ -34,7 +34,6 @@ public class TaskBar : MonoBehaviour {
 		
 		// Get the sender, our TaskButton
 		TaskButton tb = n.sender as TaskButton;
-		GameObject objToAnimate = (n.sender as TaskButton).objectToAnimate;
 
 		
 		// Pre-completed tasks are parked at once. Others fly to local (130, 70, 10) over 0.5 s and

@@ -65,7 +65,6 @@ public class TaskButton : MonoBehaviour {
 	
 	public void OnTaskFailed(NotificationCenter.Notification n) {
 		Debug.Log("TaskFailed in button " + n.sender);
-		TaskBase task = n.sender as TaskBase;
 		FrownyEffect();
 		// Set for any failed task, not only this button's, and it stops the countdown refresh.
 		levelCompleted = true;
