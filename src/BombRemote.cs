@@ -25,8 +25,8 @@ public partial class BombRemote : Bomb
     public TimedProgress progress;
     bool moving;
 
-    private GameObject shit1;
-    private GameObject shit2;
+    private GameObject half1;
+    private GameObject half2;
 
     private List<CutStickInfo> sticksToCutLeft;
 
