@@ -76,14 +76,14 @@ public class StateInsertAnvil : StateBase
             this.dummyAnvil.gameObject.SetActive(false);
             GameObject go = Instantiate(this.toolInfo.itemPrefab, dummyAnvil.transform.position, Quaternion.identity) as GameObject;
             go.transform.parent = this.gameManager.transform;
-            Anvil dummyBomb = go.GetComponent<Anvil>();
-            dummyBomb.cutter.SetActive(true);
-            dummyBomb.dummy = false;
+            Anvil anvil = go.GetComponent<Anvil>();
+            anvil.cutter.SetActive(true);
+            anvil.dummy = false;
 
 
             // Only vertical fall and spin about z stay free, keeping the drop in the 2D plane.
             Rigidbody r = go.AddComponent<Rigidbody>();
-            r.mass = dummyBomb.mass;
+            r.mass = anvil.mass;
             r.constraints = RigidbodyConstraints.FreezePositionX
                 | RigidbodyConstraints.FreezePositionZ
                 | RigidbodyConstraints.FreezeRotationX
@@ -91,10 +91,10 @@ public class StateInsertAnvil : StateBase
 
             go.collider.enabled = true;
 
-            dummyBomb.Initialize(gameManager);
+            anvil.Initialize(gameManager);
             GameManager.Instance.activeToolGO = go;
-            dummyBomb.OnPlant();
-            NotificationCenter.DefaultCenter.PostNotification(this, "OnAnvilDropped", iTween.Hash("anvil", dummyBomb));
+            anvil.OnPlant();
+            NotificationCenter.DefaultCenter.PostNotification(this, "OnAnvilDropped", iTween.Hash("anvil", anvil));
 
             EndState();
         }
