@@ -164,7 +164,7 @@ public partial class BombRemote : Bomb
     static public GameObject CreateStick(Stick s, Vector3 p1, Vector3 p2)
     {
         float length = Vector2.Distance(p1, p2);
-        Vector2 dir = (Vector2)((p2) - (p1));
+        Vector2 dir = (p2) - (p1);
         // Atan2 gives the segment direction in degrees, plus 90 to turn it onto the half's local Y
         // axis. For p1=(0,0) and p2=(6,0), length is 6, angle is 90 and Y scale is 1.
         float angle = 90 + (float)(System.Math.Atan2(dir.y, dir.x) * 180 / System.Math.PI);
@@ -280,7 +280,7 @@ public partial class BombRemote : Bomb
         GameObject s2 = CreateStick(s0, cutPosition, p2);
 
         //apply force
-        force = new Vector3((int)(4 * direction), 0, 0) * XmlValues.Instance.forceFactor;
+        force = new Vector3(4 * direction, 0, 0) * XmlValues.Instance.forceFactor;
 
         s0.gameObject.SetActive(false);
 
