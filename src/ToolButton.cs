@@ -142,8 +142,7 @@ public class ToolButton : MonoBehaviour
                     Camera cam = GameManager.Instance.UICamera;
 
                     Transform pointedObject     = this.transform;
-                    Vector3 worldCamWorldToScreen2 = cam.WorldToViewportPoint(pointedObject.position);
-                    Vector3 toolPosition        = cam.ViewportToWorldPoint(worldCamWorldToScreen2);
+                    Vector3 toolPosition        = cam.ViewportToWorldPoint(cam.WorldToViewportPoint(pointedObject.position));
                     Ray worldRightRay = cam.ViewportPointToRay(new Vector3(1.0f, 0f, 1.0f));
 
                     if (toolPosition.x > worldRightRay.GetPoint(0.0f).x)
@@ -348,10 +347,7 @@ public class ToolButton : MonoBehaviour
         rView1.transform.localScale = Vector3.one;
 
 
-        ToolButtonRestocking tbr1 = rView1.GetComponent<ToolButtonRestocking>();
-
-
-        tbr1.Initialize(this.toolInfo);
+        rView1.GetComponent<ToolButtonRestocking>().Initialize(this.toolInfo);
 
         restockingView = rView1;
     }

@@ -35,8 +35,7 @@ public class ToolStatus : MonoBehaviour {
 			if(l > capacityValues.Length - 1) {
 				l = capacityValues.Length - 1;
 			}
-			int l2 = (int) capacityValues[l];
-			return l2;
+			return (int) capacityValues[l];
 		}
 	}
 	public int availableAfterLevel = 1;	// What level this item becomes unlocked (example: 3 means LEVEL 3 )
@@ -486,8 +485,7 @@ public class ToolStatus : MonoBehaviour {
 	/// </summary>
 	public TimeSpan GetRestockDuration () {
 		float s =  30 * level;
-		TimeSpan ts = TimeSpan.FromSeconds(s);
-		return ts;
+		return TimeSpan.FromSeconds(s);
 	}
 	
 	/// <summary>
@@ -495,8 +493,7 @@ public class ToolStatus : MonoBehaviour {
 	/// </summary>
 	public TimeSpan GetUpgradeDuration () {
 		float s =  60 * level;
-		TimeSpan ts = TimeSpan.FromSeconds(s);
-		return ts;
+		return TimeSpan.FromSeconds(s);
 	}
 	
 	/// <summary>

@@ -258,9 +258,7 @@ public class TrajectoryPrediction : MonoBehaviour
 				}
 			}
 
-			Vector3 v = trajectory[i];
-
-			startPosition = v;
+			startPosition = trajectory[i];
 		}
 	}
 
@@ -307,8 +305,7 @@ public class TrajectoryPrediction : MonoBehaviour
 
 	IEnumerator GetStartVelocity()
 	{
-		Vector3 vel = GetVelocity();
-		startingVelocity = vel;
+		startingVelocity = GetVelocity();
 		yield return null;
 	}
 
