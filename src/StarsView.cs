@@ -92,7 +92,7 @@ public class StarsView : MonoBehaviour {
 		backg.transform.localScale = backgScale;
 		
 		// The root is shown only in game states 4, 13 and 14.
-		if(GameStateHelper.State == 4 || GameStateHelper.State == 13 || GameStateHelper.State == 14){
+		if(GameStateHelper.State == GameStateHelper.MapViewActive || GameStateHelper.State == GameStateHelper.WheelOFortuneActive || GameStateHelper.State == GameStateHelper.MapViewLoading){
 			if(!root.activeSelf){
 				root.SetActive(true);
 			}
