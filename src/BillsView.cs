@@ -6,12 +6,12 @@ public class BillsView : MonoBehaviour {
 	public UISlicedSprite backg;
 	public GameObject moreButton;
 	
-	private int visibleCoins;
+	private int visibleBills;
 	
 	// Use this for initialization
 	void Start () {
 		if (PlayInfos.Instance != null){
-			visibleCoins = PlayInfos.Instance.GetBills();
+			visibleBills = PlayInfos.Instance.GetBills();
 		}
 	}
 	
@@ -32,29 +32,29 @@ public class BillsView : MonoBehaviour {
 			return;
 		}
 		
-		if(visibleCoins < PlayInfos.Instance.GetBills()){
+		if(visibleBills < PlayInfos.Instance.GetBills()){
 			
 			// Integer division happens before the float conversion, so each frame moves a tenth of
 			// the gap and at least 1. A gap of 250 steps 25, and a gap of 7 steps 1.
-			float diff = (PlayInfos.Instance.GetBills() - visibleCoins)/10;
+			float diff = (PlayInfos.Instance.GetBills() - visibleBills)/10;
 			diff = Mathf.Max(diff, 1);
-			visibleCoins += (int)diff;
-			if(visibleCoins > PlayInfos.Instance.GetBills()){
-				visibleCoins = PlayInfos.Instance.GetBills();
+			visibleBills += (int)diff;
+			if(visibleBills > PlayInfos.Instance.GetBills()){
+				visibleBills = PlayInfos.Instance.GetBills();
 			}
 		}
-		if(visibleCoins > PlayInfos.Instance.GetBills()){
+		if(visibleBills > PlayInfos.Instance.GetBills()){
 
-			float diff = (visibleCoins - PlayInfos.Instance.GetBills())/10;
+			float diff = (visibleBills - PlayInfos.Instance.GetBills())/10;
 			diff = Mathf.Max(diff, 1);
-			visibleCoins -= (int)diff;
-			if(visibleCoins < PlayInfos.Instance.GetBills()){
-				visibleCoins = PlayInfos.Instance.GetBills();
+			visibleBills -= (int)diff;
+			if(visibleBills < PlayInfos.Instance.GetBills()){
+				visibleBills = PlayInfos.Instance.GetBills();
 			}
 		}
 		// The label is set only when its text changes.
-		if(billsLabel.text != visibleCoins.ToString("#,##0")){
-			billsLabel.text = visibleCoins.ToString("#,##0");
+		if(billsLabel.text != visibleBills.ToString("#,##0")){
+			billsLabel.text = visibleBills.ToString("#,##0");
 		}
 		
 		

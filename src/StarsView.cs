@@ -7,7 +7,7 @@ public class StarsView : MonoBehaviour {
 	public UISlicedSprite backg;
 	public UISlider slider;
 	
-	private int visibleCoins;
+	private int visibleStars;
 	
 	public GameObject root;
 	
@@ -25,7 +25,7 @@ public class StarsView : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		if (PlayInfos.Instance != null){
-			visibleCoins = PlayInfos.Instance.GetStars();
+			visibleStars = PlayInfos.Instance.GetStars();
 		}
 	}
 	
@@ -38,28 +38,28 @@ public class StarsView : MonoBehaviour {
 		
 		
 		
-		if(visibleCoins < PlayInfos.Instance.GetStars()){
+		if(visibleStars < PlayInfos.Instance.GetStars()){
 			
 			// The count eases a tenth of the gap per frame, at least 1, and is clamped so it never
 			// overshoots.
-			float diff = (PlayInfos.Instance.GetStars() - visibleCoins)/10;
+			float diff = (PlayInfos.Instance.GetStars() - visibleStars)/10;
 			diff = Mathf.Max(diff, 1);
-			visibleCoins += (int)diff;
-			if(visibleCoins > PlayInfos.Instance.GetStars()){
-				visibleCoins = PlayInfos.Instance.GetStars();
+			visibleStars += (int)diff;
+			if(visibleStars > PlayInfos.Instance.GetStars()){
+				visibleStars = PlayInfos.Instance.GetStars();
 			}
 		}
-		if(visibleCoins > PlayInfos.Instance.GetStars()){
+		if(visibleStars > PlayInfos.Instance.GetStars()){
 
-			float diff = (visibleCoins - PlayInfos.Instance.GetStars())/10;
+			float diff = (visibleStars - PlayInfos.Instance.GetStars())/10;
 			diff = Mathf.Max(diff, 1);
-			visibleCoins -= (int)diff;
-			if(visibleCoins < PlayInfos.Instance.GetStars()){
-				visibleCoins = PlayInfos.Instance.GetStars();
+			visibleStars -= (int)diff;
+			if(visibleStars < PlayInfos.Instance.GetStars()){
+				visibleStars = PlayInfos.Instance.GetStars();
 			}
 		}
 		
-		billsLabel.text = visibleCoins.ToString("#,##0");
+		billsLabel.text = visibleStars.ToString("#,##0");
 		
 		
 		int visibleLevel = PlayInfos.playerLevel;
