@@ -16,9 +16,9 @@ public class TreeAnim : MonoBehaviour {
 			Animation anim = treeTop.gameObject.AddComponent<Animation>();
 			// The upper bound is exclusive, so any clip can be picked. anims must not be empty.
 			int index = Random.Range(0, anims.Length);
-			string childName = anims[index].name;
-			anim.AddClip(anims[index],childName);
-			anim.Play(childName, AnimationPlayMode.Queue);
+			string clipName = anims[index].name;
+			anim.AddClip(anims[index],clipName);
+			anim.Play(clipName, AnimationPlayMode.Queue);
 		}
 	}
 
