@@ -354,8 +354,7 @@ public class EffectManager : MonoBehaviour {
 		obj.volume = vol ;
 		
 		// The loop is queued to start after the start clip, at the same volume of 0.2.
-		AudioObject ao = AudioController.PlayAfter("chainsawLoop1", obj, 0d, vol, 0f);
-		cutter.chainsawLoop = ao ;
+		cutter.chainsawLoop = AudioController.PlayAfter("chainsawLoop1", obj, 0d, vol, 0f);
 	}
 	
 	void OnCutterCutStick(NotificationCenter.Notification n) {

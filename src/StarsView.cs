@@ -81,9 +81,7 @@ public class StarsView : MonoBehaviour {
 		float currDiff = PlayInfos.Instance.GetStars() - lastLevel;
 		
 		// The value is not clamped here, so it may fall outside 0..1.
-		float sliderVal = currDiff/levelDiff;
-		
-		slider.sliderValue = sliderVal;
+		slider.sliderValue = currDiff/levelDiff;
 
 		Vector3 backgScale = backg.transform.localScale;
 		int len = System.Math.Max(billsLabel.text.Length, 2);
