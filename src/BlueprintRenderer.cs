@@ -67,9 +67,7 @@ public class BlueprintRenderer : MonoBehaviour
     if (data == null)
       UnityEngine.Debug.Log("Error loading resource: " + filename);
 
-    TextAsset xmlFile = data;
-
-    doc.LoadXml(xmlFile.text);
+    doc.LoadXml(data.text);
 
     // Level coordinates are scaled by 4 here; Draw later halves them, so a node at x=10 in the
     // file ends up 20 units from the origin before the min offset.
@@ -211,10 +209,10 @@ public class BlueprintRenderer : MonoBehaviour
     float yDiff = maxY - minY;
 
     vecCam.gameObject.SetActive(true);
-    Ray worldLeftTopRay = vecCam.ViewportPointToRay(new Vector3(0.5f, 0.5f, 1.0f));
-    Vector3 topLeft = worldLeftTopRay.GetPoint(0);
-    topLeft.z = holder.transform.position.z;
-    holder.transform.position = topLeft; ;
+    Ray centreRay = vecCam.ViewportPointToRay(new Vector3(0.5f, 0.5f, 1.0f));
+    Vector3 centre = centreRay.GetPoint(0);
+    centre.z = holder.transform.position.z;
+    holder.transform.position = centre; ;
     // Centres the drawing on the camera view: the holder starts at the view centre and moves back
     // by half the drawing's width and height.
     holder.transform.Translate(-xDiff / 2, -yDiff / 2, 0);
@@ -405,7 +403,7 @@ public class BlueprintRenderer : MonoBehaviour
       // Alpha climbs at twice the frame time, so the fade takes about half a second.
       fadeTime += Time.deltaTime * 2;
       Color c = gradient.color;
-      c.a = (float)fadeTime;
+      c.a = fadeTime;
       gradient.color = c;
       if (c.a >= 1)
       {

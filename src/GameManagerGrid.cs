@@ -252,8 +252,7 @@ public class GameManagerGrid : MonoBehaviour
    	
    	private void ToolButtonDown(GameObject btn)
     {
-      GameObject btnTarget = btn.GetComponent<CreatorToolButton>().Target;
-      draggedObject = btnTarget;
+      draggedObject = btn.GetComponent<CreatorToolButton>().Target;
     }
     
     private StateBase CreateState(GameObject go)
@@ -550,9 +549,9 @@ public class GameManagerGrid : MonoBehaviour
         // Counts only active sticks under editorObjects, because inactive children are skipped.
         stickCount.text = "" + editorObjects.GetComponentsInChildren<Stick>().Length;
 
-        double startX = endX - this.startX;
-        double startY = endY - this.startY;
-        coordinateView.text = startX + ", " + startY;
+        double extentX = endX - startX;
+        double extentY = endY - startY;
+        coordinateView.text = extentX + ", " + extentY;
     }
     private void PausePressed()
     {

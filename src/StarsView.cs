@@ -7,7 +7,7 @@ public class StarsView : MonoBehaviour {
 	public UISlicedSprite backg;
 	public UISlider slider;
 	
-	private int visibleCoins;
+	private int visibleStars;
 	
 	public GameObject root;
 	
@@ -25,7 +25,7 @@ public class StarsView : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		if (PlayInfos.Instance != null){
-			visibleCoins = PlayInfos.Instance.GetStars();
+			visibleStars = PlayInfos.Instance.GetStars();
 		}
 	}
 	
@@ -38,28 +38,28 @@ public class StarsView : MonoBehaviour {
 		
 		
 		
-		if(visibleCoins < PlayInfos.Instance.GetStars()){
+		if(visibleStars < PlayInfos.Instance.GetStars()){
 			
 			// The count eases a tenth of the gap per frame, at least 1, and is clamped so it never
 			// overshoots.
-			float diff = (PlayInfos.Instance.GetStars() - visibleCoins)/10;
+			float diff = (PlayInfos.Instance.GetStars() - visibleStars)/10;
 			diff = Mathf.Max(diff, 1);
-			visibleCoins += (int)diff;
-			if(visibleCoins > PlayInfos.Instance.GetStars()){
-				visibleCoins = PlayInfos.Instance.GetStars();
+			visibleStars += (int)diff;
+			if(visibleStars > PlayInfos.Instance.GetStars()){
+				visibleStars = PlayInfos.Instance.GetStars();
 			}
 		}
-		if(visibleCoins > PlayInfos.Instance.GetStars()){
+		if(visibleStars > PlayInfos.Instance.GetStars()){
 
-			float diff = (visibleCoins - PlayInfos.Instance.GetStars())/10;
+			float diff = (visibleStars - PlayInfos.Instance.GetStars())/10;
 			diff = Mathf.Max(diff, 1);
-			visibleCoins -= (int)diff;
-			if(visibleCoins < PlayInfos.Instance.GetStars()){
-				visibleCoins = PlayInfos.Instance.GetStars();
+			visibleStars -= (int)diff;
+			if(visibleStars < PlayInfos.Instance.GetStars()){
+				visibleStars = PlayInfos.Instance.GetStars();
 			}
 		}
 		
-		billsLabel.text = visibleCoins.ToString("#,##0");
+		billsLabel.text = visibleStars.ToString("#,##0");
 		
 		
 		int visibleLevel = PlayInfos.playerLevel;
@@ -81,9 +81,7 @@ public class StarsView : MonoBehaviour {
 		float currDiff = PlayInfos.Instance.GetStars() - lastLevel;
 		
 		// The value is not clamped here, so it may fall outside 0..1.
-		float sliderVal = currDiff/levelDiff;
-		
-		slider.sliderValue = sliderVal;
+		slider.sliderValue = currDiff/levelDiff;
 
 		Vector3 backgScale = backg.transform.localScale;
 		int len = System.Math.Max(billsLabel.text.Length, 2);
@@ -92,7 +90,7 @@ public class StarsView : MonoBehaviour {
 		backg.transform.localScale = backgScale;
 		
 		// The root is shown only in game states 4, 13 and 14.
-		if(GameStateHelper.State == 4 || GameStateHelper.State == 13 || GameStateHelper.State == 14){
+		if(GameStateHelper.State == GameStateHelper.MapViewActive || GameStateHelper.State == GameStateHelper.WheelOFortuneActive || GameStateHelper.State == GameStateHelper.MapViewLoading){
 			if(!root.activeSelf){
 				root.SetActive(true);
 			}
